@@ -1,0 +1,9 @@
+using System;
+
+namespace TorroRex.API.Attributes
+{
+    public sealed class AllowGuestAttribute : Attribute
+    {
+       
+    }
+}

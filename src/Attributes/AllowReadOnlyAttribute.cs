@@ -1,0 +1,8 @@
+using System;
+
+namespace TorroRex.API.Attributes
+{
+    public sealed class AllowReadOnlyAttribute : Attribute
+    {
+    }
+}

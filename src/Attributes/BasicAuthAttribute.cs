@@ -1,0 +1,12 @@
+using System;
+
+namespace TorroRex.API.Attributes
+{
+    public class BasicAuthAttribute : Attribute
+    {
+
+        public BasicAuthAttribute()
+        {
+        }
+    }
+}

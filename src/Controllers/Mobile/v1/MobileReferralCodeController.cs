@@ -1,0 +1,161 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Caching.Memory;
+using TorroRex.API.Attributes;
+using TorroRex.API.Controllers.Base;
+using TorroRex.Entities.API.Models.ReferralCode.DTO;
+using TorroRex.Entities.API.Models.ReferralCode.RequestModels;
+using TorroRex.Entities.API.Models.ReferralCode.ResponseModels;
+using TorroRex.Entities.API.Models.RoamingTariffModels;
+using TorroRex.Entities.API.WebParams.Mobile;
+using TorroRex.Entities.Enums;
+using TorroRex.Services.Base;
+using TorroRex.Services.Services.Contracts;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+namespace TorroRex.API.Controllers.Mobile.v1
+{
+    [Route("api/mobile/v1/ReferralCode")]
+    [SessionTokenAuthorize(SessionTokenType.GP)]
+    public class MobileReferralCodeController : BaseAppController
+    {
+
+        private readonly IReferralCodeLogService _referralLogService;
+        private readonly IClientService _ClientService;
+        private readonly IReferralCodeTermsService _termsService;
+        private readonly IClientReferralCodeInfoService _codeService;
+
+        public MobileReferralCodeController(IServiceProvider services, IMemoryCache cache)
+            : base(services, cache)
+        {
+            _referralLogService = services.GetReferralCodeLogService();
+            _termsService = services.GetReferralCodeTermsService();
+            _ClientService = services.GetClientService();
+            _codeService = services.GetClientReferralCodeInfoService();
+        }
+
+        /// <summary>
+        /// Check Eligibility for Refferal Code
+        /// </summary>
+        /// <returns></returns>
+        [HttpGet("ReferrEligibility")]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(ReferralEligibiltyRsp))]
+        [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
+        public async Task<IActionResult> CheckReferralEligibility([FromQuery, System.ComponentModel.DataAnnotations.Required] string Msisdn)
+        {
+
+            if (ModelState.IsValid)
+            {
+                var ClientId = GetCurrentClientId();
+
+                if (!ClientId.HasValue)
+                {
+                    return Unauthorized();
+                }
+
+                var msg = await _referralLogService.IsEligibleToReferr(Msisdn, ClientId.Value);
+
+                return Ok(msg);
+            }
+
+            return BadRequest();
+
+        }
+
+        /// <summary>
+        /// Apply Referral Code
+        /// </summary>
+        /// <returns></returns>
+        [HttpPost("ApplyReferralCode")]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(ReferralCodeDTO))]
+        [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
+        public async Task<IActionResult> ApplyReferralCode([FromBody] ReferralCodeReq request)
+        {
+
+            var ClientId = GetCurrentClientId();
+
+            if (!ClientId.HasValue)
+            {
+                return Unauthorized();
+            }
+
+            var x = await _referralLogService.ApplyReferralCode(request, ClientId.Value, GetClientLanguage());
+
+            return Ok(x);
+        }
+
+        /// <summary>
+        /// Get Members Details
+        /// </summary>
+        /// <returns></returns>
+        [HttpGet("MembersDetails")]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(MembersDetailsResponse))]
+        [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
+        public async Task<IActionResult> GetMembersDetails()
+        {
+            var ClientId = GetCurrentClientId();
+
+            if (!ClientId.HasValue)
+            {
+                return Unauthorized();
+            }
+
+            var x = await _referralLogService.MembersDetails(ClientId.Value, GetClientLanguage());
+
+            return Ok(x);
+        }
+
+        /// <summary>
+        /// Generate code
+        /// </summary>
+        /// <returns></returns>
+        [HttpGet("GetReferalCode")]
+        [SwaggerResponse(HttpStatusCode.OK , typeof(string))]
+        [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
+        public async Task<IActionResult> GenerateReferalCode([FromQuery] string Msisdn)
+        {
+            var ClientId = GetCurrentClientId();
+
+            if (!ClientId.HasValue)
+            {
+                return Unauthorized();
+            }            
+
+            var x = await _referralLogService.GenerateReferralCode(Msisdn);
+
+            return Ok(x);
+        }
+
+
+        /// <summary>
+        /// Get Terms
+        /// </summary>
+        /// <returns></returns>
+        [HttpGet("GetTerms")]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(ReferralCodeTermsRsp))]
+        [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
+        public async Task<IActionResult> GetTerms()
+        {
+            var ClientId = GetCurrentClientId();
+
+            if (!ClientId.HasValue)
+            {
+                return Unauthorized();
+            }
+
+            var x = await _termsService.GetTerms(GetClientLanguage());
+
+            return Ok(x);
+        }
+
+        [HttpPost]
+        public async Task<List<KeyValuePair<string, string>>> Upload(IFormFile file)
+        {
+            var result = await _codeService.Upload(file);
+            return result;
+        }
+
+    }
+}

@@ -1,0 +1,99 @@
+using Dapper;
+using System.Data.SqlClient;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Diagnostics.HealthChecks;
+using Microsoft.Extensions.Logging;
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace TorroRex.API.HealthCheck
+{
+  
+    public class DatabaseSessionHealthCheck : IHealthCheck
+    {
+        #region Properties
+        readonly Common.Configuration.ConfigurationSettings _config;
+        readonly ILogger<DatabaseSessionHealthCheck> _logger;
+        #endregion
+
+        #region Init
+        public DatabaseSessionHealthCheck(IServiceProvider services,
+
+            Common.Configuration.ConfigurationSettings config)
+        {
+            _config = config;
+
+            // Scoped services are unavailable in singletons, use the service provider to get what we need
+            _logger = services.GetRequiredService<ILogger<DatabaseSessionHealthCheck>>();
+        }
+        #endregion
+        #region Implementation
+
+        public async Task<HealthCheckResult> CheckHealthAsync(HealthCheckContext context, CancellationToken cancellationToken = default)
+        {
+            _logger.LogTrace("Checking Database Sessions Numbers");
+            bool isUnhealthy = false;
+            try
+            {
+
+                using (SqlConnection connection = new SqlConnection(_config.ConnectionStrings.DefaultConnection))
+                {
+                    try
+                    {
+                        if (connection.State != ConnectionState.Open)
+                        {
+                            connection.Open();
+                        }
+
+                        var DatabaseSession =
+                            await connection.QueryAsync<DatabaseSession>(@"
+                            select  host_name as HostName  , count(*) Count ,Status  FROM  sys.dm_exec_sessions where status like '%sleeping%'
+                            group by host_name , status
+                        ", commandTimeout: 20);
+                        if (DatabaseSession == null)
+                            return HealthCheckResult.Unhealthy();
+
+                        isUnhealthy = DatabaseSession.Any(x => x.Count > _config.PrometheusConfig.OrdersChackNumbers);
+
+
+                    }
+                    finally
+                    {
+                        if (connection != null && connection.State != ConnectionState.Closed)
+                        {
+                            connection.Close();
+                            connection.Dispose();
+                        }
+                    }
+
+                    if (!isUnhealthy)
+                    {
+                        return HealthCheckResult.Healthy();
+                    }
+                    else
+                    {
+                        return HealthCheckResult.Unhealthy();
+                    }
+
+                }
+
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Exception during Database Sessions Numbers health check");
+                return HealthCheckResult.Unhealthy("Exception during Database Sessions Numbers health check", ex);
+            }
+        }
+        #endregion
+
+        private class DatabaseSession {
+            public int Count { get; set; }
+            public string HostName { get; set; }
+            public string Status { get; set; }
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Diagnostics.HealthChecks;
+using Microsoft.Extensions.Logging;
+using TorroRex.Common.Configuration;
+using TorroRex.Entities.API.WebParams;
+using TorroRex.Entities.Enums;
+using TorroRex.Services.Base;
+using TorroRex.Services.Services.Contracts;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace TorroRex.API.HealthCheck
+{
+    #region eSIM Oders
+
+    /// <summary>
+    /// eSIM order healtheck
+    /// </summary>
+    public class OTOEsimOrderHealthCheck : IHealthCheck
+    {
+        #region Properties
+        readonly ConfigurationSettings _config;
+        readonly ILogger<OTOEsimOrderHealthCheck> _logger;
+        readonly IOtoOrderService _otoOrderService;
+        #endregion
+
+        #region Init
+        public OTOEsimOrderHealthCheck(IServiceProvider services, ConfigurationSettings config)
+        {
+            _config = config;
+            // Scoped services are unavailable in singletons, use the service provider to get what we need
+            _logger = services.GetRequiredService<ILogger<OTOEsimOrderHealthCheck>>();
+            _otoOrderService = services.GetOtoOrderService();
+        }
+        #endregion
+        #region Implementation
+
+        public async Task<HealthCheckResult> CheckHealthAsync(HealthCheckContext context, CancellationToken cancellationToken = default)
+        {
+            try
+            {
+                var orders = await _otoOrderService.GetTotalsWithData(new
+                        OtoOrderParameters()
+                { BoughtItemName = "SIM", Status = OrderOtoStatus.PendingForHuawei, AddedDate = System.DateTime.UtcNow.Date, SimType = SimType.eSim, PerPage = int.MaxValue });
+                
+                var data = new Dictionary<string, object>();
+                data.Add("data", orders.Count.ToString());
+                var y = orders.Data.Count(o => o.AddedDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
+                if (y > _config.PrometheusConfig.OrdersChackNumbers)
+                {
+                    return HealthCheckResult.Healthy("OTO eSIM Order Numbers: " + y, data);
+                }
+                else
+                {
+                    return HealthCheckResult.Unhealthy("OTO eSIM Order Numbers: " + y, data: data);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Exception during OTO eSIM Order Numbers health check");
+                return HealthCheckResult.Unhealthy("Exception during OTO eSIM Order Numbers health check", ex);
+            }
+        }
+        #endregion
+    }
+    #endregion
+}
