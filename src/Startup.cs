@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using AspNetCoreRateLimit;
 using Hangfire;
 using Hangfire.Dashboard;
-using Hangfire.SqlServer;
+using Hangfire.PostgreSql;
 using Microsoft.ApplicationInsights.SnapshotCollector;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -93,8 +93,7 @@ namespace TorroRex.API
                 .SetDataCompatibilityLevel(CompatibilityLevel.Version_170)
                 .UseSimpleAssemblyNameTypeSerializer()
                 .UseRecommendedSerializerSettings()
-                .UseSqlServerStorage(_config.GetDefaultConnection()
-                    , new SqlServerStorageOptions { DisableGlobalLocks = true }));
+                .UsePostgreSqlStorage(o => o.UseNpgsqlConnection(_config.GetDefaultConnection())));
 
             // Add the processing server as IHostedService
             services.AddHangfireServer();
@@ -138,7 +137,7 @@ namespace TorroRex.API
             // Add migration service
             services.AddFluentMigratorCore()
                 .ConfigureRunner(rb => rb
-                    .AddSqlServer2012()
+                    .AddPostgres()
                     .WithGlobalConnectionString(_config.GetDefaultConnection())
                     .ScanIn(typeof(M201901231233_FirstMigration).Assembly).For.Migrations())
                 .AddLogging(lb => lb.AddFluentMigratorConsole())
@@ -320,7 +319,7 @@ namespace TorroRex.API
             if (config.General.IsSwaggerEnabled)
             {
                 app.UseOpenApi(OpenApiHelper.OpenApiConfigure());
-                app.UseSwaggerUi3(OpenApiHelper.SwaggerUi3Configure());
+                app.UseSwaggerUi(OpenApiHelper.SwaggerUi3Configure());
                 app.UseReDoc(OpenApiHelper.ReDocConfigure());
             }
         }

@@ -214,36 +214,36 @@ namespace TorroRex.API.Extensions
         }
 
         /// <summary>
-        /// ClientWeb maps to Web. Mobile with Android maps to AndroidMobile or AndroidHuawei, and
-        /// Mobile with IOS maps to IOSMobile. Every other combination, including Android with any
-        /// other type, gives NotInitialized.
+        /// PublicWebPages maps to PublicWeb. MobileApp with Android maps to AndroidBattlefy or
+        /// AndroidHuawei, and MobileApp with iOS maps to iPhone. Every other combination, including
+        /// Android with any other type, gives Unknown.
         /// </summary>
         public static DeviceType GetDeviceType(this HttpRequest request)
         {
-            if (request.GetClientDeviceType() == SessionTokenType.ClientWeb)
+            if (request.GetClientDeviceType() == SessionTokenType.PublicWebPages)
             {
-                return DeviceType.Web;
+                return DeviceType.PublicWeb;
             }
-            else if (request.GetClientDeviceType() == SessionTokenType.Mobile)
+            else if (request.GetClientDeviceType() == SessionTokenType.MobileApp)
             {
                 if (request.GetClientOperatingSystem() == ClientOperatingSystem.Android)
                 {
-                    if (request.GetAndroidType() == AndroidType.Normal)
+                    if (request.GetAndroidType() == AndroidType.Battlefy)
                     {
-                        return DeviceType.AndroidMobile;
+                        return DeviceType.AndroidBattlefy;
                     }
                     else if (request.GetAndroidType() == AndroidType.Huawei)
                     {
                         return DeviceType.AndroidHuawei;
                     }
                 }
-                else if (request.GetClientOperatingSystem() == ClientOperatingSystem.IOS)
+                else if (request.GetClientOperatingSystem() == ClientOperatingSystem.iOS)
                 {
-                    return DeviceType.IOSMobile;
+                    return DeviceType.iPhone;
                 }
             }
 
-            return DeviceType.NotInitialized;
+            return DeviceType.Unknown;
         }
 
         /// <summary>

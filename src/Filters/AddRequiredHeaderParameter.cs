@@ -33,7 +33,7 @@ namespace TorroRex.API.Filters
                 IsRequired = true,
                 Schema = new JsonSchema { Type = JsonObjectType.String },
                 Description = "Possible values: " + String.Join(", ", Enum.GetNames(typeof(SessionTokenType))),
-                Default = SessionTokenType.Webview.ToString()
+                Default = SessionTokenType.PublicWebPages.ToString()
             });
             context.OperationDescription.Operation.Parameters.Add(new OpenApiParameter
             {
@@ -42,7 +42,7 @@ namespace TorroRex.API.Filters
                 IsRequired = true,
                 Schema = new JsonSchema { Type = JsonObjectType.String },
                 Description = "Possible values: " + String.Join(", ", Enum.GetNames(typeof(ServiceLanguage))),
-                Default = ServiceLanguage.Ar.ToString()
+                Default = ServiceLanguage.Arabic.ToString()
             });
             return true;
         }

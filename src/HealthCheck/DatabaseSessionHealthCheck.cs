@@ -1,5 +1,5 @@
 using Dapper;
-using System.Data.SqlClient;
+using Npgsql;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Diagnostics.HealthChecks;
 using Microsoft.Extensions.Logging;
@@ -40,7 +40,7 @@ namespace TorroRex.API.HealthCheck
             try
             {
 
-                using (SqlConnection connection = new SqlConnection(_config.ConnectionStrings.DefaultConnection))
+                using (NpgsqlConnection connection = new NpgsqlConnection(_config.ConnectionStrings.DefaultConnection))
                 {
                     try
                     {
@@ -51,8 +51,8 @@ namespace TorroRex.API.HealthCheck
 
                         var DatabaseSession =
                             await connection.QueryAsync<DatabaseSession>(@"
-                            select  host_name as HostName  , count(*) Count ,Status  FROM  sys.dm_exec_sessions where status like '%sleeping%'
-                            group by host_name , status
+                            select  client_hostname as HostName  , count(*) Count ,state as Status  FROM  pg_stat_activity where state like '%idle%'
+                            group by client_hostname , state
                         ", commandTimeout: 20);
                         if (DatabaseSession == null)
                             return HealthCheckResult.Unhealthy();

@@ -25,7 +25,10 @@ namespace TorroRex.API.HealthCheck
                 .AddCheck<OTODeliveryOrderHealthCheck>("Deliviry Orders")
                 .AddCheck<OTOEsimOrderHealthCheck>("Esim Orders")
                 .AddCheck<OTOPortInOrderHealthCheck>("PortIn Orders")
-                .AddSqlServer(connectionString: config.GetConnectionString("DefaultConnection"))
+                .AddCheck<MemoryPerformanceHealthCheck>("Memory")
+                .AddCheck<DatabaseSessionHealthCheck>("Database Sessions")
+                .AddCheck<PaymentGetwayHealthCheck>("Payment Getway")
+                .AddNpgSql(connectionString: config.GetConnectionString("DefaultConnection"))
                 .ForwardToPrometheus();
         }
 

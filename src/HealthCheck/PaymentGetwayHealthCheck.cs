@@ -22,7 +22,7 @@ namespace TorroRex.API.HealthCheck
         }
         public async Task<HealthCheckResult> CheckHealthAsync(HealthCheckContext context, CancellationToken cancellationToken = default)
         {
-            var baseUrl = _config.Semati.BaseUrl;
+            var baseUrl = _config.HyperPayConfig.BaseUrl;
             string[] uri = baseUrl.Split('/', ':');
             string hostname = uri[3];
             int port = int.Parse(uri[4]);

@@ -1,0 +1,138 @@
+using System;
+
+namespace TorroRex.Common.Configuration
+{
+    /// <summary>
+    /// The application settings, bound from the configuration root: each property is a top-level section.
+    /// </summary>
+    public class ConfigurationSettings
+    {
+        public GeneralSettings General { get; set; }
+        public ConnectionStringsSettings ConnectionStrings { get; set; }
+        public CorsSettings Cors { get; set; }
+        public PrometheusSettings PrometheusConfig { get; set; }
+        public LogsDirectorySettings LogsDirectory { get; set; }
+        public BillDirectorySettings BillDirectory { get; set; }
+        public HyperPaySettings HyperPayConfig { get; set; }
+        public BlueSettings BlueConfig { get; set; }
+        public DisabledServicesSettings DisabledServices { get; set; }
+        public UrlSettings Huawei { get; set; }
+        public UrlSettings EtisalTroubleTickets { get; set; }
+        public SematiSettings Semati { get; set; }
+        public EmailSettings Email { get; set; }
+        public SmppSettings Smpp { get; set; }
+        public VimeoSettings VimeoConfig { get; set; }
+    }
+
+    public class GeneralSettings
+    {
+        public string Environment { get; set; }
+        public bool EnableAPILogger { get; set; }
+        public bool EnableHangfireJobs { get; set; }
+        public bool EnableActivation { get; set; }
+        public bool IsSwaggerEnabled { get; set; }
+        public bool EnableWebPortalServices { get; set; }
+        public bool UseSmppLicense { get; set; }
+        /// <summary>The user:password text that Basic credentials must decode to.</summary>
+        public string BasicAuth { get; set; }
+        public int SessionTokenLifetimeHours { get; set; }
+
+        public bool IsProduction() => string.Equals(Environment, "Production", StringComparison.OrdinalIgnoreCase);
+
+        public bool IsLocal() => string.Equals(Environment, "Local", StringComparison.OrdinalIgnoreCase);
+    }
+
+    public class ConnectionStringsSettings
+    {
+        public string DefaultConnection { get; set; }
+    }
+
+    public class CorsSettings
+    {
+        public string[] Origins { get; set; }
+    }
+
+    public class PrometheusSettings
+    {
+        public bool EnableHealthCheck { get; set; }
+        public string HealthCheckReportInterval { get; set; }
+        public TimeSpan ScheduleInterval { get; set; }
+        public int OrdersChackHours { get; set; }
+        public int OrdersChackNumbers { get; set; }
+        public int OtpChackNumbers { get; set; }
+        public double DiskSpaceCriticalPercentage { get; set; }
+        public double MemoryCriticalPercentage { get; set; }
+    }
+
+    public class LogsDirectorySettings
+    {
+        public string AppLog { get; set; }
+        public string AllLog { get; set; }
+        public string PeriodType { get; set; }
+        public int Period { get; set; }
+    }
+
+    public class BillDirectorySettings
+    {
+        public string Path { get; set; }
+        public int Hour { get; set; }
+        public int Minute { get; set; }
+    }
+
+    public class HyperPaySettings
+    {
+        public string BaseUrl { get; set; }
+        public bool EnableRecurringJob { get; set; }
+        public string RecurringJobInterval { get; set; }
+    }
+
+    public class BlueSettings
+    {
+        public string CronJobInterval { get; set; }
+        public string BenifitId { get; set; }
+        public string BenifitText { get; set; }
+        public string BenifitText_Ar { get; set; }
+        public string BenifitBackgroundImage { get; set; }
+    }
+
+    public class DisabledServicesSettings
+    {
+        public bool IsSimReplacementDisabled { get; set; }
+        public bool IsWebookTicketsDisabled { get; set; }
+    }
+
+    public class UrlSettings
+    {
+        public string URL { get; set; }
+    }
+
+    public class SematiSettings
+    {
+        public string BaseUrl { get; set; }
+    }
+
+    public class EmailSettings
+    {
+        public string SmtpHost { get; set; }
+        public int SmtpPort { get; set; }
+        public string From { get; set; }
+        /// <summary>Where health reports are mailed.</summary>
+        public string HealthReportTo { get; set; }
+    }
+
+    public class SmppSettings
+    {
+        public string IP { get; set; }
+        public int Port { get; set; }
+        /// <summary>The SMPP client library's licence key, applied when General:UseSmppLicense is set.</summary>
+        public string License { get; set; }
+    }
+
+    public class VimeoSettings
+    {
+        public string videoHeaderId { get; set; }
+        public string videoText { get; set; }
+        public string videoTextAr { get; set; }
+        public string videoBackgroundImage { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+
+namespace TorroRex.Common.Exceptions
+{
+    /// <summary>
+    /// A refusal by the service layer: ApiExceptionMiddleware answers it with 400 and the code's
+    /// text in the client's language.
+    /// </summary>
+    public class KSAException : Exception
+    {
+        public string Code { get; }
+
+        public KSAException(string code) : base(code)
+        {
+            Code = code;
+        }
+    }
+
+    /// <summary>
+    /// The error codes, grouped as the callers write them. Each code is also the key of its Arabic
+    /// and English texts in Resources/ErrorMessages.json.
+    /// </summary>
+    public static class KSAExceptionCode
+    {
+        public static class General
+        {
+            public const string ERR = "General.ERR";
+            public const string InvalidRequest = "General.InvalidRequest";
+            public const string RequiredField = "General.RequiredField";
+            public const string Unauthorized = "General.Unauthorized";
+            public const string SessionExpired = "General.SessionExpired";
+            public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";
+            public const string DevelopmentOnlyServicesException = "General.DevelopmentOnlyServicesException";
+        }
+
+        public static class Client
+        {
+            public const string InvalidUsernameOrPassword = "Client.InvalidUsernameOrPassword";
+        }
+    }
+}

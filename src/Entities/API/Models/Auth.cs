@@ -1,0 +1,25 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TorroRex.Entities.API.Models.Auth.Open
+{
+    public class OpenLoginModel
+    {
+        [Required]
+        public string Login { get; set; }
+
+        [Required]
+        public string Password { get; set; }
+    }
+
+    public class ApiKeyModel
+    {
+        public string Token { get; set; }
+        public bool Success { get; set; }
+
+        public ApiKeyModel(string token, bool success)
+        {
+            Token = token;
+            Success = success;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+namespace TorroRex.Entities.Enums
+{
+    /// <summary>The client's language (X-Language). The first commit's Ar is Arabic.</summary>
+    public enum ServiceLanguage
+    {
+        English,
+        Arabic
+    }
+
+    /// <summary>
+    /// The client's device. The first commit's two mappers name the same devices two ways: Web is
+    /// PublicWeb, AndroidMobile is AndroidBattlefy, IOSMobile is iPhone, NotInitialized is Unknown.
+    /// </summary>
+    public enum DeviceType
+    {
+        Unknown,
+        PublicWeb,
+        AndroidBattlefy,
+        AndroidHuawei,
+        iPhone
+    }
+
+    /// <summary>The app's operating system (X-OperatingSystem). The first commit's IOS is iOS.</summary>
+    public enum ClientOperatingSystem
+    {
+        Android = 1,
+        iOS = 2
+    }
+
+    /// <summary>The Android app's store build (X-AndroidType). The first commit's Normal is Battlefy.</summary>
+    public enum AndroidType
+    {
+        NotInitialized,
+        Battlefy,
+        Huawei
+    }
+}

@@ -1,0 +1,16 @@
+using TorroRex.Entities.Enums;
+
+namespace TorroRex.Services.Services.Contracts.Adjust
+{
+    public interface IAdjustService
+    {
+    }
+
+    /// <summary>An Adjust event, stamped with the device that sent it.</summary>
+    public interface IAdjustEventsTrack
+    {
+        DeviceType DeviceType { get; set; }
+        string DeviceAdsId { get; set; }
+        string DeviceId { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-ins for the outside systems the API calls, all on 127.0.0.1, keeping their state in
+// memory: an HTTP host on port 5100 (and port 80, which the Etisal health check probes) with one
+// path prefix per system, a mail sink speaking SMTP on port 2525, and an SMS centre listening for
+// SMPP on port 2775.
+using TorroRex.Stubs.Hosts;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseUrls("http://127.0.0.1:5100", "http://127.0.0.1:80");
+builder.Services.AddSingleton<MailSink>();
+builder.Services.AddHostedService(s => s.GetRequiredService<MailSink>());
+builder.Services.AddHostedService<SmsCentre>();
+
+var app = builder.Build();
+app.MapGet("/", () => "stand-in hosts");
+app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
+app.Run();
