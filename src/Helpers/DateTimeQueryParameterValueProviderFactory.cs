@@ -7,8 +7,8 @@ using Microsoft.Extensions.Primitives;
 namespace TorroRex.API.Helpers
 {
     /// <summary>
-    /// Gives the query value of one key as a round-trip UTC date text, whether it was sent as a Unix
-    /// timestamp in seconds or as a date text; other keys are left to the other providers.
+    /// Gives the query value of one key with a Unix timestamp in seconds turned into a round-trip UTC
+    /// date text; other keys are left to the other providers.
     /// </summary>
     public class DateTimeQueryParameterValueProviderFactory : IValueProviderFactory
     {
@@ -44,11 +44,9 @@ namespace TorroRex.API.Helpers
             {
                 if (!ContainsPrefix(key))
                     return ValueProviderResult.None;
-                if (long.TryParse(_value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var seconds))
-                    return new ValueProviderResult(DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime.ToString("o"), CultureInfo.InvariantCulture);
-                if (DateTime.TryParse(_value, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var date))
-                    return new ValueProviderResult(date.ToString("o"), CultureInfo.InvariantCulture);
-                return new ValueProviderResult(_value, CultureInfo.InvariantCulture);
+                return new ValueProviderResult(long.TryParse(_value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var seconds)
+                    ? DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime.ToString("o")
+                    : _value, CultureInfo.InvariantCulture);
             }
         }
     }
