@@ -22,7 +22,7 @@ namespace TorroRex.API.Controllers
     /// attribute requiring Users_AddNewAccess.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(sessionTokenType: SessionTokenType.Web, AdminClaimType.Users_ListAccess)]
+    [SessionTokenAuthorize(sessionTokenType: SessionTokenType.Admin, AdminClaimType.Users_ListAccess)]
     public class AdministratorController : BaseWebController
     {
         private readonly IUserRepository _userRepository;
@@ -55,7 +55,7 @@ namespace TorroRex.API.Controllers
 
         [HttpPost]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(AdministratorDetailView))]
-        [SessionTokenAuthorize(sessionTokenType: SessionTokenType.Web, AdminClaimType.Users_AddNewAccess)]
+        [SessionTokenAuthorize(sessionTokenType: SessionTokenType.Admin, AdminClaimType.Users_AddNewAccess)]
         public async Task<IActionResult> AddNew([FromBody] AdministratorDetailView details)
         {
             // Value throws if there is no current user id. This relies on the authorization filter
@@ -80,7 +80,7 @@ namespace TorroRex.API.Controllers
 
         [HttpPut("{id}")]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(AdministratorDetailView))]
-        [SessionTokenAuthorize(sessionTokenType: SessionTokenType.Web, AdminClaimType.Users_AddNewAccess)]
+        [SessionTokenAuthorize(sessionTokenType: SessionTokenType.Admin, AdminClaimType.Users_AddNewAccess)]
         public async Task<IActionResult> EditDetails(int id, [FromBody] AdministratorDetailView details)
         {
             var result = await _userService.EditAdministratorDetails(id, details, GetCurrentUserId().Value);

@@ -8,7 +8,6 @@ using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.GlobalSettingsModels;
 using Microsoft.Extensions.Configuration;
 using NSwag.Annotations;
-using TorroRex.Common.Utilities.Helpers;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Services.Contracts;
 using TorroRex.Services.Base;

@@ -15,19 +15,18 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
 
         public DbSet<User> Users { get; set; }
         public DbSet<SessionToken> SessionTokens { get; set; }
+        public DbSet<GlobalSettings> GlobalSettings { get; set; }
+        public DbSet<AppVersion> AppVersions { get; set; }
+
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            configurationBuilder.Properties<System.Enum>().HaveConversion<string>();
+        }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            modelBuilder.Entity<User>(e =>
-            {
-                e.Property(x => x.Type).HasConversion<string>();
-                e.PrimitiveCollection(x => x.Claims).ElementType().HasConversion<string>();
-            });
-            modelBuilder.Entity<SessionToken>(e =>
-            {
-                e.Property(x => x.Type).HasConversion<string>();
-                e.PrimitiveCollection(x => x.Claims).ElementType().HasConversion<string>();
-            });
+            modelBuilder.Entity<User>().PrimitiveCollection(x => x.Claims).ElementType().HasConversion<string>();
+            modelBuilder.Entity<SessionToken>().PrimitiveCollection(x => x.Claims).ElementType().HasConversion<string>();
         }
     }
 }

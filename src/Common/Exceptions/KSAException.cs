@@ -27,6 +27,9 @@ namespace TorroRex.Common.Exceptions
             public const string ERR = "General.ERR";
             public const string InvalidRequest = "General.InvalidRequest";
             public const string RequiredField = "General.RequiredField";
+            public const string NotFound = "General.NotFound";
+            public const string UserNotFound = "General.UserNotFound";
+            public const string LoginAlreadyExists = "General.LoginAlreadyExists";
             public const string Unauthorized = "General.Unauthorized";
             public const string SessionExpired = "General.SessionExpired";
             public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";

@@ -1,7 +1,29 @@
 using System;
+using System.ComponentModel;
+using System.Reflection;
 
 namespace TorroRex.Common.Extensions
 {
+    /// <summary>The English and Arabic labels of an enum member.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class EnumDescriptionAttribute : Attribute
+    {
+        public string English { get; }
+        public string Arabic { get; }
+
+        public EnumDescriptionAttribute(string english, string arabic)
+        {
+            English = english;
+            Arabic = arabic;
+        }
+    }
+
+    public class DescriptionDTO
+    {
+        public string English { get; set; }
+        public string Arabic { get; set; }
+    }
+
     public static class EnumExtensions
     {
         /// <summary>
@@ -11,5 +33,20 @@ namespace TorroRex.Common.Extensions
         {
             return Enum.TryParse(value, true, out T result) ? result : default;
         }
+
+        /// <summary>The member's English and Arabic labels; both empty when it has none.</summary>
+        public static DescriptionDTO GetDescriptionDTO(this Enum value)
+        {
+            var description = Field(value)?.GetCustomAttribute<EnumDescriptionAttribute>();
+            return new DescriptionDTO { English = description?.English, Arabic = description?.Arabic };
+        }
+
+        /// <summary>The member's Description, else its name.</summary>
+        public static string GetDescription(this Enum value)
+        {
+            return Field(value)?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString();
+        }
+
+        private static FieldInfo Field(Enum value) => value.GetType().GetField(value.ToString());
     }
 }

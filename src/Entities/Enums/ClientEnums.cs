@@ -1,9 +1,13 @@
+using TorroRex.Common.Extensions;
+
 namespace TorroRex.Entities.Enums
 {
     /// <summary>The client's language (X-Language). The first commit's Ar is Arabic.</summary>
     public enum ServiceLanguage
     {
+        [EnumDescription("English", "الإنجليزية")]
         English,
+        [EnumDescription("Arabic", "العربية")]
         Arabic
     }
 

@@ -6,6 +6,8 @@ using Microsoft.Extensions.DependencyInjection;
 using TorroRex.Common.Configuration;
 using TorroRex.Common.Helpers.Microsoft.Extensions.Configuration;
 using TorroRex.Entities.Database.TorroRexOperationsDB;
+using TorroRex.Repositories.Repositories.Contracts;
+using TorroRex.Repositories.Repositories.Implementation;
 using TorroRex.Services.Services.Contracts;
 using TorroRex.Services.Services.Contracts.Adjust;
 using TorroRex.Services.Services.Implementations;
@@ -25,6 +27,12 @@ namespace TorroRex.Services.Base
             services.AddScoped<IHealthService, HealthService>();
             services.AddScoped<IAuthService, AuthService>();
             services.AddScoped<ISessionTokenService, SessionTokenService>();
+            services.AddScoped<IUserRepository, UserRepository>();
+            services.AddScoped<IUserService, UserService>();
+            services.AddScoped<IGlobalSettingsService, GlobalSettingsService>();
+            services.AddScoped<IAppVersionService, AppVersionService>();
+            services.AddScoped<IArchivingLogsService, ArchivingLogsService>();
+            services.AddScoped<IBillFilesSettingsService, BillFilesSettingsService>();
 
             services.Configure<IpRateLimitOptions>(config.GetSection("IpRateLimiting"));
             services.AddInMemoryRateLimiting();
@@ -58,6 +66,14 @@ namespace TorroRex.Services.Base
         public static ISessionTokenService GetSessionTokenService(this IServiceProvider services) => services.GetService<ISessionTokenService>();
 
         public static IAdjustService GetAdjustService(this IServiceProvider services) => services.GetService<IAdjustService>();
+
+        public static IUserRepository GetUserRepository(this IServiceProvider services) => services.GetService<IUserRepository>();
+
+        public static IUserService GetUserService(this IServiceProvider services) => services.GetService<IUserService>();
+
+        public static IGlobalSettingsService GetGlobalSettingsService(this IServiceProvider services) => services.GetService<IGlobalSettingsService>();
+
+        public static IAppVersionService GetAppVersionService(this IServiceProvider services) => services.GetService<IAppVersionService>();
 
         public static IClientService GetClientService(this IServiceProvider services) => services.GetService<IClientService>();
 

@@ -9,8 +9,6 @@ using TorroRex.API.Controllers.Base;
 using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.AppVersionModels;
-using TorroRex.Entities.Base.Models;
-using TorroRex.Entities.Database.Models.Tables.Webapp;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;

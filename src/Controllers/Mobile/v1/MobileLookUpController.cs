@@ -13,11 +13,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using zt = TorroRex.Common.Constants;
 
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/lookup")]
-    [SessionTokenAuthorize(SessionTokenType.CLIENT_REGISTRATION)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileLookUpController : BaseAppController
     {
         public MobileLookUpController(IServiceProvider services, IMemoryCache cache) : base(services, cache) { }

@@ -23,3 +23,18 @@ namespace TorroRex.Entities.API.Models.Auth.Open
         }
     }
 }
+
+namespace TorroRex.Entities.API.Models.Auth
+{
+    public class ChangePasswordDTO
+    {
+        [Required]
+        public string OldPassword { get; set; }
+
+        [Required]
+        public string Password { get; set; }
+
+        [Compare(nameof(Password))]
+        public string ConfirmPassword { get; set; }
+    }
+}

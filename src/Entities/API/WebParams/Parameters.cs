@@ -29,4 +29,16 @@ namespace TorroRex.Entities.API.WebParams
     {
         public DateTime? AddedDate { get; set; }
     }
+
+    public class AdministratorParameters : WebParameters
+    {
+        public string Login { get; set; }
+        public string Name { get; set; }
+        public string Email { get; set; }
+    }
+
+    public class GlobalSettingsParameters : WebParameters
+    {
+        public string Key { get; set; }
+    }
 }
