@@ -21,7 +21,7 @@ namespace TorroRex.API.Controllers
     /// AllowAnonymous.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.RedUser)]
+    [SessionTokenAuthorize(SessionTokenType.Admin)]
     public class CountryController : BaseWebController
     {
         private readonly ICountryService _countryService;
@@ -55,7 +55,7 @@ namespace TorroRex.API.Controllers
         /// </summary>
         /// <returns>Country</returns>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.RedUser)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<CountryDTO>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateCountry([FromBody] CountryRequest request)
@@ -70,7 +70,7 @@ namespace TorroRex.API.Controllers
         /// update Country
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.RedUser)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> UpdateCountry([FromBody] CountryRequest request)
@@ -114,7 +114,7 @@ namespace TorroRex.API.Controllers
         /// Delete Country By Id
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.RedUser)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
-using TorroRex.API.Base;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models;
@@ -22,7 +21,7 @@ namespace TorroRex.API.Controllers
     /// actions also carry ModifyFAQTags, so read-only staff can list and view but not change tags.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ViewFAQTags)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ViewFAQTags)]
     public class FAQTagController : BaseWebController
     {
         private readonly IFAQTagService _faqTagService;
@@ -54,7 +53,7 @@ namespace TorroRex.API.Controllers
         /// Returns the created tag so the caller gets its new state without a second request.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ModifyFAQTags)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ModifyFAQTags)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(FAQTagDTO))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Create([FromBody] CreateFAQTagRequest req)
@@ -68,7 +67,7 @@ namespace TorroRex.API.Controllers
         /// rather than from this action.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ModifyFAQTags)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ModifyFAQTags)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)
@@ -83,7 +82,7 @@ namespace TorroRex.API.Controllers
         /// no id segment.
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ModifyFAQTags)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ModifyFAQTags)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Update([FromBody] UpdateFAQTagRequest req)

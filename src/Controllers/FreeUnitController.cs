@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
-using TorroRex.API.Base;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models;
@@ -23,7 +22,7 @@ namespace TorroRex.API.Controllers
     /// ViewFreeUnitsToFrom.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.AdminSite,
+    [SessionTokenAuthorize(SessionTokenType.Admin,
         AdminClaimType.ViewFreeUnits)]
     public class FreeUnitController : BaseWebController
     {
@@ -39,7 +38,7 @@ namespace TorroRex.API.Controllers
         /// attributes apply.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ViewFreeUnitsToFrom)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ViewFreeUnitsToFrom)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(FreeUnitDTO))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Create([FromBody] CreateFreeUnitRequest request)
@@ -49,7 +48,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ViewFreeUnitsToFrom)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ViewFreeUnitsToFrom)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Update([FromBody] UpdateFreeUnitRequest request)
@@ -97,7 +96,7 @@ namespace TorroRex.API.Controllers
         /// Needs the same extra claim as create and update, not a separate delete claim.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ViewFreeUnitsToFrom)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ViewFreeUnitsToFrom)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
-using TorroRex.API.Base;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models;
@@ -22,7 +21,7 @@ namespace TorroRex.API.Controllers
     /// signed-in admin may create, change or delete packages.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.AdminSite)]
+    [SessionTokenAuthorize(SessionTokenType.Admin)]
     public class HeroPackageController : BaseWebController
     {
         private readonly IHeroPackageService _heroPackageService;
@@ -37,7 +36,7 @@ namespace TorroRex.API.Controllers
         /// restriction.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(HeroPackageDTO))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Create([FromBody] CreateHeroPackageRequest request)
@@ -51,7 +50,7 @@ namespace TorroRex.API.Controllers
         /// service completes.
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(void))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task Update([FromBody] UpdateHeroPackageRequest request)
@@ -95,7 +94,7 @@ namespace TorroRex.API.Controllers
         /// service.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(void))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task Delete(int id)

@@ -38,14 +38,14 @@ namespace TorroRex.API.Controllers
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetAll()
         {
-            var data = await _operatorService.Get(GetClientLanguage());
+            var data = await _operatorService.GetAll(GetClientLanguage());
 
             return Ok(data);
         }
 
         [HttpPost]
         [SessionTokenAuthorize(SessionTokenType.Admin)]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<CountryDTO>))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(OperatorData))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateOperator([FromBody] OperatorRequest request)
         {
@@ -98,7 +98,7 @@ namespace TorroRex.API.Controllers
         /// <param name="id">pass in get id to get single</param>
         /// <returns></returns>
         [HttpGet("{id}")]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(CountryDTO))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(Operator))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Get(int id)
         {

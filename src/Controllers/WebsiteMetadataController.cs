@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
 	/// second attribute that also requires the edit claim, so both must pass.
 	/// </summary>
 	[Route("api/[controller]")]
-	[SessionTokenAuthorize(SessionTokenType.CmsSession, Connect_WebsiteMetadata_View)]
+	[SessionTokenAuthorize(SessionTokenType.Admin, Connect_WebsiteMetadata_View)]
 	public class WebsiteMetadataController : BaseWebController
 	{
 		private readonly IWebsiteMetadataService _websiteMetadataService;
@@ -57,7 +57,7 @@ namespace TorroRex.API.Controllers
 		/// Create returns the created DTO, while Update and Delete return an empty Ok.
 		/// </summary>
 		[HttpPost]
-		[SessionTokenAuthorize(SessionTokenType.CmsSession, Connect_WebsiteMetadata_Edit)]
+		[SessionTokenAuthorize(SessionTokenType.Admin, Connect_WebsiteMetadata_Edit)]
 		[SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(WebsiteMetadataDTO))]
 		[SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO)),]
 		public async Task<IActionResult> Create([FromBody] CreateWebsiteMetadataRequest req)
@@ -67,7 +67,7 @@ namespace TorroRex.API.Controllers
 		}
 
 		[HttpDelete("{id}")]
-		[SessionTokenAuthorize(SessionTokenType.CmsSession, Connect_WebsiteMetadata_Edit)]
+		[SessionTokenAuthorize(SessionTokenType.Admin, Connect_WebsiteMetadata_Edit)]
 		[SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
 		[SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> Delete(int id)
@@ -80,7 +80,7 @@ namespace TorroRex.API.Controllers
 		/// The id travels inside the request body, not the route, unlike Get and Delete.
 		/// </summary>
 		[HttpPut]
-		[SessionTokenAuthorize(SessionTokenType.CmsSession, Connect_WebsiteMetadata_Edit)]
+		[SessionTokenAuthorize(SessionTokenType.Admin, Connect_WebsiteMetadata_Edit)]
 		[SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
 		[SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> Update([FromBody] UpdateWebsiteMetadataRequest req)

@@ -17,6 +17,25 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<SessionToken> SessionTokens { get; set; }
         public DbSet<GlobalSettings> GlobalSettings { get; set; }
         public DbSet<AppVersion> AppVersions { get; set; }
+        public DbSet<CareerVacancy> CareerVacancies { get; set; }
+        public DbSet<CareerApplication> CareerApplications { get; set; }
+        public DbSet<CarouselEntity> CarouselEntities { get; set; }
+        public DbSet<Country> Countries { get; set; }
+        public DbSet<Operator> Operators { get; set; }
+        public DbSet<ESimInstallationInstruction> ESimInstallationInstructions { get; set; }
+        public DbSet<Entertainment> Entertainments { get; set; }
+        public DbSet<FAQ> FAQs { get; set; }
+        public DbSet<FAQTag> FAQTags { get; set; }
+        public DbSet<FreeUnit> FreeUnits { get; set; }
+        public DbSet<MeasureUnit> MeasureUnits { get; set; }
+        public DbSet<HeroPackage> HeroPackages { get; set; }
+        public DbSet<ThirdPartyError> ThirdPartyErrors { get; set; }
+        public DbSet<WebsiteMetadata> WebsiteMetadata { get; set; }
+        public DbSet<SocialMediaLookup> SocialMediaLookups { get; set; }
+        public DbSet<PopUp> PopUps { get; set; }
+        public DbSet<DeepLink> DeepLinks { get; set; }
+        public DbSet<DeepLinkingLog> DeepLinkingLogs { get; set; }
+        public DbSet<Nationality> Nationalities { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

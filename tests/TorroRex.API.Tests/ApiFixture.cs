@@ -1,6 +1,10 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 using TorroRex.API;
+using TorroRex.Entities.Database.Models;
+using TorroRex.Entities.Database.TorroRexOperationsDB;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -24,6 +28,62 @@ namespace TorroRex.API.Tests
             client.DefaultRequestHeaders.Add("X-SessionToken", key["token"].ToString());
             return client;
         }
+
+        /// <summary>A client whose session is put straight into the database, for kinds of session no endpoint issues yet.</summary>
+        public HttpClient WithSession(SessionToken session, string language = null)
+        {
+            session.Token = Guid.NewGuid().ToString("N");
+            session.ExpiresAt = session.ExpiresAt == default ? DateTime.UtcNow.AddHours(1) : session.ExpiresAt;
+            Db(db => db.SessionTokens.Add(session));
+            var client = CreateClient();
+            client.DefaultRequestHeaders.Add("X-SessionToken", session.Token);
+            if (language != null)
+                client.DefaultRequestHeaders.Add("X-Language", language);
+            return client;
+        }
+
+        public HttpClient Anonymous(string language)
+        {
+            var client = CreateClient();
+            client.DefaultRequestHeaders.Add("X-Language", language);
+            return client;
+        }
+
+        /// <summary>Works on the program's database and saves.</summary>
+        public T Db<T>(Func<TorroRexOperationsDB, T> work)
+        {
+            using var scope = Services.CreateScope();
+            var db = scope.ServiceProvider.GetRequiredService<TorroRexOperationsDB>();
+            var result = work(db);
+            db.SaveChanges();
+            return result;
+        }
+    }
+
+    public static class HttpExtensions
+    {
+        /// <summary>The JSON body of a successful answer.</summary>
+        public static async Task<JsonElement> Json(this Task<HttpResponseMessage> request)
+        {
+            var response = await request;
+            var body = await response.Content.ReadAsStringAsync();
+            Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {body}");
+            return body.Length == 0 ? default : JsonDocument.Parse(body).RootElement;
+        }
+
+        /// <summary>The error code of a refused answer, checking its status.</summary>
+        public static async Task<string> Refused(this Task<HttpResponseMessage> request, int status = 400)
+        {
+            var response = await request;
+            Assert.Equal(status, (int)response.StatusCode);
+            return (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetString();
+        }
+
+        public static string Str(this JsonElement json, string name) => json.GetProperty(name).GetString();
+
+        public static int Int(this JsonElement json, string name) => json.GetProperty(name).GetInt32();
+
+        public static IEnumerable<JsonElement> Data(this JsonElement list) => list.GetProperty("data").EnumerateArray();
     }
 
     [CollectionDefinition("Api")]

@@ -22,6 +22,20 @@ namespace TorroRex.Common.Configuration
         public EmailSettings Email { get; set; }
         public SmppSettings Smpp { get; set; }
         public VimeoSettings VimeoConfig { get; set; }
+        public FileStorageSettings FileStorage { get; set; }
+        public DeepLinkingSettings DeepLinking { get; set; }
+    }
+
+    /// <summary>The folders where uploaded files are kept.</summary>
+    public class FileStorageSettings
+    {
+        public string CareerApplications { get; set; }
+    }
+
+    public class DeepLinkingSettings
+    {
+        /// <summary>Where the app's web view pages are served; deep links are paths under it.</summary>
+        public string WebviewBaseUrl { get; set; }
     }
 
     public class GeneralSettings

@@ -28,6 +28,8 @@ namespace TorroRex.Common.Exceptions
             public const string InvalidRequest = "General.InvalidRequest";
             public const string RequiredField = "General.RequiredField";
             public const string NotFound = "General.NotFound";
+            public const string InvalidData = "General.InvalidData";
+            public const string ItemInUse = "General.ItemInUse";
             public const string UserNotFound = "General.UserNotFound";
             public const string LoginAlreadyExists = "General.LoginAlreadyExists";
             public const string Unauthorized = "General.Unauthorized";

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
+using TorroRex.Entities.Enums;
 
 namespace TorroRex.Common.Extensions
 {
@@ -45,6 +46,12 @@ namespace TorroRex.Common.Extensions
         public static string GetDescription(this Enum value)
         {
             return Field(value)?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString();
+        }
+
+        /// <summary>The text in the client's language: Arabic when asked for and written, else English.</summary>
+        public static string Localize(this ServiceLanguage language, string english, string arabic)
+        {
+            return language == ServiceLanguage.Arabic && !string.IsNullOrEmpty(arabic) ? arabic : english;
         }
 
         private static FieldInfo Field(Enum value) => value.GetType().GetField(value.ToString());

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
+using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.WebParams.Base;
 
 namespace TorroRex.Common.Extensions
@@ -57,6 +59,12 @@ namespace TorroRex.Common.Extensions
             var call = Expression.Call(typeof(Queryable), sort.StartsWith("-") ? nameof(Queryable.OrderByDescending) : nameof(Queryable.OrderBy),
                 new[] { typeof(T), property.PropertyType }, query.Expression, Expression.Quote(key));
             return query.Provider.CreateQuery<T>(call);
+        }
+
+        public static BaseListResponse<T> ToListResponse<T>(this IEnumerable<T> rows)
+        {
+            var list = rows.ToList();
+            return new BaseListResponse<T> { Data = list, Count = list.Count };
         }
 
         /// <summary>The page the parameters ask for (pages count from 1).</summary>

@@ -54,6 +54,8 @@ namespace TorroRex.Entities.Enums
         ProductManagement,
         ReadOtoOrder,
         ViewGaming,
-        ModifyGaming
+        ModifyGaming,
+        Connect_WebsiteMetadata_View,
+        Connect_WebsiteMetadata_Edit
     }
 }

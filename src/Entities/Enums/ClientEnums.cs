@@ -38,4 +38,16 @@ namespace TorroRex.Entities.Enums
         Battlefy,
         Huawei
     }
+
+    public enum EntertainmentType
+    {
+        [EnumDescription("Music", "موسيقى")]
+        Music = 1,
+        [EnumDescription("Video", "فيديو")]
+        Video = 2,
+        [EnumDescription("Gaming", "ألعاب")]
+        Gaming = 3,
+        [EnumDescription("Reading", "قراءة")]
+        Reading = 4
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AspNetCoreRateLimit;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
@@ -7,10 +8,8 @@ using TorroRex.Common.Configuration;
 using TorroRex.Common.Helpers.Microsoft.Extensions.Configuration;
 using TorroRex.Entities.Database.TorroRexOperationsDB;
 using TorroRex.Repositories.Repositories.Contracts;
-using TorroRex.Repositories.Repositories.Implementation;
 using TorroRex.Services.Services.Contracts;
 using TorroRex.Services.Services.Contracts.Adjust;
-using TorroRex.Services.Services.Implementations;
 
 namespace TorroRex.Services.Base
 {
@@ -24,15 +23,11 @@ namespace TorroRex.Services.Base
         {
             services.AddDbContext<TorroRexOperationsDB>(o => o.UseNpgsql(config.GetDefaultConnection()));
 
-            services.AddScoped<IHealthService, HealthService>();
-            services.AddScoped<IAuthService, AuthService>();
-            services.AddScoped<ISessionTokenService, SessionTokenService>();
-            services.AddScoped<IUserRepository, UserRepository>();
-            services.AddScoped<IUserService, UserService>();
-            services.AddScoped<IGlobalSettingsService, GlobalSettingsService>();
-            services.AddScoped<IAppVersionService, AppVersionService>();
-            services.AddScoped<IArchivingLogsService, ArchivingLogsService>();
-            services.AddScoped<IBillFilesSettingsService, BillFilesSettingsService>();
+            // Each service and repository under the class name of its contract, I<Name>.
+            foreach (var type in typeof(ServiceExtensions).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract
+                && (t.Namespace == "TorroRex.Services.Services.Implementations" || t.Namespace == "TorroRex.Repositories.Repositories.Implementation")))
+                foreach (var contract in type.GetInterfaces().Where(i => i.Name == "I" + type.Name))
+                    services.AddScoped(contract, type);
 
             services.Configure<IpRateLimitOptions>(config.GetSection("IpRateLimiting"));
             services.AddInMemoryRateLimiting();
@@ -74,6 +69,40 @@ namespace TorroRex.Services.Base
         public static IGlobalSettingsService GetGlobalSettingsService(this IServiceProvider services) => services.GetService<IGlobalSettingsService>();
 
         public static IAppVersionService GetAppVersionService(this IServiceProvider services) => services.GetService<IAppVersionService>();
+
+        public static ICareerVacancyService GetCareerVacancyService(this IServiceProvider services) => services.GetService<ICareerVacancyService>();
+
+        public static ICarouselEntityService GetCarouselEntityService(this IServiceProvider services) => services.GetService<ICarouselEntityService>();
+
+        public static ICountryService GetCountryService(this IServiceProvider services) => services.GetService<ICountryService>();
+
+        public static IOperatorService GetOperatorService(this IServiceProvider services) => services.GetService<IOperatorService>();
+
+        public static IESimInstallationInstructionService GetESimInstallationInstructionService(this IServiceProvider services) => services.GetService<IESimInstallationInstructionService>();
+
+        public static IEntertainmentService GetEntertainmentService(this IServiceProvider services) => services.GetService<IEntertainmentService>();
+
+        public static IFAQService GetFAQService(this IServiceProvider services) => services.GetService<IFAQService>();
+
+        public static IFAQTagService GetFAQTagService(this IServiceProvider services) => services.GetService<IFAQTagService>();
+
+        public static IFreeUnitService GetFreeUnitService(this IServiceProvider services) => services.GetService<IFreeUnitService>();
+
+        public static IMeasureUnitService GetMeasureUnitService(this IServiceProvider services) => services.GetService<IMeasureUnitService>();
+
+        public static IHeroPackageService GetHeroPackageService(this IServiceProvider services) => services.GetService<IHeroPackageService>();
+
+        public static IThirdPartyErrorService GetThirdPartyErrorService(this IServiceProvider services) => services.GetService<IThirdPartyErrorService>();
+
+        public static IWebsiteMetadataService GetWebsiteMetadataService(this IServiceProvider services) => services.GetService<IWebsiteMetadataService>();
+
+        public static ISocialMediaLookupService GetSocialMediaLookupService(this IServiceProvider services) => services.GetService<ISocialMediaLookupService>();
+
+        public static IPopUpService GetPopUpService(this IServiceProvider services) => services.GetService<IPopUpService>();
+
+        public static IDeepLinkingService GetDeepLinkingService(this IServiceProvider services) => services.GetService<IDeepLinkingService>();
+
+        public static INationalityService GetNationalityService(this IServiceProvider services) => services.GetService<INationalityService>();
 
         public static IClientService GetClientService(this IServiceProvider services) => services.GetService<IClientService>();
 

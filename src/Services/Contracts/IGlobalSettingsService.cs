@@ -9,7 +9,7 @@ namespace TorroRex.Services.Services.Contracts
     public interface IGlobalSettingsService
     {
         Task<GlobalSettingsDTO> Create(CreateGlobalSettingsRequest request);
-        Task Update(UpdateGlobalSettingsRequest request);
+        Task<GlobalSettingsDTO> Update(UpdateGlobalSettingsRequest request);
         /// <summary>A setting, read through the cache under its key.</summary>
         Task<GlobalSettingsDTO> Get(int id);
         Task<BaseListResponse<GlobalSettingsDTO>> GetAll(GlobalSettingsParameters parameters);

@@ -37,11 +37,12 @@ namespace TorroRex.Services.Services.Implementations
             });
         }
 
-        public override async Task Update(UpdateGlobalSettingsRequest request)
+        public override async Task<GlobalSettingsDTO> Update(UpdateGlobalSettingsRequest request, int? userId)
         {
             var key = (await Find(request.Id)).Key;
-            await base.Update(request);
+            var setting = await base.Update(request, userId);
             _cache.Remove(key);
+            return setting;
         }
 
         public override async Task Delete(int id)

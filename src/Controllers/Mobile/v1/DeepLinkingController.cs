@@ -11,14 +11,14 @@ using TorroRex.API.Attributes;
 using TorroRex.Common.Exceptions;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
-using TorroRex.Entities.API.Models.SalesAppModels;
+using TorroRex.Entities.API.Models.DeepLinking;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
 	[Route("api/mobile/v1/DeepLinking")]
-	[SessionTokenAuthorize(SessionTokenType.Session)]
+	[SessionTokenAuthorize(SessionTokenType.All)]
 	public class DeepLinkingController : BaseAppController
 	{
 		private readonly IDeepLinkingService _deepLinkingService;
@@ -36,7 +36,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
 		[HttpGet("getUrl")]
 		[AllowReadOnly]
 		[AllowAnonymous]
-		[SwaggerResponse(HttpStatusCode.OK, typeof(PromissoryNoteResponse))]
+		[SwaggerResponse(HttpStatusCode.OK, typeof(DeepLinkDTO))]
 		[SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> GetUrl([FromQuery] string page)
 		{

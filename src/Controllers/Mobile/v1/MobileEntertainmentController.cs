@@ -17,7 +17,7 @@ using TorroRex.Entities.Enums;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/entertainment")]
-    [SessionTokenAuthorize(SessionTokenType.UserApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileEntertainmentController : BaseAppController
     {
         private readonly IEntertainmentService _entertainmentService;

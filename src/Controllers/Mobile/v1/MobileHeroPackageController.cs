@@ -17,7 +17,7 @@ using TorroRex.Services.Services.Contracts;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/heroPackage")]
-    [SessionTokenAuthorize(SessionTokenType.UserApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileHeroPackageController : BaseAppController
     {
         private readonly IHeroPackageService _heroPackageService;
