@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
     /// including the reads that carry no attribute of their own.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.RedUser)]
+    [SessionTokenAuthorize(SessionTokenType.Admin)]
     public class CommitmentController : BaseWebController
     {
         private readonly ICommitmentService _CommitmentService;
@@ -35,7 +35,7 @@ namespace TorroRex.API.Controllers
         /// </summary>
         /// <returns>Commitment</returns>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.RedUser)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<CommitmentDTO>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateCommitment([FromBody] BaseCommitmentRequest request)
@@ -51,7 +51,7 @@ namespace TorroRex.API.Controllers
         /// update Commitment
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.RedUser)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> UpdateCommitment([FromBody] BaseCommitmentRequest request)
@@ -96,7 +96,7 @@ namespace TorroRex.API.Controllers
         /// Delete Commitment By Id
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.RedUser)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

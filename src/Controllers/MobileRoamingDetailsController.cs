@@ -17,7 +17,7 @@ using TorroRex.Services.Base;
 namespace TorroRex.API.Controllers
 {
     [Route("api/mobile/v1/roamingDetails")]
-    [SessionTokenAuthorize(SessionTokenType.MobileClient)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileRoamingDetailsController : BaseWebController
     {
         private readonly IRoamingDetailsService _roamingDetailsService;

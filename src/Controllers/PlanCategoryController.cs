@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
     /// second attribute for the Create claim.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Plans)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewPlanList)]
     public class PlanCategoryController : BaseWebController
     {
         private readonly IPlanCategoryService _planCategoryService;
@@ -33,7 +33,7 @@ namespace TorroRex.API.Controllers
         /// and Delete do. Keep these aligned when adding new write actions.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(PlanCategoryDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Create([FromBody] CreatePlanCategoryRequest request)
@@ -42,7 +42,7 @@ namespace TorroRex.API.Controllers
             return Ok(response);
         }
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Update([FromBody] UpdatePlanCategoryRequest request)
@@ -87,7 +87,7 @@ namespace TorroRex.API.Controllers
         /// categories.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

@@ -8,7 +8,7 @@ using TorroRex.Entities.API.Models.PlanModels.Tags;
 using TorroRex.Entities.API.WebParams;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
-using TorroRex.Services.Services;
+using TorroRex.Services.Services.Contracts;
 using System;
 using System.Net;
 using System.Threading.Tasks;
@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
     /// attribute on the write actions.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Plans)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewPlanList)]
     public class PlanTagController : BaseWebController
     {
         private readonly IPlanTagService _planTagService;
@@ -33,7 +33,7 @@ namespace TorroRex.API.Controllers
         /// attribute.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(PlanTagDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Create([FromBody] CreatePlanTagRequest request)
@@ -42,7 +42,7 @@ namespace TorroRex.API.Controllers
             return Ok(response);
         }
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Update([FromBody] UpdatePlanTagRequest request)
@@ -86,7 +86,7 @@ namespace TorroRex.API.Controllers
         /// Plans claim.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

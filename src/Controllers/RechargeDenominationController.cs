@@ -22,7 +22,7 @@ namespace TorroRex.API.Controllers
     /// attribute naming the manage permission.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanViewRechargeDenominations)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewRechargeDenominations)]
     public class RechargeDenominationController : BaseWebController
     {
         private readonly IRechargeDenominationService _rechargeDenominationService;
@@ -64,7 +64,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManageRechargeDenominations)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManageRechargeDenominations)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(RechargeDenominationDTO))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<ActionResult<RechargeDenominationDTO>> Create([FromBody] CreateRechargeDenominationRequest request)
@@ -79,7 +79,7 @@ namespace TorroRex.API.Controllers
         /// The id travels inside the request body, not the route, so PUT has no "{id}" segment.
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManageRechargeDenominations)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManageRechargeDenominations)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Update([FromBody] UpdateRechargeDenominationRequest request)
@@ -91,7 +91,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManageRechargeDenominations)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManageRechargeDenominations)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

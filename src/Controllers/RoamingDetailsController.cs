@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
     /// in this controller.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.ADMIN)]
+    [SessionTokenAuthorize(SessionTokenType.Admin)]
     public class RoamingDetailsController : BaseWebController
     {
         private readonly IRoamingDetailsService _roamingDetailsService;
@@ -34,7 +34,7 @@ namespace TorroRex.API.Controllers
         /// The update is a POST, not a PUT. Callers must use POST.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN)]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(void))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task Update([FromBody] UpdateRoamingDetailsRequest request)

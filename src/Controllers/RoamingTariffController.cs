@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
     /// attribute.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanViewRoamingTariffs)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewRoamingTariffs)]
     public class RoamingTariffController : BaseWebController
     {
         private readonly IRoamingTariffService _tariffService;        
@@ -73,7 +73,7 @@ namespace TorroRex.API.Controllers
         /// The tariff id comes from the body model. There is none in the route.
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManageRoamingTariffs)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManageRoamingTariffs)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(RoamingTariffView))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> UpdateRoamingTariff([FromBody] UpdateRoamingTariffModel details)
@@ -87,7 +87,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManageRoamingTariffs)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManageRoamingTariffs)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(RoamingTariffView))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> AddRoamingTariff([FromBody] AddRoamingTariffModel tariff)
@@ -100,7 +100,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManageRoamingTariffs)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManageRoamingTariffs)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> DeleteRoamingTariff(int id)

@@ -36,6 +36,23 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<DeepLink> DeepLinks { get; set; }
         public DbSet<DeepLinkingLog> DeepLinkingLogs { get; set; }
         public DbSet<Nationality> Nationalities { get; set; }
+        public DbSet<StoreType> StoreTypes { get; set; }
+        public DbSet<Store> Stores { get; set; }
+        public DbSet<Tag> Tags { get; set; }
+        public DbSet<PlanTag> PlanTags { get; set; }
+        public DbSet<PlanCategory> PlanCategories { get; set; }
+        public DbSet<RechargeDenomination> RechargeDenominations { get; set; }
+        public DbSet<TransferDenomination> TransferDenominations { get; set; }
+        public DbSet<RoamingTariff> RoamingTariffs { get; set; }
+        public DbSet<RoamingDetails> RoamingDetails { get; set; }
+        public DbSet<BlacklistedNationalID> BlacklistedNationalIDs { get; set; }
+        public DbSet<NumberCategoryMapping> NumberCategoryMappings { get; set; }
+        public DbSet<ValueAdded> ValueAddeds { get; set; }
+        public DbSet<Interest> Interests { get; set; }
+        public DbSet<ClientInterest> ClientInterests { get; set; }
+        public DbSet<Client> Clients { get; set; }
+        public DbSet<Offer> Offers { get; set; }
+        public DbSet<Commitment> Commitments { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {
@@ -46,6 +63,7 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         {
             modelBuilder.Entity<User>().PrimitiveCollection(x => x.Claims).ElementType().HasConversion<string>();
             modelBuilder.Entity<SessionToken>().PrimitiveCollection(x => x.Claims).ElementType().HasConversion<string>();
+            modelBuilder.Entity<ClientInterest>().HasKey(x => new { x.ClientId, x.InterestId });
         }
     }
 }

@@ -30,12 +30,22 @@ namespace TorroRex.Common.Exceptions
             public const string NotFound = "General.NotFound";
             public const string InvalidData = "General.InvalidData";
             public const string ItemInUse = "General.ItemInUse";
+            public const string AlreadyExists = "General.AlreadyExists";
             public const string UserNotFound = "General.UserNotFound";
             public const string LoginAlreadyExists = "General.LoginAlreadyExists";
             public const string Unauthorized = "General.Unauthorized";
             public const string SessionExpired = "General.SessionExpired";
             public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";
             public const string DevelopmentOnlyServicesException = "General.DevelopmentOnlyServicesException";
+        }
+
+        /// <summary>The acting user's id is missing from the session.</summary>
+        public const string InvalidUiid = "InvalidUiid";
+
+        public static class Upload
+        {
+            public const string XlxsFileExtentionError = "Upload.XlxsFileExtentionError";
+            public const string InvalidFileFormat = "Upload.InvalidFileFormat";
         }
 
         public static class Client

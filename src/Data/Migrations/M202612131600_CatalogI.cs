@@ -1,5 +1,4 @@
 using FluentMigrator;
-using FluentMigrator.Builders.Create.Table;
 using Npgsql;
 
 namespace TorroRex.Data.Migrations
@@ -15,12 +14,12 @@ namespace TorroRex.Data.Migrations
     {
         public override void Up()
         {
-            Audited(Table("CareerVacancies"))
+            Create.TableWithId("CareerVacancies").WithAuditColumns()
                 .WithColumn("Title").AsString(200).NotNullable()
                 .WithColumn("Description").AsString(int.MaxValue).Nullable()
                 .WithColumn("Country").AsString(100).Nullable()
                 .WithColumn("Visible").AsBoolean().NotNullable();
-            Table("CareerApplications")
+            Create.TableWithId("CareerApplications")
                 .WithColumn("CareerVacancyId").AsInt32().NotNullable().ForeignKey("CareerVacancies", "Id").OnDelete(System.Data.Rule.Cascade)
                 .WithColumn("Name").AsString(200).NotNullable()
                 .WithColumn("Email").AsString(200).Nullable()
@@ -28,7 +27,7 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("FileName").AsString(260).NotNullable()
                 .WithColumn("FilePath").AsString(500).NotNullable()
                 .WithColumn("AddedDate").AsDateTime().NotNullable();
-            Audited(Table("CarouselEntities"))
+            Create.TableWithId("CarouselEntities").WithAuditColumns()
                 .WithColumn("Type").AsString(30).NotNullable()
                 .WithColumn("ReferencedObjectId").AsInt32().NotNullable()
                 .WithColumn("TitleEn").AsString(200).Nullable()
@@ -36,25 +35,25 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("ImageUrl").AsString(500).Nullable()
                 .WithColumn("Order").AsInt32().NotNullable()
                 .WithColumn("IsActive").AsBoolean().NotNullable();
-            Table("Countries")
+            Create.TableWithId("Countries")
                 .WithColumn("Code").AsString(3).NotNullable().Unique()
                 .WithColumn("NameEn").AsString(100).Nullable()
                 .WithColumn("NameAr").AsString(100).Nullable();
-            Table("Operators")
+            Create.TableWithId("Operators")
                 .WithColumn("NameEn").AsString(100).NotNullable()
                 .WithColumn("NameAr").AsString(100).Nullable()
                 .WithColumn("Type").AsString(50).Nullable()
                 .WithColumn("InfoUrl").AsString(500).Nullable()
                 .WithColumn("ShortCode").AsString(20).Nullable()
                 .WithColumn("DefaultPrice").AsDecimal(12, 2).NotNullable();
-            Audited(Table("ESimInstallationInstructions"))
+            Create.TableWithId("ESimInstallationInstructions").WithAuditColumns()
                 .WithColumn("DeviceType").AsString(30).NotNullable()
                 .WithColumn("TitleEn").AsString(200).Nullable()
                 .WithColumn("TitleAr").AsString(200).Nullable()
                 .WithColumn("StepsEn").AsString(int.MaxValue).Nullable()
                 .WithColumn("StepsAr").AsString(int.MaxValue).Nullable()
                 .WithColumn("VideoUrl").AsString(500).Nullable();
-            Table("Entertainments")
+            Create.TableWithId("Entertainments")
                 .WithColumn("Type").AsString(30).NotNullable()
                 .WithColumn("TitleEn").AsString(200).Nullable()
                 .WithColumn("TitleAr").AsString(200).Nullable()
@@ -64,26 +63,26 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("Url").AsString(500).Nullable()
                 .WithColumn("IsActive").AsBoolean().NotNullable()
                 .WithColumn("UserId").AsInt32().Nullable();
-            Table("FAQTags")
+            Create.TableWithId("FAQTags")
                 .WithColumn("NameEn").AsString(100).NotNullable()
                 .WithColumn("NameAr").AsString(100).Nullable();
-            Table("FAQs")
+            Create.TableWithId("FAQs")
                 .WithColumn("FAQTagId").AsInt32().Nullable().ForeignKey("FAQTags", "Id").OnDelete(System.Data.Rule.SetNull)
                 .WithColumn("QuestionEn").AsString(int.MaxValue).NotNullable()
                 .WithColumn("QuestionAr").AsString(int.MaxValue).Nullable()
                 .WithColumn("AnswerEn").AsString(int.MaxValue).Nullable()
                 .WithColumn("AnswerAr").AsString(int.MaxValue).Nullable()
                 .WithColumn("Order").AsInt32().NotNullable();
-            Table("MeasureUnits")
+            Create.TableWithId("MeasureUnits")
                 .WithColumn("NameEn").AsString(100).NotNullable()
                 .WithColumn("NameAr").AsString(100).Nullable()
                 .WithColumn("IsDeleted").AsBoolean().NotNullable();
-            Table("FreeUnits")
+            Create.TableWithId("FreeUnits")
                 .WithColumn("Code").AsString(50).NotNullable()
                 .WithColumn("NameEn").AsString(100).Nullable()
                 .WithColumn("NameAr").AsString(100).Nullable()
                 .WithColumn("MeasureUnitId").AsInt32().Nullable().ForeignKey("MeasureUnits", "Id");
-            Table("HeroPackages")
+            Create.TableWithId("HeroPackages")
                 .WithColumn("TitleEn").AsString(200).NotNullable()
                 .WithColumn("TitleAr").AsString(200).Nullable()
                 .WithColumn("DescriptionEn").AsString(int.MaxValue).Nullable()
@@ -92,12 +91,12 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("Price").AsDecimal(12, 2).Nullable()
                 .WithColumn("Order").AsInt32().NotNullable()
                 .WithColumn("IsActive").AsBoolean().NotNullable();
-            Audited(Table("ThirdPartyErrors"))
+            Create.TableWithId("ThirdPartyErrors").WithAuditColumns()
                 .WithColumn("Source").AsString(50).NotNullable()
                 .WithColumn("Code").AsString(50).NotNullable()
                 .WithColumn("MessageEn").AsString(500).Nullable()
                 .WithColumn("MessageAr").AsString(500).Nullable();
-            Table("WebsiteMetadata")
+            Create.TableWithId("WebsiteMetadata")
                 .WithColumn("Page").AsString(200).NotNullable()
                 .WithColumn("TitleEn").AsString(200).Nullable()
                 .WithColumn("TitleAr").AsString(200).Nullable()
@@ -105,28 +104,28 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("DescriptionAr").AsString(1000).Nullable()
                 .WithColumn("KeywordsEn").AsString(1000).Nullable()
                 .WithColumn("KeywordsAr").AsString(1000).Nullable();
-            Table("SocialMediaLookups")
+            Create.TableWithId("SocialMediaLookups")
                 .WithColumn("NameEn").AsString(100).NotNullable()
                 .WithColumn("NameAr").AsString(100).Nullable()
                 .WithColumn("Url").AsString(500).NotNullable()
                 .WithColumn("IconUrl").AsString(500).Nullable()
                 .WithColumn("Order").AsInt32().NotNullable();
-            Table("PopUps")
+            Create.TableWithId("PopUps")
                 .WithColumn("Key").AsString(100).NotNullable().Unique()
                 .WithColumn("TitleEn").AsString(200).Nullable()
                 .WithColumn("TitleAr").AsString(200).Nullable()
                 .WithColumn("BodyEn").AsString(int.MaxValue).Nullable()
                 .WithColumn("BodyAr").AsString(int.MaxValue).Nullable()
                 .WithColumn("IsActive").AsBoolean().NotNullable();
-            Table("DeepLinks")
+            Create.TableWithId("DeepLinks")
                 .WithColumn("Page").AsString(100).NotNullable().Unique()
                 .WithColumn("Path").AsString(500).NotNullable();
-            Table("DeepLinkingLogs")
+            Create.TableWithId("DeepLinkingLogs")
                 .WithColumn("ClientId").AsInt32().NotNullable()
                 .WithColumn("Page").AsString(100).NotNullable()
                 .WithColumn("Source").AsString(200).Nullable()
                 .WithColumn("AddedDate").AsDateTime().NotNullable();
-            Table("Nationalities")
+            Create.TableWithId("Nationalities")
                 .WithColumn("Code").AsString(3).NotNullable().Unique()
                 .WithColumn("NameEn").AsString(100).NotNullable()
                 .WithColumn("NameAr").AsString(100).NotNullable();
@@ -168,14 +167,5 @@ namespace TorroRex.Data.Migrations
                 "CarouselEntities", "CareerApplications", "CareerVacancies" })
                 Delete.Table(table);
         }
-
-        private ICreateTableColumnOptionOrWithColumnSyntax Table(string name) =>
-            Create.Table(name).WithColumn("Id").AsInt32().PrimaryKey().Identity();
-
-        private static ICreateTableColumnOptionOrWithColumnSyntax Audited(ICreateTableColumnOptionOrWithColumnSyntax table) => table
-            .WithColumn("CreatedBy").AsInt32().Nullable()
-            .WithColumn("CreatedDate").AsDateTime().Nullable()
-            .WithColumn("UpdatedBy").AsInt32().Nullable()
-            .WithColumn("UpdatedDate").AsDateTime().Nullable();
     }
 }

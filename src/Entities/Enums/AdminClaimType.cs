@@ -46,8 +46,6 @@ namespace TorroRex.Entities.Enums
         CanManageRoamingTariffs,
         CanViewPlanList,
         CanManagePlans,
-        Plans,
-        Create,
         SK,
         UG,
         ProductView,

@@ -50,4 +50,26 @@ namespace TorroRex.Entities.Enums
         [EnumDescription("Reading", "قراءة")]
         Reading = 4
     }
+
+    /// <summary>The price tier of a phone number.</summary>
+    public enum NumberTiers
+    {
+        [EnumDescription("Free", "مجاني")]
+        Free,
+        [EnumDescription("Silver", "فضي")]
+        Silver,
+        [EnumDescription("Gold", "ذهبي")]
+        Gold,
+        [EnumDescription("Platinum", "بلاتيني")]
+        Platinum
+    }
+
+    /// <summary>The value-added services: m is Manla, g is Mgzon.</summary>
+    public enum ValueAddedType
+    {
+        [EnumDescription("Manla", "منلا")]
+        m = 1,
+        [EnumDescription("Mgzon", "مجزون")]
+        g = 2
+    }
 }

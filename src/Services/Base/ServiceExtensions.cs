@@ -104,6 +104,39 @@ namespace TorroRex.Services.Base
 
         public static INationalityService GetNationalityService(this IServiceProvider services) => services.GetService<INationalityService>();
 
+        public static IStoreService GetStoreService(this IServiceProvider services) => services.GetService<IStoreService>();
+
+        public static IStoreTypeService GetStoreTypeService(this IServiceProvider services) => services.GetService<IStoreTypeService>();
+
+        public static ITagService GetTagService(this IServiceProvider services) => services.GetService<ITagService>();
+
+        public static IPlanTagService GetPlanTagService(this IServiceProvider services) => services.GetService<IPlanTagService>();
+
+        public static IPlanCategoryService GetPlanCategoryService(this IServiceProvider services) => services.GetService<IPlanCategoryService>();
+
+        public static IRechargeDenominationService GetRechargeDenominationService(this IServiceProvider services) => services.GetService<IRechargeDenominationService>();
+
+        public static ITransferDenominationService GetTransferDenominationService(this IServiceProvider services) => services.GetService<ITransferDenominationService>();
+
+        public static IRoamingTariffService GetRoamingTariffService(this IServiceProvider services) => services.GetService<IRoamingTariffService>();
+
+        public static IRoamingDetailsService GetRoamingDetailsService(this IServiceProvider services) => services.GetService<IRoamingDetailsService>();
+
+        public static IBlacklistedNationalIDService GetBlacklistedNationalIDService(this IServiceProvider services) => services.GetService<IBlacklistedNationalIDService>();
+
+        public static IMappingService GetMappingService(this IServiceProvider services) => services.GetService<IMappingService>();
+
+        public static IInterestService GetInterestService(this IServiceProvider services) => services.GetService<IInterestService>();
+
+        public static IOfferService GetOfferService(this IServiceProvider services) => services.GetService<IOfferService>();
+
+        public static ICommitmentService GetCommitmentService(this IServiceProvider services) => services.GetService<ICommitmentService>();
+
+        /// <summary>The value-added services (the callers name it so).</summary>
+        public static IValueAddedService GetVoiceMailService(this IServiceProvider services) => services.GetService<IValueAddedService>();
+
+        public static IInterestRepository GetInterestRepository(this IServiceProvider services) => services.GetService<IInterestRepository>();
+
         public static IClientService GetClientService(this IServiceProvider services) => services.GetService<IClientService>();
 
         public static IOtoOrderService GetOtoOrderService(this IServiceProvider services) => services.GetService<IOtoOrderService>();

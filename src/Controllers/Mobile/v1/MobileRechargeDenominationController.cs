@@ -9,7 +9,6 @@ using TorroRex.Common.Extensions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.RechargeDenominationModels.DTO;
-using TorroRex.Entities.API.Models.T2Models;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/roamingTariff")]
-    [SessionTokenAuthorize(SessionTokenType.GP)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileRoamingTariffController : BaseAppController
     {
         private readonly IRoamingTariffService _tariffService;
@@ -33,7 +33,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpGet]
         [AllowGuest]
         [AllowReadOnly]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(RoamingTariffDTO))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<RoamingTariffDTO>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> GetAll([FromQuery] MobileRoamingTariffParameters parameters)
         {

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/transferDenomination")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileTransferDenominationController : BaseAppController
     {
         private readonly ITransferDenominationService _transferDenominationService;
@@ -30,7 +30,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpGet]
         [AllowGuest]
         [AllowReadOnly]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(TransferDenominationResponse))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<TransferDenominationDTO>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<ActionResult<BaseListResponse<TransferDenominationDTO>>> GetAll()
         {

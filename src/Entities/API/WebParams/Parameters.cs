@@ -102,6 +102,68 @@ namespace TorroRex.Entities.API.WebParams
         public string Source { get; set; }
         public string Code { get; set; }
     }
+
+    public class StoreGridParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+        public string City { get; set; }
+        public string Region { get; set; }
+        public int? StoreTypeId { get; set; }
+    }
+
+    public class StoreTypeParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+    }
+
+    public class TagParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+        public string Group { get; set; }
+    }
+
+    public class PlanTagParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+    }
+
+    public class PlanCategoryParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+    }
+
+    public class RechargeDenominationParameters : WebParameters
+    {
+        public bool? IsActive { get; set; }
+    }
+
+    public class RoamingTariffParameters : WebParameters
+    {
+        public int? CountryId { get; set; }
+        public string Zone { get; set; }
+    }
+
+    public class NumberCategoryMappingParameters : WebParameters
+    {
+        public string CategoryCode { get; set; }
+        public NumberTiers? Tier { get; set; }
+    }
+
+    public class ValueAddedParameters : WebParameters
+    {
+        public ValueAddedType? Type { get; set; }
+    }
+
+    public class InterestParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+    }
+
+    public class OfferParameters : WebParameters
+    {
+        public string TitleEn { get; set; }
+        public bool? IsActive { get; set; }
+    }
 }
 
 namespace TorroRex.Entities.API.WebParams.Mobile
@@ -110,5 +172,26 @@ namespace TorroRex.Entities.API.WebParams.Mobile
     {
         /// <summary>Part of the name, in either language.</summary>
         public string Name { get; set; }
+    }
+
+    public class MobileRoamingTariffParameters : WebParameters
+    {
+    }
+
+    public class MobileOfferParameters : WebParameters
+    {
+    }
+}
+
+namespace TorroRex.Entities.API.WebParams.Store
+{
+    /// <summary>The stores the app asks for; with its place, the nearest come first.</summary>
+    public class MobileStoreParameters : WebParameters
+    {
+        public string City { get; set; }
+        public string Region { get; set; }
+        public int? StoreTypeId { get; set; }
+        public double? Latitude { get; set; }
+        public double? Longitude { get; set; }
     }
 }

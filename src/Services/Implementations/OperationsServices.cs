@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Mapster;
+using Microsoft.EntityFrameworkCore;
+using TorroRex.Common.Exceptions;
+using TorroRex.Common.Extensions;
+using TorroRex.Entities.API.Models.Base;
+using TorroRex.Entities.API.Models.BlacklistedNationalIDModels;
+using TorroRex.Entities.API.Models.CommitmentModels;
+using TorroRex.Entities.API.Models.InterestModels;
+using TorroRex.Entities.API.Models.MappingModels;
+using TorroRex.Entities.API.Models.OfferModels.Models;
+using TorroRex.Entities.API.Models.OfferModels.Requests;
+using TorroRex.Entities.API.Models.ValueAddedInfo;
+using TorroRex.Entities.API.WebParams;
+using TorroRex.Entities.API.WebParams.Base;
+using TorroRex.Entities.API.WebParams.Mobile;
+using TorroRex.Entities.Database.Models;
+using TorroRex.Entities.Database.TorroRexOperationsDB;
+using TorroRex.Entities.Enums;
+using TorroRex.Services.Base;
+using TorroRex.Services.Services.Contracts;
+
+namespace TorroRex.Services.Services.Implementations
+{
+    public class BlacklistedNationalIDService : BaseService<BlacklistedNationalID, BlacklistedNationalIDDTO, CreateBlacklistedNationalIDRequest, UpdateBlacklistedNationalIDRequest, WebParameters>, IBlacklistedNationalIDService
+    {
+        public BlacklistedNationalIDService(TorroRexOperationsDB db) : base(db)
+        {
+        }
+
+        public async Task<BlacklistedNationalIDDTO> GetByNationalID(string nationalId) =>
+            (await _db.BlacklistedNationalIDs.AsNoTracking().FirstOrDefaultAsync(b => b.NationalId == nationalId)
+            ?? throw new KSAException(KSAExceptionCode.General.NotFound)).Adapt<BlacklistedNationalIDDTO>();
+
+        public Task<bool> IsBlackListed(string nationalId) => _db.BlacklistedNationalIDs.AnyAsync(b => b.NationalId == nationalId);
+
+        public override async Task<BlacklistedNationalIDDTO> Create(CreateBlacklistedNationalIDRequest request, int? userId)
+        {
+            if (await IsBlackListed(request.NationalId))
+                throw new KSAException(KSAExceptionCode.General.AlreadyExists);
+            return await base.Create(request, userId);
+        }
+
+        public Task<BaseListResponse<BlacklistedNationalIDDTO>> GetAll()
+        {
+            var all = new WebParameters();
+            all.StripPaging();
+            return GetAll(all);
+        }
+
+        public Task<TotalsBase> GetBlackListedNationalIDTotals(WebParameters parameters) => GetTotals(parameters);
+    }
+
+    public class MappingService : BaseService<NumberCategoryMapping, NumberCategoryMappingDto, NumberCategoryMappingRequest, NumberCategoryMappingRequest, NumberCategoryMappingParameters>, IMappingService
+    {
+        public MappingService(TorroRexOperationsDB db) : base(db)
+        {
+        }
+
+        public Task<BaseListResponse<NumberCategoryMappingDto>> GetNumberCategories(NumberCategoryMappingParameters parameters) => GetAll(parameters);
+
+        public Task<NumberCategoryMappingDto> GetNumberCategoryMapping(int id) => Get(id);
+
+        public Task<NumberCategoryMappingDto> AddNumberCategoryMapping(NumberCategoryMappingRequest request) => Create(request);
+
+        public Task<NumberCategoryMappingDto> UpdateNumberCategoryMapping(NumberCategoryMappingRequest request) => Update(request);
+
+        public Task DeleteNumberCategoryMapping(int id) => Delete(id);
+    }
+
+    public class ValueAddedService : BaseService<ValueAdded, ValueAddedResponse, CreateValueAdded, UpdateValueAddedRequest, ValueAddedParameters>, IValueAddedService
+    {
+        public ValueAddedService(TorroRexOperationsDB db) : base(db)
+        {
+        }
+
+        public override async Task<ValueAddedResponse> Create(CreateValueAdded request, int? userId)
+        {
+            if (await _db.ValueAddeds.AnyAsync(v => v.Type == request.Type))
+                throw new KSAException(KSAExceptionCode.General.AlreadyExists);
+            return await base.Create(request, userId);
+        }
+
+        public async Task<ValueAddedResponse> GetValueAdded(ValueAddedType type) =>
+            (await _db.ValueAddeds.AsNoTracking().FirstOrDefaultAsync(v => v.Type == type) ?? throw new KSAException(KSAExceptionCode.General.NotFound)).Adapt<ValueAddedResponse>();
+
+        public ValueAddedType[] GetTypes() => Enum.GetValues<ValueAddedType>();
+
+        public Task<TotalsBase> GetValueAddedTotals(ValueAddedParameters parameters) => GetTotals(parameters);
+    }
+
+    public class InterestService : BaseService<Interest, InterestDetailsView, InterestDTO, InterestDetailsView, InterestParameters>, IInterestService
+    {
+        public InterestService(TorroRexOperationsDB db) : base(db)
+        {
+        }
+
+        public Task<InterestDetailsView> EditDetails(int id, InterestDTO details, int userId)
+        {
+            var edit = details.Adapt<InterestDetailsView>();
+            edit.Id = id;
+            return Update(edit, userId);
+        }
+
+        public Task<InterestDetailsView> AddInterest(InterestDTO details, int userId) => Create(details, userId);
+
+        public async Task SaveSelected(ClientInterestsRequest request, int clientId)
+        {
+            var chosen = await _db.Interests.Where(i => request.InterestIds.Contains(i.Id)).Select(i => i.Id).ToListAsync();
+            _db.ClientInterests.RemoveRange(_db.ClientInterests.Where(c => c.ClientId == clientId));
+            _db.ClientInterests.AddRange(chosen.Select(id => new ClientInterest { ClientId = clientId, InterestId = id }));
+            await _db.SaveChangesAsync();
+        }
+    }
+
+    public class OfferService : BaseService<Offer, OfferModel, AddOfferRequest, UpdateOfferRequest, OfferParameters>, IOfferService
+    {
+        public OfferService(TorroRexOperationsDB db) : base(db)
+        {
+        }
+
+        public Task<OfferModel> AddOffer(AddOfferRequest request, int? userId) => Create(request, userId);
+
+        public Task<BaseListResponse<OfferGridModel>> GetGrid(OfferParameters parameters) => GetList<OfferGridModel>(parameters);
+
+        public Task<OfferModel> GetOffer(int id) => Get(id);
+
+        public Task<OfferModel> UpdateOffer(UpdateOfferRequest request, int? userId) => Update(request, userId);
+
+        private IQueryable<Offer> Current()
+        {
+            var now = DateTime.UtcNow;
+            return _db.Offers.AsNoTracking().Where(o => o.IsActive && (o.StartDate == null || o.StartDate <= now) && (o.EndDate == null || o.EndDate >= now));
+        }
+
+        public async Task<MobileOfferModel> GetOfferForMobile(int id, ServiceLanguage language)
+        {
+            var offer = await Current().FirstOrDefaultAsync(o => o.Id == id) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+            return new MobileOfferModel
+            {
+                Id = offer.Id,
+                Title = language.Localize(offer.TitleEn, offer.TitleAr),
+                Description = language.Localize(offer.DescriptionEn, offer.DescriptionAr),
+                ImageUrl = offer.ImageUrl,
+                Price = offer.Price,
+                EndDate = offer.EndDate
+            };
+        }
+
+        public async Task<BaseListResponse<MobileOfferPreviewModel>> GetOffersForMobile(MobileOfferParameters parameters, ServiceLanguage language)
+        {
+            var offers = await Current().OrderByDescending(o => o.Id).Page(parameters).ToListAsync();
+            return new BaseListResponse<MobileOfferPreviewModel>
+            {
+                Count = await Current().CountAsync(),
+                Data = offers.Select(o => new MobileOfferPreviewModel { Id = o.Id, Title = language.Localize(o.TitleEn, o.TitleAr), ImageUrl = o.ImageUrl, Price = o.Price }).ToList()
+            };
+        }
+    }
+
+    public class CommitmentService : BaseService<Commitment, CommitmentDTO, BaseCommitmentRequest, BaseCommitmentRequest, CommitmentParameters>, ICommitmentService
+    {
+        public CommitmentService(TorroRexOperationsDB db) : base(db)
+        {
+        }
+
+        Task<BaseListResponse<CommitmentGridView>> ICommitmentService.GetAll(CommitmentParameters parameters) => GetList<CommitmentGridView>(parameters);
+
+        public Task<TotalsBase> GetCommitmentTotals(CommitmentParameters parameters) => GetTotals(parameters);
+
+        async Task<CommitmentGridView> ICommitmentService.Get(int id) => (await Find(id)).Adapt<CommitmentGridView>();
+    }
+}
