@@ -53,6 +53,17 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<Client> Clients { get; set; }
         public DbSet<Offer> Offers { get; set; }
         public DbSet<Commitment> Commitments { get; set; }
+        public DbSet<ClientLine> ClientLines { get; set; }
+        public DbSet<OTPCode> OTPCodes { get; set; }
+        public DbSet<PasswordReset> PasswordResets { get; set; }
+        public DbSet<EarlyAccessCode> EarlyAccessCodes { get; set; }
+        public DbSet<SecurityPIN> SecurityPINs { get; set; }
+        public DbSet<SecondaryLine> SecondaryLines { get; set; }
+        public DbSet<ClientAddress> ClientAddresses { get; set; }
+        public DbSet<ClientDeviceDetails> ClientDeviceDetails { get; set; }
+        public DbSet<ContactUsRequest> ContactUsRequests { get; set; }
+        public DbSet<SimCard> SimCards { get; set; }
+        public DbSet<AdjustEvent> AdjustEvents { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

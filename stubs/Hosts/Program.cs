@@ -8,9 +8,11 @@ var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseUrls("http://127.0.0.1:5100", "http://127.0.0.1:80");
 builder.Services.AddSingleton<MailSink>();
 builder.Services.AddHostedService(s => s.GetRequiredService<MailSink>());
-builder.Services.AddHostedService<SmsCentre>();
+builder.Services.AddSingleton<SmsCentre>();
+builder.Services.AddHostedService(s => s.GetRequiredService<SmsCentre>());
 
 var app = builder.Build();
 app.MapGet("/", () => "stand-in hosts");
 app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
+app.MapGet("/sms/messages", (SmsCentre centre, string to) => centre.Messages.Where(m => to == null || m.To == to));
 app.Run();

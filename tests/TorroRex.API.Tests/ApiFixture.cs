@@ -49,6 +49,30 @@ namespace TorroRex.API.Tests
             return client;
         }
 
+        /// <summary>A client made in the database with a password, and an app client signed in as it.</summary>
+        public async Task<(Client Client, HttpClient App)> NewClient(string language = "English")
+        {
+            var phone = "9665" + Random.Shared.Next(10000000, 99999999);
+            var client = Db(db => db.Clients.Add(new Client
+            {
+                Guid = Guid.NewGuid(), FirstName = "Test", LastName = phone, Email = phone + "@clients.local", PhoneNumber = phone,
+                PasswordHash = TorroRex.Common.Helpers.PasswordHelper.Hash("Client@123"), RegistrationDate = DateTime.UtcNow
+            }).Entity);
+            var app = await SignIn(phone, "Client@123");
+            app.DefaultRequestHeaders.Add("X-Language", language);
+            return (client, app);
+        }
+
+        /// <summary>The last code the stand-in SMS centre or mail sink received for a number or address.</summary>
+        public async Task<string> LastCode(string target)
+        {
+            using var hosts = new HttpClient();
+            var messages = await hosts.GetFromJsonAsync<JsonElement[]>(target.Contains('@')
+                ? "http://127.0.0.1:5100/mail/messages?to=" + target : "http://127.0.0.1:5100/sms/messages?to=" + target);
+            var text = messages.Last().GetProperty(target.Contains('@') ? "body" : "text").GetString();
+            return System.Text.RegularExpressions.Regex.Match(text, @"\d{6}").Value;
+        }
+
         /// <summary>Works on the program's database and saves.</summary>
         public T Db<T>(Func<TorroRexOperationsDB, T> work)
         {

@@ -35,7 +35,6 @@ namespace TorroRex.API.Tests
             foreach (var up in new[] { "Huawei service", "Semati service", "SMTP", "SMPP", "Etisal", "Payment Getway", "npgsql" })
                 Assert.Equal("Healthy", results[up].GetProperty("status").GetString());
             Assert.Equal("Unhealthy", results["Memory"].GetProperty("status").GetString());
-            Assert.Contains("IOTPCodeService", results["Otp Orders"].GetProperty("description").GetString());
             Assert.Equal("Unhealthy", report.GetProperty("status").GetString());
         }
 

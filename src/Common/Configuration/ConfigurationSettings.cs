@@ -24,6 +24,29 @@ namespace TorroRex.Common.Configuration
         public VimeoSettings VimeoConfig { get; set; }
         public FileStorageSettings FileStorage { get; set; }
         public DeepLinkingSettings DeepLinking { get; set; }
+        public OtpSettings Otp { get; set; }
+        public ApiKeySettings PortalEvent { get; set; }
+        public ApiKeySettings Adjust { get; set; }
+        public ContactUsSettings ContactUs { get; set; }
+    }
+
+    public class OtpSettings
+    {
+        public int Length { get; set; }
+        /// <summary>How long a code, and a verified password reset, stays good.</summary>
+        public int ExpiryMinutes { get; set; }
+    }
+
+    /// <summary>The key a partner sends in the X-Api-Key header.</summary>
+    public class ApiKeySettings
+    {
+        public string Key { get; set; }
+    }
+
+    public class ContactUsSettings
+    {
+        /// <summary>Where contact requests are mailed.</summary>
+        public string Email { get; set; }
     }
 
     /// <summary>The folders where uploaded files are kept.</summary>
@@ -50,6 +73,8 @@ namespace TorroRex.Common.Configuration
         /// <summary>The user:password text that Basic credentials must decode to.</summary>
         public string BasicAuth { get; set; }
         public int SessionTokenLifetimeHours { get; set; }
+        /// <summary>How many extra SIMs a main line may have.</summary>
+        public int AllowedExtraSims { get; set; }
 
         public bool IsProduction() => string.Equals(Environment, "Production", StringComparison.OrdinalIgnoreCase);
 
@@ -140,6 +165,10 @@ namespace TorroRex.Common.Configuration
         public int Port { get; set; }
         /// <summary>The SMPP client library's licence key, applied when General:UseSmppLicense is set.</summary>
         public string License { get; set; }
+        public string SystemId { get; set; }
+        public string Password { get; set; }
+        /// <summary>The sender of the program's SMS.</summary>
+        public string SourceAddress { get; set; }
     }
 
     public class VimeoSettings

@@ -41,16 +41,32 @@ namespace TorroRex.Common.Exceptions
 
         /// <summary>The acting user's id is missing from the session.</summary>
         public const string InvalidUiid = "InvalidUiid";
+        public const string ClientNotSignedIn = "ClientNotSignedIn";
+        public const string SimReplacementVerificationFailed = "SimReplacementVerificationFailed";
+        public const string OperationNotAllowed = "OperationNotAllowed";
+
+        public static class Otp
+        {
+            public const string InvalidCode = "Otp.InvalidCode";
+        }
+
+        public static class SecurityPIN
+        {
+            public const string NotSet = "SecurityPIN.NotSet";
+            public const string InvalidPIN = "SecurityPIN.InvalidPIN";
+        }
 
         public static class Upload
         {
             public const string XlxsFileExtentionError = "Upload.XlxsFileExtentionError";
             public const string InvalidFileFormat = "Upload.InvalidFileFormat";
+            public const string ExcelFormatMismatch = "Upload.ExcelFormatMismatch";
         }
 
         public static class Client
         {
             public const string InvalidUsernameOrPassword = "Client.InvalidUsernameOrPassword";
+            public const string InvalidClientMsisdn = "Client.InvalidClientMsisdn";
         }
     }
 }

@@ -16,7 +16,7 @@ namespace TorroRex.API.Controllers.Mobile
 {
 	/// <summary> Main api used to connect with SIM classes </summary>
 	[Route("api/mobile/v1/SimCard")]
-	[SessionTokenAuthorize(SessionTokenType.Session)]
+	[SessionTokenAuthorize(SessionTokenType.All)]
 	public class MobileSimCardInfoController : BaseAppController
 	{
 		private readonly ISimCardService _simCardService;

@@ -72,4 +72,37 @@ namespace TorroRex.Entities.Enums
         [EnumDescription("Mgzon", "مجزون")]
         g = 2
     }
+
+    /// <summary>What a one-time code confirms.</summary>
+    public enum OTPType
+    {
+        Email,
+        PasswordReset,
+        EarlyAccess,
+        SecondaryLine
+    }
+
+    /// <summary>What a client's line is: its main line, an extra SIM sharing a main line's plan, or a Blue junior line.</summary>
+    public enum LineType
+    {
+        Primary,
+        ExtraSim,
+        BlueJunior
+    }
+
+    /// <summary>How SIM card data compares with the card on record.</summary>
+    public enum SimCardStatus
+    {
+        NotFound,
+        Mismatch,
+        Matched
+    }
+
+    public enum PaymentType
+    {
+        [EnumDescription("Prepaid", "مسبق الدفع")]
+        Prepaid,
+        [EnumDescription("Postpaid", "آجل الدفع")]
+        Postpaid
+    }
 }

@@ -18,6 +18,14 @@ namespace TorroRex.Entities.Enums
 
     public enum OrderType
     {
-        PortIn
+        PortIn,
+        Aggregator
+    }
+
+    /// <summary>Which channel an individual (identity) service call is made for.</summary>
+    public enum IndividualServiceExceptionFlag
+    {
+        Mobile,
+        OSSFlag
     }
 }

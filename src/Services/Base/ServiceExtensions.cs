@@ -29,6 +29,10 @@ namespace TorroRex.Services.Base
                 foreach (var contract in type.GetInterfaces().Where(i => i.Name == "I" + type.Name))
                     services.AddScoped(contract, type);
 
+            services.AddHttpContextAccessor();
+            services.AddScoped<API.Attributes.PortalEventKeyAttribute>();
+            services.AddScoped<API.Attributes.AdjustEventKeyAttribute>();
+
             services.Configure<IpRateLimitOptions>(config.GetSection("IpRateLimiting"));
             services.AddInMemoryRateLimiting();
             services.AddSingleton<IRateLimitConfiguration, RateLimitConfiguration>();
@@ -136,6 +140,38 @@ namespace TorroRex.Services.Base
         public static IValueAddedService GetVoiceMailService(this IServiceProvider services) => services.GetService<IValueAddedService>();
 
         public static IInterestRepository GetInterestRepository(this IServiceProvider services) => services.GetService<IInterestRepository>();
+
+        public static ISmsService GetSmsService(this IServiceProvider services) => services.GetService<ISmsService>();
+
+        public static IEmailVerficationService GetEmailVerficationService(this IServiceProvider services) => services.GetService<IEmailVerficationService>();
+
+        public static IEarlyAccessCodeService GetEarlyAccessCodeService(this IServiceProvider services) => services.GetService<IEarlyAccessCodeService>();
+
+        public static IClientAddressService GetClientAddressService(this IServiceProvider services) => services.GetService<IClientAddressService>();
+
+        public static IClientDeviceDetailsService GetClientDeviceDetailsService(this IServiceProvider services) => services.GetService<IClientDeviceDetailsService>();
+
+        public static ISecurityPINService GetSecurityPINService(this IServiceProvider services) => services.GetService<ISecurityPINService>();
+
+        public static ISecondaryLineService GetSecondaryLineService(this IServiceProvider services) => services.GetService<ISecondaryLineService>();
+
+        public static IContactUsService GetContactUsService(this IServiceProvider services) => services.GetService<IContactUsService>();
+
+        public static ISimCardService GetSimCardService(this IServiceProvider services) => services.GetService<ISimCardService>();
+
+        public static IOnboardingService GetOnboardingService(this IServiceProvider services) => services.GetService<IOnboardingService>();
+
+        public static IChangeCustomerProfileService GetChangeCustomerProfileService(this IServiceProvider services) => services.GetService<IChangeCustomerProfileService>();
+
+        public static ILineTerminationService GetLineTerminationService(this IServiceProvider services) => services.GetService<ILineTerminationService>();
+
+        public static ILineTerminationReasonService GetLineTerminationReasonService(this IServiceProvider services) => services.GetService<ILineTerminationReasonService>();
+
+        public static IOTPCodeService GetOTPCodeService(this IServiceProvider services) => services.GetService<IOTPCodeService>();
+
+        public static ILineTempSuspensionService GetTempSuspensionService(this IServiceProvider services) => services.GetService<ILineTempSuspensionService>();
+
+        public static IOTPCodeRepository GetOTPCodeRepository(this IServiceProvider services) => services.GetService<IOTPCodeRepository>();
 
         public static IClientService GetClientService(this IServiceProvider services) => services.GetService<IClientService>();
 

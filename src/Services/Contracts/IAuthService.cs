@@ -5,7 +5,10 @@ namespace TorroRex.Services.Services.Contracts
 {
     public interface IAuthService
     {
-        /// <summary>Checks an account's login and password and issues a session token of its kind and claims.</summary>
+        /// <summary>
+        /// Checks the login (an account's login, or a client's e-mail or phone number) and password,
+        /// and issues a session of the account's kind and claims, or a client's app session.
+        /// </summary>
         Task<string> Login(OpenLoginModel model);
     }
 }

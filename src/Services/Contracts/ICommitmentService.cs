@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using TorroRex.Entities.API.Models.Base;
+using TorroRex.Entities.API.Models.Commitment.Responses;
 using TorroRex.Entities.API.Models.CommitmentModels;
+using TorroRex.Entities.Enums;
 
 namespace TorroRex.Services.Services.Contracts
 {
@@ -12,5 +14,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<TotalsBase> GetCommitmentTotals(CommitmentParameters parameters);
         Task Delete(int id);
         Task<CommitmentGridView> Get(int id);
+        /// <summary>The client's commitment on a number as of a date (now when none is given).</summary>
+        Task<CommitmentView> GetCommitmentByMsisdnAndClientId(string msisdn, int? clientId, ServiceLanguage language, System.DateTime? asOf);
     }
 }

@@ -10,5 +10,8 @@ namespace TorroRex.Services.Services.Contracts
 
         /// <summary>The session of a token, or null if there is none or it has expired.</summary>
         Task<SessionToken> GetValid(string token);
+
+        /// <summary>Ends every session of a client.</summary>
+        Task LogoutClient(int clientId);
     }
 }

@@ -5,6 +5,7 @@ using TorroRex.Common.Helpers;
 using TorroRex.Entities.API.Models.Auth.Open;
 using TorroRex.Entities.Database.Models;
 using TorroRex.Entities.Database.TorroRexOperationsDB;
+using TorroRex.Entities.Enums;
 using TorroRex.Services.Services.Contracts;
 
 namespace TorroRex.Services.Services.Implementations
@@ -26,10 +27,14 @@ namespace TorroRex.Services.Services.Implementations
                 throw new KSAException(KSAExceptionCode.General.RequiredField);
 
             var user = await _db.Users.AsNoTracking().FirstOrDefaultAsync(u => u.Login == model.Login);
-            if (user == null || !PasswordHelper.Verify(user.PasswordHash, model.Password))
-                throw new KSAException(KSAExceptionCode.Client.InvalidUsernameOrPassword);
+            if (user != null && PasswordHelper.Verify(user.PasswordHash, model.Password))
+                return await _sessionTokenService.Create(new SessionToken { Type = user.Type, UserId = user.Id, Claims = user.Claims });
 
-            return await _sessionTokenService.Create(new SessionToken { Type = user.Type, UserId = user.Id, Claims = user.Claims });
+            var client = await _db.Clients.AsNoTracking().FirstOrDefaultAsync(c => c.Email == model.Login || c.PhoneNumber == model.Login);
+            if (client != null && PasswordHelper.Verify(client.PasswordHash, model.Password))
+                return await _sessionTokenService.Create(new SessionToken { Type = SessionTokenType.MobileApp, ClientId = client.Id, PhoneNumber = client.PhoneNumber });
+
+            throw new KSAException(KSAExceptionCode.Client.InvalidUsernameOrPassword);
         }
     }
 }

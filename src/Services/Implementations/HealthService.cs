@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Mail;
 using System.Threading.Tasks;
 using Hangfire;
 using Microsoft.Extensions.DependencyInjection;
@@ -8,6 +7,7 @@ using Microsoft.Extensions.Diagnostics.HealthChecks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using TorroRex.Common.Configuration;
+using TorroRex.Common.Helpers;
 using TorroRex.Entities.API.Models.HealthCheck;
 using TorroRex.Services.Services.Contracts;
 
@@ -55,10 +55,9 @@ namespace TorroRex.Services.Services.Implementations
         {
             try
             {
-                using var client = new SmtpClient(_config.Email.SmtpHost, _config.Email.SmtpPort);
-                client.Send(_config.Email.From, _config.Email.HealthReportTo,
+                MailHelper.SendAsync(_config.Email, _config.Email.HealthReportTo,
                     $"[{_config.General.Environment}] Health report: {result.Name} is {result.Status}",
-                    $"{result.Name}: {result.Status}\n{result.Description}");
+                    $"{result.Name}: {result.Status}\n{result.Description}").GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {

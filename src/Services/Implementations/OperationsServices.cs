@@ -8,6 +8,7 @@ using TorroRex.Common.Exceptions;
 using TorroRex.Common.Extensions;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.BlacklistedNationalIDModels;
+using TorroRex.Entities.API.Models.Commitment.Responses;
 using TorroRex.Entities.API.Models.CommitmentModels;
 using TorroRex.Entities.API.Models.InterestModels;
 using TorroRex.Entities.API.Models.MappingModels;
@@ -172,5 +173,23 @@ namespace TorroRex.Services.Services.Implementations
         public Task<TotalsBase> GetCommitmentTotals(CommitmentParameters parameters) => GetTotals(parameters);
 
         async Task<CommitmentGridView> ICommitmentService.Get(int id) => (await Find(id)).Adapt<CommitmentGridView>();
+
+        public async Task<CommitmentView> GetCommitmentByMsisdnAndClientId(string msisdn, int? clientId, ServiceLanguage language, DateTime? asOf)
+        {
+            var date = asOf ?? DateTime.UtcNow;
+            var commitment = await _db.Commitments.AsNoTracking().Where(c => c.Msisdn == msisdn && c.ClientId == clientId)
+                .OrderByDescending(c => c.EndDate).FirstOrDefaultAsync() ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+            var remaining = commitment.EndDate <= date ? 0 : (commitment.EndDate.Year - date.Year) * 12 + commitment.EndDate.Month - date.Month + (commitment.EndDate.Day > date.Day ? 1 : 0);
+            return new CommitmentView
+            {
+                Msisdn = commitment.Msisdn,
+                Description = language.Localize(commitment.DescriptionEn, commitment.DescriptionAr),
+                StartDate = commitment.StartDate,
+                EndDate = commitment.EndDate,
+                MonthlyAmount = commitment.MonthlyAmount,
+                RemainingMonths = remaining,
+                EarlyTerminationFee = remaining == 0 ? 0 : commitment.EarlyTerminationFee
+            };
+        }
     }
 }

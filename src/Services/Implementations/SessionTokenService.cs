@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
@@ -27,6 +28,11 @@ namespace TorroRex.Services.Services.Implementations
             _db.SessionTokens.Add(sessionToken);
             await _db.SaveChangesAsync();
             return sessionToken.Token;
+        }
+
+        public async Task LogoutClient(int clientId)
+        {
+            await _db.SessionTokens.Where(t => t.ClientId == clientId).ExecuteDeleteAsync();
         }
 
         public async Task<SessionToken> GetValid(string token)

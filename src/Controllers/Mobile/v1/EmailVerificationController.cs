@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using NSwag.Annotations;
-using TorroRex.API.Controller;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Auth.Mobile;

@@ -11,7 +11,6 @@ using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.WebParams.Base;
 using TorroRex.Entities.Database.Models;
-using TorroRex.Entities.Exceptions;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
 using NSwag.Annotations;
@@ -22,7 +21,7 @@ using TorroRex.Entities.Enums;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
 	[Route("api/mobile/v1/adjust")]
-	[SessionTokenAuthorize(SessionTokenType.CmsSession)]
+	[SessionTokenAuthorize(SessionTokenType.Admin)]
 	public partial class MobileAdjustController : BaseAppController
 	{
 		/// <summary>
@@ -37,7 +36,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
 		/// <param name="adjustEventsFilter">Adjust event filter</param>
 		[HttpPost("events")]
 		[ServiceFilter(typeof(AdjustEventKeyAttribute))]
-		[SwaggerResponse(HttpStatusCode.OK, typeof(AdjustEventParameters))]
+		[SwaggerResponse(HttpStatusCode.OK, typeof(Entities.API.Models.Base.BaseListResponse<AdjustEventDTO>))]
 		[SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> Events([FromBody] AdjustEventsParameters adjustEventsFilter)
 		{
@@ -51,7 +50,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
 		/// </summary>
 		[HttpGet("adjust-callback")]
 		[AllowAnonymous]
-		[SwaggerResponse(HttpStatusCode.OK, typeof(AdjustEventParameters))]
+		[SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
 		[SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> Callback([FromQuery]AdjustEventCallbackRequest adjustEventCallback)
 		{

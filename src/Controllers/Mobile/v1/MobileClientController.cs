@@ -9,14 +9,11 @@ using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Auth;
 using TorroRex.Entities.API.Models.ClientModels;
 using TorroRex.Entities.API.Models.ClientModels.Mobile;
-using TorroRex.Entities.API.Models.EsimInformation;
 using TorroRex.Entities.API.Models.ExtraSimModels;
-using TorroRex.Entities.API.Models.HuaweiModels;
 using TorroRex.Entities.API.Models.LineTempSuspension;
 using TorroRex.Entities.API.Models.NationalityModels;
 using TorroRex.Entities.API.Models.OnboardingModels;
 using TorroRex.Entities.API.Models.OTOModels.DTO;
-using TorroRex.Entities.API.Models.ReferralCode.ResponseModels;
 using TorroRex.Entities.Database.Models.XMLResponses.CustomerServices;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
@@ -30,7 +27,7 @@ using TorroRex.Entities.API.Models.LineTermination;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/" + "user")]
-    [SessionTokenAuthorize(SessionTokenType.MobileClient)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileClientController : BaseAppController
     {
         private readonly IClientService _clientService;
@@ -87,7 +84,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetClientProfile()
         {
-            ClientProfileMobile clientProfile = await _clientService.GetMobileProfile(GetCurrentClientId(), GetPrimaryClientId(), GetClientLanguage());
+            ClientProfileMobile clientProfile = await _clientService.GetMobileClientProfile(GetCurrentClientId(), GetPrimaryClientId(), GetClientLanguage());
             return Ok(clientProfile);
         }
 
@@ -115,7 +112,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         {
             var deviceType = GetClientDeviceType();
 
-            if (DisabledServices.IsSimReplacementDisabled)
+            if (_configurationSettings.DisabledServices.IsSimReplacementDisabled)
                 throw new KSAException(KSAExceptionCode.SimReplacementVerificationFailed);
 
             GuestStatusDTO clientProfile = await _clientService.GetGuestStatus(guestStatusRequest, GetClientLanguage(), deviceType);

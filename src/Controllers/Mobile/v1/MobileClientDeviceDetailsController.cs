@@ -7,12 +7,7 @@ using TorroRex.API.Controllers.Base;
 using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Base;
-using TorroRex.Entities.API.Models.Clients;
 using TorroRex.Entities.API.Models.ClientDeviceDetailsModels;
-using TorroRex.Entities.API.Models.Config;
-using TorroRex.Entities.API.Models.DashboardSlider.Requests;
-using TorroRex.Entities.API.Models.Hummer_SetService.Responses;
-using TorroRex.Entities.API.Models.QuestionnaireModels.Request;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
@@ -23,7 +18,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/client/ClientDeviceDetails")]
-    [SessionTokenAuthorize(SessionTokenType.Client)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileClientDeviceDetailsController : BaseAppController
     {
         private readonly IClientDeviceDetailsService _ClientDeviceDetailsService;

@@ -10,7 +10,6 @@ using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.Commitment.Responses;
 using TorroRex.Entities.API.Models.CommitmentModels;
-using TorroRex.Entities.API.Models.Config;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
@@ -21,7 +20,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/commitment")]
-    [SessionTokenAuthorize(SessionTokenType.Client)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileCommitmentController : BaseAppController
     {
         private readonly ICommitmentService _CommitmentService;

@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/contactUs")]
-    [SessionTokenAuthorize(SessionTokenType.Client)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileContactUsController : BaseAppController
     {
         private readonly IContactUsService _contactUsService;

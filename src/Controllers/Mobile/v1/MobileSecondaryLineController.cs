@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/secondaryLine")]
-    [SessionTokenAuthorize(SessionTokenType.GP)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileSecondaryLineController : BaseAppController
     {
         private readonly ISecondaryLineService _secondaryLineService;

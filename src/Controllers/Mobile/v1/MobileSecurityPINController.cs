@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/SecurityPIN")]
-    [SessionTokenAuthorize(SessionTokenType.GP)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileSecurityPINController : BaseAppController
     {
         private readonly ISecurityPINService _securityPINService;

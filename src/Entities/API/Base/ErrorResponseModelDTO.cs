@@ -35,3 +35,17 @@ namespace TorroRex.Entities.API.Base
         }
     }
 }
+
+namespace TorroRex.Entities.API.Base
+{
+    /// <summary>A single value wrapped as the partner systems read it.</summary>
+    public class ResponseModelDTO<T>
+    {
+        public T Data { get; set; }
+
+        public ResponseModelDTO(T data)
+        {
+            Data = data;
+        }
+    }
+}

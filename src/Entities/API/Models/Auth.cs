@@ -38,3 +38,52 @@ namespace TorroRex.Entities.API.Models.Auth
         public string ConfirmPassword { get; set; }
     }
 }
+
+namespace TorroRex.Entities.API.Models.Auth
+{
+    public class EmailModel
+    {
+        [Required, EmailAddress]
+        public string Email { get; set; }
+    }
+
+    public class VerifyPasswordResetModel : EmailModel
+    {
+        [Required]
+        public string Code { get; set; }
+    }
+
+    /// <summary>Allows one password reset until it expires.</summary>
+    public class PasswordResetToken
+    {
+        public string Token { get; set; }
+        public System.DateTime ExpiresAt { get; set; }
+    }
+
+    public class ResetPasswordModel
+    {
+        [Required]
+        public string Token { get; set; }
+
+        [Required]
+        public string Password { get; set; }
+
+        [Compare(nameof(Password))]
+        public string ConfirmPassword { get; set; }
+    }
+}
+
+namespace TorroRex.Entities.API.Models.Auth.Mobile
+{
+    public class EmailVerify
+    {
+        [Required, EmailAddress]
+        public string Email { get; set; }
+    }
+
+    public class LoginEmail : EmailVerify
+    {
+        [Required]
+        public string Code { get; set; }
+    }
+}

@@ -14,3 +14,10 @@ namespace TorroRex.Entities.API.Models.OTOModels.DTO
         public string Status { get; set; }
     }
 }
+
+namespace TorroRex.Entities.API.Models.OTOModels.DTO
+{
+    public class OrderListMobileView
+    {
+    }
+}

@@ -18,6 +18,8 @@ namespace TorroRex.Entities.API.WebParams
     {
         public DateTime? RegistrationDateFrom { get; set; }
         public string PhoneNumber { get; set; }
+        public string Email { get; set; }
+        public string NationalId { get; set; }
     }
 
     public class OtpCodeParameters : WebParameters
@@ -163,6 +165,11 @@ namespace TorroRex.Entities.API.WebParams
     {
         public string TitleEn { get; set; }
         public bool? IsActive { get; set; }
+    }
+
+    public class EarlyAccessCodeParameters : WebParameters
+    {
+        public string PhoneNumber { get; set; }
     }
 }
 

@@ -148,7 +148,13 @@ namespace TorroRex.Entities.Database.Models
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public string Email { get; set; }
+        /// <summary>The client's default line.</summary>
         public string PhoneNumber { get; set; }
+        public string PasswordHash { get; set; }
+        public string NationalId { get; set; }
+        public int? NationalityId { get; set; }
+        public Nationality Nationality { get; set; }
+        public ServiceLanguage Language { get; set; }
         public DateTime RegistrationDate { get; set; }
     }
 

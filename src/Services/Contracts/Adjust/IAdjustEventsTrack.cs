@@ -2,10 +2,6 @@ using TorroRex.Entities.Enums;
 
 namespace TorroRex.Services.Services.Contracts.Adjust
 {
-    public interface IAdjustService
-    {
-    }
-
     /// <summary>An Adjust event, stamped with the device that sent it.</summary>
     public interface IAdjustEventsTrack
     {
