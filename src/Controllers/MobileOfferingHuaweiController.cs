@@ -21,7 +21,7 @@ using TorroRex.Services.Base;
 namespace TorroRex.API.Controllers
 {
     [Route("api/mobile/v1/huawei/offering")]
-    [SessionTokenAuthorize(SessionTokenType.MobileClient)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileOfferingHuaweiController : BaseAppController
     {
         private readonly IOfferingHuaweiService _offeringHuaweiService;
@@ -102,7 +102,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpGet("purchasedSupplementaryOfferings")]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(PurchasedOfferingDTO))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(IEnumerable<PurchasedOfferingDTO>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSupplementaryOfferings([FromQuery] string phoneNumber)
         {

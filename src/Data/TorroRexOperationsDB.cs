@@ -64,6 +64,7 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<ContactUsRequest> ContactUsRequests { get; set; }
         public DbSet<SimCard> SimCards { get; set; }
         public DbSet<AdjustEvent> AdjustEvents { get; set; }
+        public DbSet<CreditLimitChange> CreditLimitChanges { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

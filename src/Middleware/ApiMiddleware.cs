@@ -2,13 +2,17 @@ using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Prometheus;
 using TorroRex.API.Extensions;
 using TorroRex.Common.Exceptions;
+using TorroRex.Common.Extensions;
 using TorroRex.Entities.API.Base;
+using TorroRex.Entities.Database.TorroRexOperationsDB;
 
 namespace TorroRex.API.Middleware
 {
@@ -55,7 +59,8 @@ namespace TorroRex.API.Middleware
 
     /// <summary>
     /// Answers a KSAException with 400 and anything else with 500, with an ErrorResponseModelDTO in
-    /// the client's language.
+    /// the client's language. An outside system's code ("Source.Code") without a text of its own
+    /// takes the text of its third-party error.
     /// </summary>
     public class ApiExceptionMiddleware
     {
@@ -87,7 +92,15 @@ namespace TorroRex.API.Middleware
                 context.Response.Clear();
                 context.Response.StatusCode = refused != null ? StatusCodes.Status400BadRequest : StatusCodes.Status500InternalServerError;
                 context.Response.ContentType = "application/json";
-                var error = new ErrorResponseModelDTO(refused?.Code ?? KSAExceptionCode.General.ERR, context.Request.GetClientLanguage());
+                var language = context.Request.GetClientLanguage();
+                var error = new ErrorResponseModelDTO(refused?.Code ?? KSAExceptionCode.General.ERR, language);
+                if (error.Message == error.Code && error.Code.Contains('.'))
+                {
+                    var (source, code) = (error.Code.Split('.')[0], error.Code.Substring(error.Code.IndexOf('.') + 1));
+                    var text = await context.RequestServices.GetRequiredService<TorroRexOperationsDB>().ThirdPartyErrors.AsNoTracking()
+                        .FirstOrDefaultAsync(e => e.Source == source && e.Code == code);
+                    error.Message = text == null ? error.Message : language.Localize(text.MessageEn, text.MessageAr);
+                }
                 await context.Response.WriteAsync(JsonConvert.SerializeObject(error, JsonSettings));
             }
         }

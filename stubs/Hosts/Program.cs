@@ -1,7 +1,7 @@
 // Stand-ins for the outside systems the API calls, all on 127.0.0.1, keeping their state in
 // memory: an HTTP host on port 5100 (and port 80, which the Etisal health check probes) with one
-// path prefix per system, a mail sink speaking SMTP on port 2525, and an SMS centre listening for
-// SMPP on port 2775.
+// path prefix per system (/huawei: the BSS), a mail sink speaking SMTP on port 2525, and an SMS
+// centre speaking SMPP on port 2775.
 using TorroRex.Stubs.Hosts;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -12,6 +12,8 @@ builder.Services.AddSingleton<SmsCentre>();
 builder.Services.AddHostedService(s => s.GetRequiredService<SmsCentre>());
 
 var app = builder.Build();
+app.MapBss(System.Text.Json.JsonSerializer.Deserialize<BssData>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "bss-data.json")),
+    new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true }));
 app.MapGet("/", () => "stand-in hosts");
 app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
 app.MapGet("/sms/messages", (SmsCentre centre, string to) => centre.Messages.Where(m => to == null || m.To == to));

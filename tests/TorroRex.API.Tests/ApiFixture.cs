@@ -52,7 +52,7 @@ namespace TorroRex.API.Tests
         /// <summary>A client made in the database with a password, and an app client signed in as it.</summary>
         public async Task<(Client Client, HttpClient App)> NewClient(string language = "English")
         {
-            var phone = "9665" + Random.Shared.Next(10000000, 99999999);
+            var phone = "5" + Random.Shared.Next(10000000, 99999999);
             var client = Db(db => db.Clients.Add(new Client
             {
                 Guid = Guid.NewGuid(), FirstName = "Test", LastName = phone, Email = phone + "@clients.local", PhoneNumber = phone,

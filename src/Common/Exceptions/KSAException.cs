@@ -31,6 +31,8 @@ namespace TorroRex.Common.Exceptions
             public const string InvalidData = "General.InvalidData";
             public const string ItemInUse = "General.ItemInUse";
             public const string AlreadyExists = "General.AlreadyExists";
+            /// <summary>The caller is not a signed-in client.</summary>
+            public const string ERR10401 = "General.ERR10401";
             public const string UserNotFound = "General.UserNotFound";
             public const string LoginAlreadyExists = "General.LoginAlreadyExists";
             public const string Unauthorized = "General.Unauthorized";
@@ -44,6 +46,7 @@ namespace TorroRex.Common.Exceptions
         public const string ClientNotSignedIn = "ClientNotSignedIn";
         public const string SimReplacementVerificationFailed = "SimReplacementVerificationFailed";
         public const string OperationNotAllowed = "OperationNotAllowed";
+        public const string PhoneNumberInvalid = "PhoneNumberInvalid";
 
         public static class Otp
         {
@@ -67,6 +70,7 @@ namespace TorroRex.Common.Exceptions
         {
             public const string InvalidUsernameOrPassword = "Client.InvalidUsernameOrPassword";
             public const string InvalidClientMsisdn = "Client.InvalidClientMsisdn";
+            public const string ClientDoesNotOwnMsisdnUnableToGetPlanInfo = "Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo";
         }
     }
 }

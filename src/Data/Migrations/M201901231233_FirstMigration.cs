@@ -1,6 +1,5 @@
 using System;
 using FluentMigrator;
-using Npgsql;
 using TorroRex.Common.Helpers;
 using TorroRex.Entities.Enums;
 
@@ -36,17 +35,8 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("IsReadOnly").AsBoolean().NotNullable()
                 .WithColumn("ExpiresAt").AsDateTime().NotNullable();
 
-            Execute.WithConnection((connection, transaction) =>
-            {
-                using var command = (NpgsqlCommand)connection.CreateCommand();
-                command.Transaction = (NpgsqlTransaction)transaction;
-                command.CommandText = "INSERT INTO \"Users\" (\"Login\", \"PasswordHash\", \"Type\", \"Claims\") VALUES (@login, @hash, @type, @claims)";
-                command.Parameters.AddWithValue("login", "admin");
-                command.Parameters.AddWithValue("hash", PasswordHelper.Hash("Admin@12345"));
-                command.Parameters.AddWithValue("type", nameof(SessionTokenType.Admin));
-                command.Parameters.AddWithValue("claims", Enum.GetNames<AdminClaimType>());
-                command.ExecuteNonQuery();
-            });
+            Execute.ParameterizedSql("INSERT INTO \"Users\" (\"Login\", \"PasswordHash\", \"Type\", \"Claims\") VALUES (@login, @hash, @type, @claims)",
+                ("login", "admin"), ("hash", PasswordHelper.Hash("Admin@12345")), ("type", nameof(SessionTokenType.Admin)), ("claims", Enum.GetNames<AdminClaimType>()));
         }
 
         public override void Down()

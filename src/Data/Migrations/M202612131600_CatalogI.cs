@@ -1,5 +1,4 @@
 using FluentMigrator;
-using Npgsql;
 
 namespace TorroRex.Data.Migrations
 {
@@ -149,15 +148,8 @@ namespace TorroRex.Data.Migrations
                 .Row(new { Page = "recognition", Path = "/recognition" })
                 .Row(new { Page = "offers", Path = "/offers" });
 
-            Execute.WithConnection((connection, transaction) =>
-            {
-                using var command = (NpgsqlCommand)connection.CreateCommand();
-                command.Transaction = (NpgsqlTransaction)transaction;
-                command.CommandText = "UPDATE \"Users\" SET \"Claims\" = \"Claims\" || @claims WHERE \"Login\" = @login";
-                command.Parameters.AddWithValue("claims", new[] { "Connect_WebsiteMetadata_View", "Connect_WebsiteMetadata_Edit" });
-                command.Parameters.AddWithValue("login", "admin");
-                command.ExecuteNonQuery();
-            });
+            Execute.ParameterizedSql("UPDATE \"Users\" SET \"Claims\" = \"Claims\" || @claims WHERE \"Login\" = @login",
+                ("claims", new[] { "Connect_WebsiteMetadata_View", "Connect_WebsiteMetadata_Edit" }), ("login", "admin"));
         }
 
         public override void Down()

@@ -1,5 +1,4 @@
 using FluentMigrator;
-using Npgsql;
 
 namespace TorroRex.Data.Migrations
 {
@@ -129,18 +128,8 @@ namespace TorroRex.Data.Migrations
                 DescriptionAr = "ابق على اتصال في الخارج بأسعار كل دولة."
             });
 
-            Execute.WithConnection((connection, transaction) =>
-            {
-                foreach (var table in new[] { "Users", "SessionTokens" })
-                {
-                    using var command = (NpgsqlCommand)connection.CreateCommand();
-                    command.Transaction = (NpgsqlTransaction)transaction;
-                    command.CommandText = $"UPDATE \"{table}\" SET \"Claims\" = array_remove(array_remove(\"Claims\", @plans), @create)";
-                    command.Parameters.AddWithValue("plans", "Plans");
-                    command.Parameters.AddWithValue("create", "Create");
-                    command.ExecuteNonQuery();
-                }
-            });
+            foreach (var table in new[] { "Users", "SessionTokens" })
+                Execute.ParameterizedSql($"UPDATE \"{table}\" SET \"Claims\" = array_remove(array_remove(\"Claims\", @plans), @create)", ("plans", "Plans"), ("create", "Create"));
         }
 
         public override void Down()

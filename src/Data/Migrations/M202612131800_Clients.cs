@@ -1,5 +1,4 @@
 using FluentMigrator;
-using Npgsql;
 using TorroRex.Common.Helpers;
 
 namespace TorroRex.Data.Migrations
@@ -91,17 +90,8 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("Data").AsString(int.MaxValue).Nullable()
                 .WithColumn("CreatedAt").AsDateTime().NotNullable();
 
-            Execute.WithConnection((connection, transaction) =>
-            {
-                using var command = (NpgsqlCommand)connection.CreateCommand();
-                command.Transaction = (NpgsqlTransaction)transaction;
-                command.CommandText = "INSERT INTO \"Users\" (\"Login\", \"PasswordHash\", \"Type\", \"Claims\") VALUES (@login, @hash, @type, @claims)";
-                command.Parameters.AddWithValue("login", "smsprovider");
-                command.Parameters.AddWithValue("hash", PasswordHelper.Hash("SmsProvider@12345"));
-                command.Parameters.AddWithValue("type", "SmsProvider");
-                command.Parameters.AddWithValue("claims", new string[0]);
-                command.ExecuteNonQuery();
-            });
+            Execute.ParameterizedSql("INSERT INTO \"Users\" (\"Login\", \"PasswordHash\", \"Type\", \"Claims\") VALUES (@login, @hash, @type, @claims)",
+                ("login", "smsprovider"), ("hash", PasswordHelper.Hash("SmsProvider@12345")), ("type", "SmsProvider"), ("claims", new string[0]));
         }
 
         public override void Down()

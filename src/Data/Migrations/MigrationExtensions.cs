@@ -1,5 +1,7 @@
 using FluentMigrator.Builders.Create;
 using FluentMigrator.Builders.Create.Table;
+using FluentMigrator.Builders.Execute;
+using Npgsql;
 
 namespace TorroRex.Data.Migrations
 {
@@ -15,5 +17,19 @@ namespace TorroRex.Data.Migrations
             .WithColumn("CreatedDate").AsDateTime().Nullable()
             .WithColumn("UpdatedBy").AsInt32().Nullable()
             .WithColumn("UpdatedDate").AsDateTime().Nullable();
+
+        /// <summary>Runs a statement with its values as parameters (@name).</summary>
+        public static void ParameterizedSql(this IExecuteExpressionRoot execute, string sql, params (string Name, object Value)[] parameters)
+        {
+            execute.WithConnection((connection, transaction) =>
+            {
+                using var command = (NpgsqlCommand)connection.CreateCommand();
+                command.Transaction = (NpgsqlTransaction)transaction;
+                command.CommandText = sql;
+                foreach (var (name, value) in parameters)
+                    command.Parameters.AddWithValue(name, value);
+                command.ExecuteNonQuery();
+            });
+        }
     }
 }

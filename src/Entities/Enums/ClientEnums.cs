@@ -105,4 +105,18 @@ namespace TorroRex.Entities.Enums
         [EnumDescription("Postpaid", "آجل الدفع")]
         Postpaid
     }
+
+    /// <summary>The kind of SIM a number is for.</summary>
+    public enum BrireroSimType
+    {
+        Unknown,
+        Physical,
+        ESim
+    }
+
+    public enum MsisdnOperationType
+    {
+        Pick,
+        Unpick
+    }
 }

@@ -173,6 +173,22 @@ namespace TorroRex.Services.Base
 
         public static IOTPCodeRepository GetOTPCodeRepository(this IServiceProvider services) => services.GetService<IOTPCodeRepository>();
 
+        public static IAccountHuaweiService GetAccountHuaweiService(this IServiceProvider services) => services.GetService<IAccountHuaweiService>();
+
+        public static IAccountsReceivablesHuaweiService GetAccountsReceivablesHuaweiService(this IServiceProvider services) => services.GetService<IAccountsReceivablesHuaweiService>();
+
+        public static IBillingHuaweiService GetBillingHuaweiService(this IServiceProvider services) => services.GetService<IBillingHuaweiService>();
+
+        public static ICustomerHuaweiService GetCustomerHuaweiService(this IServiceProvider services) => services.GetService<ICustomerHuaweiService>();
+
+        public static IInventoryHuaweiService GetInventoryHuaweiService(this IServiceProvider services) => services.GetService<IInventoryHuaweiService>();
+
+        public static ISubscriberHuaweiService GetSubscriberHuaweiService(this IServiceProvider services) => services.GetService<ISubscriberHuaweiService>();
+
+        public static IUtilityHuaweiService GetUtilityHuaweiService(this IServiceProvider services) => services.GetService<IUtilityHuaweiService>();
+
+        public static IHuaweiOrderService GetOrderHuaweiService(this IServiceProvider services) => services.GetService<IHuaweiOrderService>();
+
         public static IClientService GetClientService(this IServiceProvider services) => services.GetService<IClientService>();
 
         public static IOtoOrderService GetOtoOrderService(this IServiceProvider services) => services.GetService<IOtoOrderService>();

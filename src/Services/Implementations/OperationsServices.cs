@@ -10,6 +10,7 @@ using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.BlacklistedNationalIDModels;
 using TorroRex.Entities.API.Models.Commitment.Responses;
 using TorroRex.Entities.API.Models.CommitmentModels;
+using TorroRex.Entities.API.Models.HuaweiModels;
 using TorroRex.Entities.API.Models.InterestModels;
 using TorroRex.Entities.API.Models.MappingModels;
 using TorroRex.Entities.API.Models.OfferModels.Models;
@@ -119,8 +120,43 @@ namespace TorroRex.Services.Services.Implementations
 
     public class OfferService : BaseService<Offer, OfferModel, AddOfferRequest, UpdateOfferRequest, OfferParameters>, IOfferService
     {
-        public OfferService(TorroRexOperationsDB db) : base(db)
+        private readonly IOfferingHuaweiService _offeringHuaweiService;
+
+        public OfferService(TorroRexOperationsDB db, IOfferingHuaweiService offeringHuaweiService) : base(db)
         {
+            _offeringHuaweiService = offeringHuaweiService;
+        }
+
+        public async Task<string> ChangePrimaryOffering(ChangeOfferingRequest request, int clientId, ServiceLanguage language, SessionTokenType deviceType) =>
+            (await _offeringHuaweiService.ChangePrimaryOffering(request.PhoneNumber, request.OfferingId)).OrderId;
+
+        public async Task<ChangePrimaryOfferingResponse.SubscriptionInNewPlanResponse> NewPlanSubscription(ChangeOfferingRequest request, int clientId, ServiceLanguage language)
+        {
+            var order = await _offeringHuaweiService.ChangePrimaryOffering(request.PhoneNumber, request.OfferingId);
+            return new ChangePrimaryOfferingResponse.SubscriptionInNewPlanResponse { OrderId = order.OrderId, OfferingId = request.OfferingId, Status = order.Status };
+        }
+
+        public async Task<ChangeSupplementaryOfferingResponseDTO> ChangeSupplementaryOffering(ChangeOfferingRequest request, int clientId, ServiceLanguage serviceLanguage)
+        {
+            var order = await _offeringHuaweiService.AddSupplementaryOffering(request.PhoneNumber, request.OfferingId);
+            return new ChangeSupplementaryOfferingResponseDTO { OrderId = order.OrderId, OfferingId = request.OfferingId, Status = order.Status };
+        }
+
+        public async Task ChangePaymentType(ChangePaymentTypeRequest request, int clientId, ServiceLanguage language, SessionTokenType deviceType)
+        {
+            await ValidateChangePaymentType(request, clientId, language);
+            await _offeringHuaweiService.ChangePaymentType(request.PhoneNumber, request.PaymentType, request.OfferingId);
+        }
+
+        public async Task ValidateChangePaymentType(ValidateChangePaymentTypeRequest request, int clientId, ServiceLanguage language)
+        {
+            if (string.IsNullOrEmpty(request.PhoneNumber))
+                request.PhoneNumber = (await _db.Clients.FindAsync(clientId))?.PhoneNumber;
+            var subscriber = await _offeringHuaweiService.QuerySubscriber(request.PhoneNumber);
+            if (subscriber.PaymentType == request.PaymentType.ToString())
+                throw new KSAException("Huawei.SamePaymentType");
+            if (subscriber.Bills.Any(b => !b.Paid))
+                throw new KSAException("Huawei.UnpaidBills");
         }
 
         public Task<OfferModel> AddOffer(AddOfferRequest request, int? userId) => Create(request, userId);

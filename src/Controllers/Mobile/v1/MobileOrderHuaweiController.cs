@@ -6,10 +6,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
-using TorroRex.API.Controller;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
-using TorroRex.Entities.API.Models.OrderModels;
 using TorroRex.Entities.Database.Models.OrderServices;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
@@ -18,7 +16,7 @@ using TorroRex.Services.Services.Contracts;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/huawei/order")]
-    [SessionTokenAuthorize(SessionTokenType.ConsumerApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileOrderHuaweiController : BaseAppController
     {
         private readonly IHuaweiOrderService _huaweiOrderService;

@@ -114,6 +114,17 @@ namespace TorroRex.Entities.Database.Models
         public string Msisdn { get; set; }
     }
 
+    /// <summary>A postpaid line's credit limit as the monthly job set it.</summary>
+    public class CreditLimitChange : IEntity
+    {
+        public int Id { get; set; }
+        public string Msisdn { get; set; }
+        /// <summary>yyyyMM</summary>
+        public string Month { get; set; }
+        public decimal CreditLimit { get; set; }
+        public DateTime ChangedAt { get; set; }
+    }
+
     /// <summary>An event the ad network called back about.</summary>
     public class AdjustEvent : IEntity
     {

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1.Huawei
 {
     [Route("api/mobile/v1/huawei/billing")]
-    [SessionTokenAuthorize(sessionTokenType: SessionTokenType.AppClient)]
+    [SessionTokenAuthorize(sessionTokenType: SessionTokenType.MobileApp)]
     public class MobileBillingHuaweiController : BaseAppController
     {
         private readonly IBillingHuaweiService _billingHuaweiService;

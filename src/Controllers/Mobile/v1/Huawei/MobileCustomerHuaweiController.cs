@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1.Huawei
 {
     [Route("api/mobile/v1/huawei/customer")]
-    [SessionTokenAuthorize(sessionTokenType: SessionTokenType.AppClient)]
+    [SessionTokenAuthorize(sessionTokenType: SessionTokenType.MobileApp)]
     public class MobileCustomerHuaweiController : BaseAppController
     {
         private readonly ICustomerHuaweiService _customerHuaweiService;

@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
     /// Inventory Huawei API
     /// </summary>
     [Route("api/mobile/v1/huawei/inventory")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileInventoryHuaweiController : BaseAppController
     {
         #region Constructors

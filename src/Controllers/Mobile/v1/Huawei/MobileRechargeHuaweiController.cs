@@ -21,7 +21,7 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
     /// Recharge Huawei API
     /// </summary>
     [Route("api/mobile/v1/huawei/recharge")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileRechargeHuaweiController : BaseAppController
     {
 

@@ -1,0 +1,380 @@
+// Stand-in for the operator's billing and customer system (BSS), under /huawei on the stand-in
+// host: subscribers with their customer, account, payment type, offerings, balance and free units,
+// credit limit, usage, bills and recharges; SIM cards, numbers by tier, vouchers, one-off fees,
+// orders and port-in orders. It starts from bss-data.json, keeps its state in memory and answers
+// in XML; a refusal is an <Error> with a code. POST /huawei/subscribers and /huawei/vouchers add
+// lines and vouchers, as the operator provisions them.
+using System.Xml.Serialization;
+
+namespace TorroRex.Stubs.Hosts
+{
+    public class Customer
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string IdType { get; set; }
+        public string IdNumber { get; set; }
+        public string Nationality { get; set; }
+        public string Email { get; set; }
+        public string Address { get; set; }
+    }
+
+    public class PurchasedOffering
+    {
+        public string OfferingId { get; set; }
+        public DateTime EffectiveDate { get; set; }
+    }
+
+    public class FreeUnit
+    {
+        public string Code { get; set; }
+        public decimal Total { get; set; }
+        public decimal Used { get; set; }
+        public DateTime ExpiryDate { get; set; }
+    }
+
+    public class UsageRecord
+    {
+        public string Type { get; set; }
+        public string Destination { get; set; }
+        public DateTime Start { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal Charge { get; set; }
+    }
+
+    public class BillItem
+    {
+        public string Description { get; set; }
+        public decimal Amount { get; set; }
+    }
+
+    public class Bill
+    {
+        public string CycleId { get; set; }
+        public DateTime From { get; set; }
+        public DateTime To { get; set; }
+        public DateTime DueDate { get; set; }
+        public decimal Amount { get; set; }
+        public bool Paid { get; set; }
+        public List<BillItem> Items { get; set; } = new();
+    }
+
+    public class Recharge
+    {
+        public string TransactionId { get; set; }
+        public DateTime Date { get; set; }
+        public decimal Amount { get; set; }
+        public string Channel { get; set; }
+        public decimal Balance { get; set; }
+    }
+
+    public class Subscriber
+    {
+        public string Msisdn { get; set; }
+        public string SubscriberId { get; set; }
+        public string CustomerId { get; set; }
+        public string AccountId { get; set; }
+        public string Status { get; set; } = "Active";
+        public string Language { get; set; } = "English";
+        public string PaymentType { get; set; } = "Prepaid";
+        public string PrimaryOfferingId { get; set; }
+        public DateTime ActivationDate { get; set; }
+        public decimal Balance { get; set; }
+        public decimal CreditLimit { get; set; }
+        public Customer Customer { get; set; } = new();
+        public List<PurchasedOffering> Supplementary { get; set; } = new();
+        public List<FreeUnit> FreeUnits { get; set; } = new();
+        public List<UsageRecord> Usage { get; set; } = new();
+        public List<Bill> Bills { get; set; } = new();
+        public List<Recharge> Recharges { get; set; } = new();
+    }
+
+    public class Offering
+    {
+        public string OfferingId { get; set; }
+        public string Name { get; set; }
+        public string NameAr { get; set; }
+        public string Type { get; set; }
+        public string PaymentType { get; set; }
+        public decimal Fee { get; set; }
+        public string PackageId { get; set; }
+        /// <summary>For an add-on: the primary offerings it goes with (all when empty).</summary>
+        public List<string> CompatiblePrimary { get; set; } = new();
+        public List<FreeUnit> FreeUnits { get; set; } = new();
+    }
+
+    public class Sim
+    {
+        public string IccId { get; set; }
+        public string Puk { get; set; }
+        public string Status { get; set; }
+        public string Msisdn { get; set; }
+        public string SimType { get; set; }
+    }
+
+    public class Number
+    {
+        public string Msisdn { get; set; }
+        public string Tier { get; set; }
+        public string SimType { get; set; }
+        public string Status { get; set; } = "Available";
+        public string PickedBy { get; set; }
+    }
+
+    public class Voucher
+    {
+        public string Pin { get; set; }
+        public decimal Amount { get; set; }
+        public bool Used { get; set; }
+    }
+
+    public class Fee
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public decimal Amount { get; set; }
+    }
+
+    public class Order
+    {
+        public string OrderId { get; set; }
+        public string Msisdn { get; set; }
+        public string Type { get; set; }
+        public string Status { get; set; }
+        public string Details { get; set; }
+        public DateTime CreatedAt { get; set; }
+    }
+
+    public class MnpOrder
+    {
+        public string OrderId { get; set; }
+        public string Msisdn { get; set; }
+        public string DonorOperator { get; set; }
+        public string Status { get; set; }
+        public DateTime CreatedAt { get; set; }
+    }
+
+    public class FeeSummary
+    {
+        public List<Fee> Items { get; set; } = new();
+        public decimal SubTotal { get; set; }
+        public decimal Vat { get; set; }
+        public decimal Total { get; set; }
+    }
+
+    public class Result
+    {
+        public string ResultCode { get; set; } = "0";
+        public string ResultDesc { get; set; } = "Success";
+    }
+
+    public class Error
+    {
+        public string Code { get; set; }
+        public string Message { get; set; }
+    }
+
+    public class BssData
+    {
+        public List<Subscriber> Subscribers { get; set; } = new();
+        public List<Offering> Offerings { get; set; } = new();
+        public List<Sim> Sims { get; set; } = new();
+        public List<Number> Numbers { get; set; } = new();
+        public List<Voucher> Vouchers { get; set; } = new();
+        public List<Fee> Fees { get; set; } = new();
+        public List<Order> Orders { get; set; } = new();
+        public List<MnpOrder> MnpOrders { get; set; } = new();
+    }
+
+    public static class Bss
+    {
+        private const decimal VatRate = 0.15m;
+
+        private static IResult Xml<T>(T value, int status = 200)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(T)).Serialize(writer, value);
+            return Results.Text(writer.ToString(), "application/xml", System.Text.Encoding.UTF8, status);
+        }
+
+        private static IResult Refuse(string code, string message) => Xml(new Error { Code = code, Message = message }, 400);
+
+        private static async Task<T> Read<T>(HttpRequest request) =>
+            (T)new XmlSerializer(typeof(T)).Deserialize(new StringReader(await new StreamReader(request.Body).ReadToEndAsync()));
+
+        public static void MapBss(this WebApplication app, BssData data)
+        {
+            var gate = new SemaphoreSlim(1);
+            var bss = app.MapGroup("/huawei").AddEndpointFilter(async (context, next) =>
+            {
+                await gate.WaitAsync();
+                try
+                {
+                    return await next(context);
+                }
+                finally
+                {
+                    gate.Release();
+                }
+            });
+            Subscriber Find(string msisdn) => data.Subscribers.FirstOrDefault(s => s.Msisdn == msisdn);
+            Offering OfferingOf(string id) => data.Offerings.FirstOrDefault(o => o.OfferingId == id);
+            Order NewOrder(string msisdn, string type, string details)
+            {
+                var order = new Order { OrderId = "ORD" + (1000 + data.Orders.Count), Msisdn = msisdn, Type = type, Status = "Completed", Details = details, CreatedAt = DateTime.UtcNow };
+                data.Orders.Add(order);
+                return order;
+            }
+            Recharge Credit(Subscriber s, decimal amount, string channel)
+            {
+                s.Balance += amount;
+                var recharge = new Recharge { TransactionId = "TX" + Guid.NewGuid().ToString("N")[..10], Date = DateTime.UtcNow, Amount = amount, Channel = channel, Balance = s.Balance };
+                s.Recharges.Add(recharge);
+                return recharge;
+            }
+            IResult Subscribed(string msisdn, Func<Subscriber, IResult> action) =>
+                Find(msisdn) is { } s ? action(s) : Refuse("SubscriberNotFound", $"No subscriber {msisdn}");
+
+            bss.MapGet("/subscribers/{msisdn}", (string msisdn) => Subscribed(msisdn, s => Xml(s)));
+            bss.MapGet("/subscribers", (string paymentType) => Xml(data.Subscribers.Where(s => paymentType == null || s.PaymentType == paymentType).ToList()));
+            bss.MapPost("/subscribers", async (HttpRequest request) =>
+            {
+                var subscriber = await Read<Subscriber>(request);
+                data.Subscribers.RemoveAll(s => s.Msisdn == subscriber.Msisdn);
+                data.Subscribers.Add(subscriber);
+                return Xml(new Result());
+            });
+            bss.MapPut("/subscribers/{msisdn}", (string msisdn, string language, string email, string address) => Subscribed(msisdn, s =>
+            {
+                s.Language = language ?? s.Language;
+                s.Customer.Email = email ?? s.Customer.Email;
+                s.Customer.Address = address ?? s.Customer.Address;
+                return Xml(new Result());
+            }));
+            bss.MapPost("/subscribers/{msisdn}/transfers", (string msisdn, string to, decimal amount, bool validateOnly) => Subscribed(msisdn, s =>
+            {
+                var receiver = Find(to);
+                if (receiver == null || receiver.Msisdn == s.Msisdn)
+                    return Refuse("InvalidReceiver", $"Can't transfer to {to}");
+                if (s.PaymentType != "Prepaid" || receiver.PaymentType != "Prepaid")
+                    return Refuse("NotPrepaid", "Only prepaid lines transfer balance");
+                if (amount <= 0 || s.Balance < amount)
+                    return Refuse("InsufficientBalance", $"Balance {s.Balance} is less than {amount}");
+                if (!validateOnly)
+                {
+                    Credit(s, -amount, "TransferOut");
+                    Credit(receiver, amount, "TransferIn");
+                }
+                return Xml(new Result());
+            }));
+            bss.MapPost("/subscribers/{msisdn}/recharges", (string msisdn, decimal? amount, string voucher) => Subscribed(msisdn, s =>
+            {
+                if (voucher == null)
+                    return amount > 0 ? Xml(Credit(s, amount.Value, "Cash")) : Refuse("InvalidAmount", "The amount must be positive");
+                var v = data.Vouchers.FirstOrDefault(x => x.Pin == voucher);
+                if (v == null)
+                    return Refuse("VoucherNotFound", "No such voucher");
+                if (v.Used)
+                    return Refuse("VoucherUsed", "The voucher was used already");
+                v.Used = true;
+                return Xml(Credit(s, v.Amount, "Voucher"));
+            }));
+            bss.MapPost("/vouchers", (string pin, decimal amount) =>
+            {
+                data.Vouchers.Add(new Voucher { Pin = pin, Amount = amount });
+                return Xml(new Result());
+            });
+            bss.MapPut("/subscribers/{msisdn}/primary", (string msisdn, string offeringId) => Subscribed(msisdn, s =>
+            {
+                var offering = OfferingOf(offeringId);
+                if (offering?.Type != "Primary")
+                    return Refuse("OfferingNotFound", $"No primary offering {offeringId}");
+                if (offering.PaymentType != s.PaymentType)
+                    return Refuse("PaymentTypeMismatch", $"{offeringId} is for {offering.PaymentType} lines");
+                s.PrimaryOfferingId = offeringId;
+                s.FreeUnits = offering.FreeUnits.Select(f => new FreeUnit { Code = f.Code, Total = f.Total, ExpiryDate = DateTime.UtcNow.AddDays(30) }).ToList();
+                return Xml(NewOrder(msisdn, "ChangePrimaryOffering", offeringId));
+            }));
+            bss.MapPost("/subscribers/{msisdn}/supplementary", (string msisdn, string offeringId) => Subscribed(msisdn, s =>
+            {
+                var offering = OfferingOf(offeringId);
+                if (offering?.Type != "Supplementary")
+                    return Refuse("OfferingNotFound", $"No supplementary offering {offeringId}");
+                if (s.Supplementary.Any(o => o.OfferingId == offeringId))
+                    return Refuse("AlreadySubscribed", $"{msisdn} has {offeringId}");
+                if (s.PaymentType == "Prepaid" && s.Balance < offering.Fee)
+                    return Refuse("InsufficientBalance", $"Balance {s.Balance} is less than {offering.Fee}");
+                if (s.PaymentType == "Prepaid")
+                    s.Balance -= offering.Fee;
+                s.Supplementary.Add(new PurchasedOffering { OfferingId = offeringId, EffectiveDate = DateTime.UtcNow });
+                s.FreeUnits.AddRange(offering.FreeUnits.Select(f => new FreeUnit { Code = f.Code, Total = f.Total, ExpiryDate = DateTime.UtcNow.AddDays(30) }));
+                return Xml(NewOrder(msisdn, "AddSupplementaryOffering", offeringId));
+            }));
+            bss.MapDelete("/subscribers/{msisdn}/supplementary/{offeringId}", (string msisdn, string offeringId, string mode) => Subscribed(msisdn, s =>
+                s.Supplementary.RemoveAll(o => o.OfferingId == offeringId) == 0
+                    ? Refuse("NotSubscribed", $"{msisdn} has no {offeringId}")
+                    : Xml(NewOrder(msisdn, "CancelSupplementaryOffering", $"{offeringId} mode {mode}"))));
+            bss.MapPut("/subscribers/{msisdn}/paymentType", (string msisdn, string paymentType, string offeringId) => Subscribed(msisdn, s =>
+            {
+                var offering = OfferingOf(offeringId);
+                if (offering?.Type != "Primary" || offering.PaymentType != paymentType)
+                    return Refuse("OfferingNotFound", $"No {paymentType} primary offering {offeringId}");
+                if (s.PaymentType == paymentType)
+                    return Refuse("SamePaymentType", $"{msisdn} is {paymentType} already");
+                if (s.Bills.Any(b => !b.Paid))
+                    return Refuse("UnpaidBills", $"{msisdn} has unpaid bills");
+                s.PaymentType = paymentType;
+                s.PrimaryOfferingId = offeringId;
+                return Xml(NewOrder(msisdn, "ChangePaymentType", $"{paymentType} {offeringId}"));
+            }));
+            bss.MapPut("/subscribers/{msisdn}/creditLimit", (string msisdn, decimal amount) => Subscribed(msisdn, s =>
+            {
+                if (s.PaymentType != "Postpaid")
+                    return Refuse("NotPostpaid", "Only postpaid lines have a credit limit");
+                s.CreditLimit = amount;
+                return Xml(new Result());
+            }));
+            bss.MapGet("/offerings", () => Xml(data.Offerings));
+            bss.MapGet("/sims/{iccid}", (string iccid, string puk) =>
+            {
+                var sim = data.Sims.FirstOrDefault(x => x.IccId == iccid);
+                if (sim == null)
+                    return Refuse("SimNotFound", $"No SIM card {iccid}");
+                return puk != null && puk != sim.Puk ? Refuse("InvalidPuk", "The PUK does not match the SIM card") : Xml(sim);
+            });
+            bss.MapGet("/numbers", (string tier, string pattern, int? count, string simType) => Xml(data.Numbers
+                .Where(n => n.Status == "Available" && (tier == null || n.Tier == tier) && (string.IsNullOrEmpty(pattern) || n.Msisdn.Contains(pattern))
+                    && (simType == null || simType == "Unknown" || n.SimType == simType))
+                .Take(count ?? 20).ToList()));
+            bss.MapPost("/numbers/{msisdn}/{operation}", (string msisdn, string operation, string by) =>
+            {
+                var number = data.Numbers.FirstOrDefault(n => n.Msisdn == msisdn);
+                if (number == null)
+                    return Refuse("NumberNotFound", $"No number {msisdn}");
+                if (operation == "pick")
+                {
+                    if (number.Status != "Available")
+                        return Refuse("NumberNotAvailable", $"{msisdn} is not available");
+                    (number.Status, number.PickedBy) = ("Picked", by);
+                }
+                else
+                {
+                    if (number.Status != "Picked" || number.PickedBy != by)
+                        return Refuse("NumberNotPicked", $"{msisdn} is not picked by {by}");
+                    (number.Status, number.PickedBy) = ("Available", null);
+                }
+                return Xml(number);
+            });
+            bss.MapGet("/fees", (string items) =>
+            {
+                var summary = new FeeSummary { Items = (items ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => data.Fees.FirstOrDefault(f => f.Id == id)).Where(f => f != null).ToList() };
+                summary.SubTotal = summary.Items.Sum(f => f.Amount);
+                summary.Vat = Math.Round(summary.SubTotal * VatRate, 2);
+                summary.Total = summary.SubTotal + summary.Vat;
+                return Xml(summary);
+            });
+            bss.MapGet("/orders/{orderId}", (string orderId) => data.Orders.FirstOrDefault(o => o.OrderId == orderId) is { } order ? Xml(order) : Refuse("OrderNotFound", $"No order {orderId}"));
+            bss.MapGet("/mnp/{msisdn}", (string msisdn) => data.MnpOrders.FirstOrDefault(o => o.Msisdn == msisdn) is { } order ? Xml(order) : Refuse("OrderNotFound", $"No port-in order for {msisdn}"));
+        }
+    }
+}
