@@ -65,6 +65,13 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<SimCard> SimCards { get; set; }
         public DbSet<AdjustEvent> AdjustEvents { get; set; }
         public DbSet<CreditLimitChange> CreditLimitChanges { get; set; }
+        public DbSet<CallScreenBlacklist> CallScreenBlacklists { get; set; }
+        public DbSet<ScreeningOption> ScreeningOptions { get; set; }
+        public DbSet<SharedBenefit> SharedBenefits { get; set; }
+        public DbSet<SharedBenefitHistory> SharedBenefitHistories { get; set; }
+        public DbSet<LineTerminationReason> LineTerminationReasons { get; set; }
+        public DbSet<LineTermination> LineTerminations { get; set; }
+        public DbSet<JuniorPackageRequest> JuniorPackageRequests { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

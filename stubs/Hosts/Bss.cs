@@ -1,7 +1,7 @@
 // Stand-in for the operator's billing and customer system (BSS), under /huawei on the stand-in
 // host: subscribers with their customer, account, payment type, offerings, balance and free units,
 // credit limit, usage, bills and recharges; SIM cards, numbers by tier, vouchers, one-off fees,
-// orders and port-in orders. It starts from bss-data.json, keeps its state in memory and answers
+// orders, port-in orders and trouble tickets. It starts from bss-data.json, keeps its state in memory and answers
 // in XML; a refusal is an <Error> with a code. POST /huawei/subscribers and /huawei/vouchers add
 // lines and vouchers, as the operator provisions them.
 using System.Xml.Serialization;
@@ -81,6 +81,8 @@ namespace TorroRex.Stubs.Hosts
         public DateTime ActivationDate { get; set; }
         public decimal Balance { get; set; }
         public decimal CreditLimit { get; set; }
+        /// <summary>For a junior line: the parent line whose package it shares.</summary>
+        public string ParentMsisdn { get; set; }
         public Customer Customer { get; set; } = new();
         public List<PurchasedOffering> Supplementary { get; set; } = new();
         public List<FreeUnit> FreeUnits { get; set; } = new();
@@ -110,6 +112,8 @@ namespace TorroRex.Stubs.Hosts
         public string Status { get; set; }
         public string Msisdn { get; set; }
         public string SimType { get; set; }
+        /// <summary>For an eSIM: the code a phone downloads its profile with.</summary>
+        public string ActivationCode { get; set; }
     }
 
     public class Number
@@ -154,6 +158,21 @@ namespace TorroRex.Stubs.Hosts
         public DateTime CreatedAt { get; set; }
     }
 
+    public class Ticket
+    {
+        public string SerialNumber { get; set; }
+        public string Msisdn { get; set; }
+        public string Description { get; set; }
+        public string CaseType { get; set; }
+        public string CaseSubType { get; set; }
+        public string CaseSubSubType { get; set; }
+        public string CorporateName { get; set; }
+        public string Status { get; set; } = "Open";
+        public int Priority { get; set; } = 2;
+        public string Type { get; set; } = "HUAWEI";
+        public DateTime CreatedAt { get; set; }
+    }
+
     public class FeeSummary
     {
         public List<Fee> Items { get; set; } = new();
@@ -184,6 +203,7 @@ namespace TorroRex.Stubs.Hosts
         public List<Fee> Fees { get; set; } = new();
         public List<Order> Orders { get; set; } = new();
         public List<MnpOrder> MnpOrders { get; set; } = new();
+        public List<Ticket> Tickets { get; set; } = new();
     }
 
     public static class Bss
@@ -334,6 +354,79 @@ namespace TorroRex.Stubs.Hosts
                 s.CreditLimit = amount;
                 return Xml(new Result());
             }));
+            bss.MapPut("/subscribers/{msisdn}/status", (string msisdn, string status) => Subscribed(msisdn, s =>
+            {
+                if (status != "Suspended" && status != "Active" || s.Status != (status == "Active" ? "Suspended" : "Active"))
+                    return Refuse("InvalidStatus", $"{msisdn} is {s.Status}");
+                s.Status = status;
+                return Xml(NewOrder(msisdn, status == "Active" ? "Resume" : "Suspend", status));
+            }));
+            bss.MapDelete("/subscribers/{msisdn}", (string msisdn, string reason) => Subscribed(msisdn, s =>
+            {
+                if (s.Status == "Terminated")
+                    return Refuse("InvalidStatus", $"{msisdn} is terminated already");
+                s.Status = "Terminated";
+                return Xml(NewOrder(msisdn, "Terminate", reason));
+            }));
+            bss.MapPut("/subscribers/{msisdn}/customer", async (string msisdn, HttpRequest request) =>
+            {
+                var changes = await Read<Customer>(request);
+                return Subscribed(msisdn, s =>
+                {
+                    foreach (var property in typeof(Customer).GetProperties().Where(p => p.GetValue(changes) != null))
+                        property.SetValue(s.Customer, property.GetValue(changes));
+                    return Xml(new Result());
+                });
+            });
+            bss.MapPost("/subscribers/{msisdn}/freeUnits/transfers", (string msisdn, string to, string code, decimal amount) => Subscribed(msisdn, s =>
+            {
+                var receiver = Find(to);
+                if (receiver == null || receiver.Msisdn == s.Msisdn || receiver.Status != "Active")
+                    return Refuse("InvalidReceiver", $"Can't share with {to}");
+                var units = s.FreeUnits.Where(f => f.Code == code && f.ExpiryDate > DateTime.UtcNow).ToList();
+                if (amount <= 0 || units.Sum(f => f.Total - f.Used) < amount)
+                    return Refuse("InsufficientFreeUnits", $"{msisdn} has less than {amount} {code}");
+                var left = amount;
+                foreach (var unit in units)
+                {
+                    var taken = Math.Min(left, unit.Total - unit.Used);
+                    unit.Used += taken;
+                    left -= taken;
+                }
+                receiver.FreeUnits.Add(new FreeUnit { Code = code, Total = amount, ExpiryDate = units.Max(f => f.ExpiryDate) });
+                return Xml(new Result());
+            }));
+            bss.MapPost("/subscribers/{msisdn}/parent", (string msisdn, string parent, string offeringId) => Subscribed(msisdn, s =>
+            {
+                if (Find(parent) == null || parent == msisdn)
+                    return Refuse("SubscriberNotFound", $"No parent line {parent}");
+                if (OfferingOf(offeringId)?.Type != "Supplementary")
+                    return Refuse("OfferingNotFound", $"No supplementary offering {offeringId}");
+                s.ParentMsisdn = parent;
+                if (s.Supplementary.All(o => o.OfferingId != offeringId))
+                    s.Supplementary.Add(new PurchasedOffering { OfferingId = offeringId, EffectiveDate = DateTime.UtcNow });
+                return Xml(NewOrder(msisdn, "SubscribeJunior", $"{parent} {offeringId}"));
+            }));
+            bss.MapDelete("/subscribers/{msisdn}/parent", (string msisdn, string offeringId) => Subscribed(msisdn, s =>
+            {
+                if (s.ParentMsisdn == null)
+                    return Refuse("NotSubscribed", $"{msisdn} is not a junior line");
+                s.ParentMsisdn = null;
+                s.Supplementary.RemoveAll(o => o.OfferingId == offeringId);
+                return Xml(NewOrder(msisdn, "UnsubscribeJunior", offeringId));
+            }));
+            bss.MapPost("/tickets", async (HttpRequest request) =>
+            {
+                var ticket = await Read<Ticket>(request);
+                if (Find(ticket.Msisdn) == null)
+                    return Refuse("SubscriberNotFound", $"No subscriber {ticket.Msisdn}");
+                (ticket.SerialNumber, ticket.Status, ticket.Type, ticket.CreatedAt) = ("TT" + (100001 + data.Tickets.Count), "Open", "HUAWEI", DateTime.UtcNow);
+                data.Tickets.Add(ticket);
+                return Xml(ticket);
+            });
+            bss.MapGet("/tickets", (string msisdn) => Xml(data.Tickets.Where(t => t.Msisdn == msisdn).ToList()));
+            bss.MapGet("/tickets/{serialNumber}", (string serialNumber) =>
+                data.Tickets.FirstOrDefault(t => t.SerialNumber == serialNumber) is { } ticket ? Xml(ticket) : Refuse("TicketNotFound", $"No ticket {serialNumber}"));
             bss.MapGet("/offerings", () => Xml(data.Offerings));
             bss.MapGet("/sims/{iccid}", (string iccid, string puk) =>
             {
@@ -341,6 +434,12 @@ namespace TorroRex.Stubs.Hosts
                 if (sim == null)
                     return Refuse("SimNotFound", $"No SIM card {iccid}");
                 return puk != null && puk != sim.Puk ? Refuse("InvalidPuk", "The PUK does not match the SIM card") : Xml(sim);
+            });
+            bss.MapGet("/sims", (string msisdn) => Xml(data.Sims.Where(x => x.Msisdn != null && msisdn.Split(',').Contains(x.Msisdn)).ToList()));
+            bss.MapPost("/sims", async (HttpRequest request) =>
+            {
+                data.Sims.Add(await Read<Sim>(request));
+                return Xml(new Result());
             });
             bss.MapGet("/numbers", (string tier, string pattern, int? count, string simType) => Xml(data.Numbers
                 .Where(n => n.Status == "Available" && (tier == null || n.Tier == tier) && (string.IsNullOrEmpty(pattern) || n.Msisdn.Contains(pattern))

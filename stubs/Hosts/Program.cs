@@ -1,6 +1,6 @@
 // Stand-ins for the outside systems the API calls, all on 127.0.0.1, keeping their state in
 // memory: an HTTP host on port 5100 (and port 80, which the Etisal health check probes) with one
-// path prefix per system (/huawei: the BSS), a mail sink speaking SMTP on port 2525, and an SMS
+// path prefix per system (/huawei: the BSS, /etisal: trouble tickets, /t2: ads), a mail sink speaking SMTP on port 2525, and an SMS
 // centre speaking SMPP on port 2775.
 using TorroRex.Stubs.Hosts;
 
@@ -12,8 +12,11 @@ builder.Services.AddSingleton<SmsCentre>();
 builder.Services.AddHostedService(s => s.GetRequiredService<SmsCentre>());
 
 var app = builder.Build();
-app.MapBss(System.Text.Json.JsonSerializer.Deserialize<BssData>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "bss-data.json")),
-    new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true }));
+T Seed<T>(string file) => System.Text.Json.JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file)),
+    new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+app.MapBss(Seed<BssData>("bss-data.json"));
+app.MapEtisal(Seed<List<TicketPath>>("etisal-data.json"));
+app.MapT2();
 app.MapGet("/", () => "stand-in hosts");
 app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
 app.MapGet("/sms/messages", (SmsCentre centre, string to) => centre.Messages.Where(m => to == null || m.To == to));

@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -17,6 +18,7 @@ namespace TorroRex.API.Tests
     {
         public const string AdminLogin = "admin";
         public const string AdminPassword = "Admin@12345";
+        public const string Bss = "http://127.0.0.1:5100/huawei/";
 
         /// <summary>A client signed in through auth/key with the given account.</summary>
         public async Task<HttpClient> SignIn(string login = AdminLogin, string password = AdminPassword)
@@ -60,6 +62,24 @@ namespace TorroRex.API.Tests
             }).Entity);
             var app = await SignIn(phone, "Client@123");
             app.DefaultRequestHeaders.Add("X-Language", language);
+            return (client, app);
+        }
+
+        /// <summary>A line the operator provisions in the billing system's stand-in.</summary>
+        public static async Task Provision(string msisdn, string paymentType = "Prepaid", string primary = "PRE_BASIC", decimal balance = 100, string more = "")
+        {
+            using var hosts = new HttpClient();
+            var xml = $"<Subscriber><Msisdn>{msisdn}</Msisdn><SubscriberId>S{msisdn}</SubscriberId><CustomerId>C{msisdn}</CustomerId><AccountId>A{msisdn}</AccountId>"
+                + $"<PaymentType>{paymentType}</PaymentType><PrimaryOfferingId>{primary}</PrimaryOfferingId><Balance>{balance}</Balance>"
+                + $"<Customer><FirstName>Line</FirstName><LastName>{msisdn}</LastName><IdNumber>1{msisdn}</IdNumber></Customer>{more}</Subscriber>";
+            (await hosts.PostAsync(Bss + "subscribers", new StringContent(xml, Encoding.UTF8, "application/xml"))).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>A client of the app whose number is a subscriber.</summary>
+        public async Task<(Client Client, HttpClient App)> Subscriber(string language = "English", string paymentType = "Prepaid", string primary = "PRE_BASIC", decimal balance = 100, string more = "")
+        {
+            var (client, app) = await NewClient(language);
+            await Provision(client.PhoneNumber, paymentType, primary, balance, more);
             return (client, app);
         }
 

@@ -11,29 +11,11 @@ namespace TorroRex.API.Tests
     [Collection("Api")]
     public class BssTests
     {
-        private const string Bss = "http://127.0.0.1:5100/huawei/";
         private readonly ApiFixture _api;
 
         public BssTests(ApiFixture api)
         {
             _api = api;
-        }
-
-        private static async Task Provision(string msisdn, string paymentType = "Prepaid", string primary = "PRE_BASIC", decimal balance = 100, string more = "")
-        {
-            using var hosts = new HttpClient();
-            var xml = $"<Subscriber><Msisdn>{msisdn}</Msisdn><SubscriberId>S{msisdn}</SubscriberId><CustomerId>C{msisdn}</CustomerId><AccountId>A{msisdn}</AccountId>"
-                + $"<PaymentType>{paymentType}</PaymentType><PrimaryOfferingId>{primary}</PrimaryOfferingId><Balance>{balance}</Balance>"
-                + $"<Customer><FirstName>Line</FirstName><LastName>{msisdn}</LastName><IdNumber>1{msisdn}</IdNumber></Customer>{more}</Subscriber>";
-            (await hosts.PostAsync(Bss + "subscribers", new StringContent(xml, Encoding.UTF8, "application/xml"))).EnsureSuccessStatusCode();
-        }
-
-        /// <summary>A client of the app whose number is a subscriber.</summary>
-        private async Task<(Client Client, HttpClient App)> Subscriber(string language = "English", string paymentType = "Prepaid", string primary = "PRE_BASIC", decimal balance = 100, string more = "")
-        {
-            var (client, app) = await _api.NewClient(language);
-            await Provision(client.PhoneNumber, paymentType, primary, balance, more);
-            return (client, app);
         }
 
         private static async Task<decimal> Balance(HttpClient app, string msisdn = "") =>
@@ -45,7 +27,7 @@ namespace TorroRex.API.Tests
             var units = "<Supplementary><PurchasedOffering><OfferingId>ADD_SOCIAL</OfferingId></PurchasedOffering></Supplementary><FreeUnits>"
                 + "<FreeUnit><Code>DATA</Code><Total>1024</Total><Used>24</Used><ExpiryDate>2030-01-01T00:00:00</ExpiryDate></FreeUnit>"
                 + "<FreeUnit><Code>GIGA_COIN</Code><Total>40</Total><Used>15</Used><ExpiryDate>2030-01-01T00:00:00</ExpiryDate></FreeUnit></FreeUnits>";
-            var (client, app) = await Subscriber("Arabic", more: units);
+            var (client, app) = await _api.Subscriber("Arabic", more: units);
 
             var balance = await app.GetAsync("api/mobile/v1/huawei/account/queryBalanceAndFreeUnit").Json();
             var data = balance.GetProperty("freeUnits").EnumerateArray().First();
@@ -56,7 +38,7 @@ namespace TorroRex.API.Tests
             Assert.Equal("الأساسية", subscriptions.GetProperty("primary").Str("name"));
             Assert.Equal("A" + client.PhoneNumber, (await app.GetAsync("api/mobile/v1/huawei/account/QueryAccountInfo").Json()).Str("accountId"));
 
-            var (other, _) = await Subscriber();
+            var (other, _) = await _api.Subscriber();
             Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await app.GetAsync($"api/mobile/v1/huawei/account/queryBalanceAndFreeUnit?phoneNumber={other.PhoneNumber}").Refused());
             _api.Db(db => db.ClientLines.Add(new ClientLine { ClientId = client.Id, Msisdn = other.PhoneNumber, Type = LineType.Primary, IsActive = true }));
             Assert.Equal(100m, await Balance(app, other.PhoneNumber));
@@ -65,8 +47,8 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Balance_is_transferred_between_prepaid_numbers_when_the_sender_has_enough()
         {
-            var (_, sender) = await Subscriber(balance: 30);
-            var (receiver, receiverApp) = await Subscriber(balance: 10);
+            var (_, sender) = await _api.Subscriber(balance: 30);
+            var (receiver, receiverApp) = await _api.Subscriber(balance: 10);
 
             await sender.PostAsJsonAsync("api/mobile/v1/huawei/account/validateBalanceTransfer", new { receiverPhoneNumber = receiver.PhoneNumber, amount = 5 }).Json();
             await sender.PostAsJsonAsync("api/mobile/v1/huawei/account/transferBalance", new { receiverPhoneNumber = "966" + receiver.PhoneNumber, amount = 5 }).Json();
@@ -85,7 +67,7 @@ namespace TorroRex.API.Tests
                 + "<UsageRecord><Type>Sms</Type><Destination>500000003</Destination><Start>2026-12-03T10:00:00</Start><Quantity>1</Quantity><Charge>0.5</Charge></UsageRecord></Usage>"
                 + "<Bills><Bill><CycleId>202611</CycleId><From>2026-11-01T00:00:00</From><To>2026-11-30T23:59:59</To><DueDate>2026-12-15T00:00:00</DueDate><Amount>230</Amount><Paid>false</Paid>"
                 + "<Items><BillItem><Description>Monthly fee</Description><Amount>200</Amount></BillItem><BillItem><Description>VAT</Description><Amount>30</Amount></BillItem></Items></Bill></Bills>";
-            var (client, app) = await Subscriber(paymentType: "Postpaid", primary: "POST_200", more: bills);
+            var (client, app) = await _api.Subscriber(paymentType: "Postpaid", primary: "POST_200", more: bills);
             _api.Db(db => db.ClientLines.Add(new ClientLine { ClientId = client.Id, Msisdn = client.PhoneNumber, Type = LineType.Primary, PaymentType = PaymentType.Postpaid, IsActive = true }));
 
             var due = await app.GetAsync("api/mobile/v1/huawei/billing/dueBalance").Json();
@@ -103,7 +85,7 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task A_client_reads_its_customer_information_and_changes_its_subscriber_information()
         {
-            var (client, app) = await Subscriber();
+            var (client, app) = await _api.Subscriber();
             Assert.Equal("1" + client.PhoneNumber, (await app.GetAsync("api/mobile/v1/huawei/customer/customerInformation").Json()).Str("idNumber"));
 
             await app.PostAsJsonAsync("api/mobile/v1/huawei/subscriber/changeSubscriberInformation", new { language = "Arabic", email = "new@line.local" }).Json();
@@ -138,10 +120,10 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Recharges_by_cash_and_voucher_are_logged_and_a_voucher_is_used_once()
         {
-            var (client, app) = await Subscriber(balance: 0);
+            var (client, app) = await _api.Subscriber(balance: 0);
             var pin = Random.Shared.NextInt64(1_000_000_000_000, 9_999_999_999_999).ToString();
             using (var hosts = new HttpClient())
-                (await hosts.PostAsync($"{Bss}vouchers?pin={pin}&amount=50", null)).EnsureSuccessStatusCode();
+                (await hosts.PostAsync($"{ApiFixture.Bss}vouchers?pin={pin}&amount=50", null)).EnsureSuccessStatusCode();
 
             Assert.Equal(20m, (await app.PostAsJsonAsync("api/mobile/v1/huawei/recharge/rechargeByCash", new { amount = 20 }).Json()).GetProperty("balance").GetDecimal());
             var voucher = await app.PostAsJsonAsync("api/mobile/v1/huawei/recharge/rechargeByVoucher", new { phoneNumber = "0" + client.PhoneNumber, voucherPin = pin }).Json();
@@ -166,10 +148,10 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Offerings_are_changed_added_and_cancelled_and_their_orders_read()
         {
-            var (client, app) = await Subscriber(balance: 40);
+            var (client, app) = await _api.Subscriber(balance: 40);
             Assert.Equal("PRE_BASIC", (await app.GetAsync("api/mobile/v1/huawei/offering/purchasedPrimaryOffering").Json()).Str("offeringId"));
             Assert.Equal(new[] { "PRE_PLUS" }, (await app.GetAsync($"api/mobile/v1/huawei/offering/availablePrimaryOfferings?phoneNumber={client.PhoneNumber}").Json()).EnumerateArray().Select(o => o.Str("offeringId")));
-            Assert.Equal(3, (await app.GetAsync("api/mobile/v1/huawei/offering/allSupplementaryOfferings").Json()).GetArrayLength());
+            Assert.Contains((await app.GetAsync("api/mobile/v1/huawei/offering/allSupplementaryOfferings").Json()).EnumerateArray(), o => o.Str("offeringId") == "ADD_ROAM_GCC");
 
             var added = await app.PutAsJsonAsync("api/mobile/v1/huawei/offering/changeSupplementaryOffering", new { offeringId = "ADD_DATA_5GB" }).Json();
             Assert.Equal("ADD_DATA_5GB", (await app.GetAsync("api/mobile/v1/huawei/offering/purchasedSupplementaryOfferings").Json()).EnumerateArray().Single().Str("offeringId"));
@@ -189,7 +171,7 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Payment_type_changes_once_it_is_allowed()
         {
-            var (client, app) = await Subscriber();
+            var (client, app) = await _api.Subscriber();
             app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
             Assert.Equal("Huawei.SamePaymentType", await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { paymentType = "Prepaid" }).Refused());
             await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { paymentType = "Postpaid" }).Json();
@@ -202,14 +184,14 @@ namespace TorroRex.API.Tests
         public async Task The_credit_limit_job_sets_each_postpaid_limit_once_a_month()
         {
             var msisdn = "5" + Random.Shared.Next(10000000, 99999999);
-            await Provision(msisdn, "Postpaid", "POST_300", 0);
+            await ApiFixture.Provision(msisdn, "Postpaid", "POST_300", 0);
             using var scope = _api.Services.CreateScope();
             var offerings = scope.ServiceProvider.GetRequiredService<IOfferingHuaweiService>();
 
             await offerings.ChangeCreditLimit();
             Assert.Equal(600m, (await offerings.QuerySubscriber(msisdn)).CreditLimit);
             using (var hosts = new HttpClient())
-                (await hosts.PutAsync($"{Bss}subscribers/{msisdn}/creditLimit?amount=100", null)).EnsureSuccessStatusCode();
+                (await hosts.PutAsync($"{ApiFixture.Bss}subscribers/{msisdn}/creditLimit?amount=100", null)).EnsureSuccessStatusCode();
             await offerings.ChangeCreditLimit();
             Assert.Equal(100m, (await offerings.QuerySubscriber(msisdn)).CreditLimit);
             Assert.Equal(1, _api.Db(db => db.CreditLimitChanges.Count(c => c.Msisdn == msisdn)));

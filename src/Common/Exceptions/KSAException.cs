@@ -37,6 +37,9 @@ namespace TorroRex.Common.Exceptions
             public const string LoginAlreadyExists = "General.LoginAlreadyExists";
             public const string Unauthorized = "General.Unauthorized";
             public const string SessionExpired = "General.SessionExpired";
+            public const string ClientNotLogIn = "General.ClientNotLogIn";
+            public const string AdminNotFound = "General.AdminNotFound";
+            public const string TbiIntgFailedCheckHomeAddressCoverage = "General.TbiIntgFailedCheckHomeAddressCoverage";
             public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";
             public const string DevelopmentOnlyServicesException = "General.DevelopmentOnlyServicesException";
         }
@@ -71,6 +74,12 @@ namespace TorroRex.Common.Exceptions
             public const string InvalidUsernameOrPassword = "Client.InvalidUsernameOrPassword";
             public const string InvalidClientMsisdn = "Client.InvalidClientMsisdn";
             public const string ClientDoesNotOwnMsisdnUnableToGetPlanInfo = "Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo";
+            public const string Msisdn_doesnt_match_the_client_profile_owner = "Client.Msisdn_doesnt_match_the_client_profile_owner";
+        }
+
+        public static class SharedBenefits
+        {
+            public const string InvalidTransferee = "SharedBenefits.InvalidTransferee";
         }
     }
 }

@@ -45,6 +45,7 @@ namespace TorroRex.Services.Base
             services.AddHttpClient("Huawei", c => c.BaseAddress = new Uri(config["Huawei:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("Semati", c => c.BaseAddress = new Uri(config["Semati:BaseUrl"].TrimEnd('/') + "/"));
             services.AddHttpClient("EtisalTroubleTickets", c => c.BaseAddress = new Uri(config["EtisalTroubleTickets:URL"].TrimEnd('/') + "/"));
+            services.AddHttpClient("T2", c => c.BaseAddress = new Uri(config["T2:URL"].TrimEnd('/') + "/"));
             return services;
         }
 
@@ -196,5 +197,17 @@ namespace TorroRex.Services.Base
         public static IDeliveryOTOService GetDeliveryOTOService(this IServiceProvider services) => services.GetService<IDeliveryOTOService>();
 
         public static IClientActivationService GetClientActivationService(this IServiceProvider services) => services.GetService<IClientActivationService>();
+
+        public static ITroubleTicketsHuaweiService GetTroubleTicketsHuaweiService(this IServiceProvider services) => services.GetService<ITroubleTicketsHuaweiService>();
+
+        public static IEtisalTroubleTicketsHuaweiService GetEtisalTroubleTicketsHuaweiService(this IServiceProvider services) => services.GetService<IEtisalTroubleTicketsHuaweiService>();
+
+        public static ICallScreenService GetCallScreenService(this IServiceProvider services) => services.GetService<ICallScreenService>();
+
+        public static ISharedBenefitsService GetSharedBenefitsService(this IServiceProvider services) => services.GetService<ISharedBenefitsService>();
+
+        public static IEsimInformationService GetEsimInformationService(this IServiceProvider services) => services.GetService<IEsimInformationService>();
+
+        public static IT2Service GetT2Service(this IServiceProvider services) => services.GetService<IT2Service>();
     }
 }

@@ -182,10 +182,7 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task<string> GetPhoneNumber(int? clientId) => (await _db.Clients.FindAsync(clientId ?? 0))?.PhoneNumber;
 
-        public async Task<bool> ValidateMsisdnWithClientId(int? clientId, string msisdn) =>
-            await _db.Clients.AnyAsync(c => c.Id == clientId && c.PhoneNumber == msisdn)
-            || await _db.ClientLines.AnyAsync(l => l.ClientId == clientId && l.Msisdn == msisdn)
-            || await _db.SecondaryLines.AnyAsync(l => l.OwnerClientId == clientId && l.Msisdn == msisdn);
+        public Task<bool> ValidateMsisdnWithClientId(int? clientId, string msisdn) => _db.Owns(clientId, msisdn);
 
         public async Task<BasicProfileData> GetBasicProfileInfo(int clientId)
         {
@@ -213,5 +210,31 @@ namespace TorroRex.Services.Services.Implementations
         }
 
         public async Task<Client> Get(int id) => await _db.Clients.FindAsync(id);
+    }
+
+    public static class ClientLineExtensions
+    {
+        /// <summary>Whether a number, in any of its forms, is the client's: its own, one of its lines, or a secondary line it added.</summary>
+        public static async Task<bool> Owns(this TorroRexOperationsDB db, int? clientId, string msisdn)
+        {
+            msisdn = msisdn?.ToSaudiNationalNumber();
+            return await db.Clients.AnyAsync(c => c.Id == clientId && c.PhoneNumber == msisdn)
+                || await db.ClientLines.AnyAsync(l => l.ClientId == clientId && l.Msisdn == msisdn)
+                || await db.SecondaryLines.AnyAsync(l => l.OwnerClientId == clientId && l.Msisdn == msisdn);
+        }
+
+        /// <summary>
+        /// The number a client acts on: its own when none is given; otherwise the number, which must be
+        /// the client's (Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo). A guest's number is taken as sent.
+        /// </summary>
+        public static async Task<string> LineOf(this TorroRexOperationsDB db, int? clientId, string msisdn)
+        {
+            if (string.IsNullOrWhiteSpace(msisdn))
+                return await db.Clients.Where(c => c.Id == clientId).Select(c => c.PhoneNumber).FirstOrDefaultAsync()
+                    ?? throw new KSAException(KSAExceptionCode.ClientNotSignedIn);
+            if (clientId != null && !await db.Owns(clientId, msisdn))
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
+            return msisdn.ToSaudiNationalNumber();
+        }
     }
 }

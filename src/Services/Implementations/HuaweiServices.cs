@@ -29,6 +29,31 @@ namespace TorroRex.Services.Services.Implementations
     /// Calls the billing system (the "Huawei" client) in XML; a refusal becomes a KSAException whose
     /// code is "Huawei." and the billing system's code, shown with the third-party error text.
     /// </summary>
+    public static class BssClient
+    {
+        public static async Task<T> Bss<T>(this HttpClient bss, HttpMethod method, string path, string root = null, object body = null)
+        {
+            var request = new HttpRequestMessage(method, path);
+            if (body != null)
+            {
+                var xml = new StringWriter();
+                new XmlSerializer(body.GetType()).Serialize(xml, body);
+                request.Content = new StringContent(xml.ToString(), Encoding.UTF8, "application/xml");
+            }
+            using var response = await bss.SendAsync(request);
+            var text = await response.Content.ReadAsStringAsync();
+            if (!response.IsSuccessStatusCode)
+                throw new KSAException("Huawei." + (text.StartsWith("<") ? Parse<BssError>(text, null).Code : "Unavailable"));
+            return Parse<T>(text, root);
+        }
+
+        private static T Parse<T>(string xml, string root) =>
+            (T)new XmlSerializer(typeof(T), root == null ? null : new XmlRootAttribute(root)).Deserialize(new StringReader(xml));
+
+        public static Task<QuerySubAllInfoRspMsg> Subscriber(this HttpClient bss, string msisdn) =>
+            bss.Bss<QuerySubAllInfoRspMsg>(HttpMethod.Get, "subscribers/" + Uri.EscapeDataString(msisdn ?? ""));
+    }
+
     public abstract class HuaweiServiceBase
     {
         protected readonly TorroRexOperationsDB _db;
@@ -40,19 +65,9 @@ namespace TorroRex.Services.Services.Implementations
             _bss = clients.CreateClient("Huawei");
         }
 
-        protected async Task<T> Bss<T>(HttpMethod method, string path, string root = null)
-        {
-            using var response = await _bss.SendAsync(new HttpRequestMessage(method, path));
-            var body = await response.Content.ReadAsStringAsync();
-            if (!response.IsSuccessStatusCode)
-                throw new KSAException("Huawei." + (body.StartsWith("<") ? Parse<BssError>(body, null).Code : "Unavailable"));
-            return Parse<T>(body, root);
-        }
+        protected Task<T> Bss<T>(HttpMethod method, string path, string root = null, object body = null) => _bss.Bss<T>(method, path, root, body);
 
-        private static T Parse<T>(string xml, string root) =>
-            (T)new XmlSerializer(typeof(T), root == null ? null : new XmlRootAttribute(root)).Deserialize(new StringReader(xml));
-
-        protected Task<QuerySubAllInfoRspMsg> Subscriber(string msisdn) => Bss<QuerySubAllInfoRspMsg>(HttpMethod.Get, "subscribers/" + Uri.EscapeDataString(msisdn ?? ""));
+        protected Task<QuerySubAllInfoRspMsg> Subscriber(string msisdn) => _bss.Subscriber(msisdn);
 
         protected Task<List<BssOffering>> Offerings() => Bss<List<BssOffering>>(HttpMethod.Get, "offerings", "ArrayOfOffering");
 

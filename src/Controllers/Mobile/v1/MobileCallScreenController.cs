@@ -5,7 +5,6 @@ using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.CountryModels;
-using TorroRex.Entities.Database.Generics;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
 using Microsoft.AspNetCore.Mvc;
@@ -16,7 +15,6 @@ using TorroRex.Entities.Database.Models;
 using TorroRex.Entities.API.Models.CallScreenOptionDto;
 using TorroRex.Entities.API.Models.CallScreen;
 using TorroRex.Entities.API.Models.HuaweiModels;
-using TorroRex.Entities.API.Models.HuaweiModels.GetAllSupplOfferings;
 using TorroRex.Entities.Database.Models.CallScreenServices;
 
 namespace TorroRex.API.Controllers.Mobile.v1

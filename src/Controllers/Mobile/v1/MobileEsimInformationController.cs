@@ -19,7 +19,7 @@ using TorroRex.Services.Services.Contracts;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/esimInformation")]
-    [SessionTokenAuthorize(SessionTokenType.UserApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileEsimInformationController : BaseAppController
     {
         private readonly IEsimInformationService _esimInformationservice;

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/SharedBenefits")]
-    [SessionTokenAuthorize(SessionTokenType.GP)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileSharedBenefitsController : BaseAppController
     {
 

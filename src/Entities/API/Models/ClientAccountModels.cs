@@ -162,13 +162,6 @@ namespace TorroRex.Entities.API.Models.ExtraSimModels
         public bool CanAddExtraSim { get; set; }
         public string Message { get; set; }
     }
-
-    public class SimDTO
-    {
-        public string Msisdn { get; set; }
-        public string IccId { get; set; }
-        public DateTime? ActivationDate { get; set; }
-    }
 }
 
 namespace TorroRex.Entities.API.Models.AddressModels

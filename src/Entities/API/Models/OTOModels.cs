@@ -8,6 +8,13 @@ namespace TorroRex.Entities.API.Models.OTOModels.DTO
         public DateTime AddedDate { get; set; }
     }
 
+    public class SimDTO
+    {
+        public string Msisdn { get; set; }
+        public string IccId { get; set; }
+        public DateTime? ActivationDate { get; set; }
+    }
+
     /// <summary>The delivery partner's health: "ok" when it serves.</summary>
     public class OtoHealthCheckDTO
     {

@@ -191,6 +191,12 @@ namespace TorroRex.Entities.Database.Models.XMLResponses.OfferingDedicated
         public string Status { get; set; }
         public string Msisdn { get; set; }
         public string SimType { get; set; }
+        public string ActivationCode { get; set; }
+    }
+
+    [XmlType("Ticket"), XmlRoot("Ticket")]
+    public class BssTicket : API.Models.HuaweiModels.TroubleTicketDetailsDTO
+    {
     }
 
     [XmlType("Number"), XmlRoot("Number")]

@@ -27,7 +27,7 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
     /// etisal Trouble Tickets Huawei API
     /// </summary>
     [Route("api/mobile/v1/huawei/etisalTroubleTickets")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileEtisalTroubleTicketsHuaweiController : BaseAppController
     {
         private readonly IEtisalTroubleTicketsHuaweiService _troubleTicketsHuaweiService;
