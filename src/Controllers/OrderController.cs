@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers
     /// the ReadOtoOrder claim, and none adds a claim of its own.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.ReadOtoOrder)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ReadOtoOrder)]
     public class OrderController : BaseWebController
     {
         private readonly IOtoOrderService _otoOrderService;

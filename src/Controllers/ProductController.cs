@@ -15,7 +15,6 @@ using System;
 using System.Threading.Tasks;
 using TorroRex.Entities.API.Models.OTOModels.RequestModels;
 using TorroRex.Entities.Database.Models.OTO;
-using TorroRex.Entities.API.Models.AdminModels;
 
 namespace TorroRex.API.Controllers
 {
@@ -66,7 +65,7 @@ namespace TorroRex.API.Controllers
         /// Writes need ProductManagement on top of the class-wide ProductView claim.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorizeAttribute(SessionTokenType.AdminToken, AdminClaimType.ProductManagement)]
+        [SessionTokenAuthorizeAttribute(SessionTokenType.Admin, AdminClaimType.ProductManagement)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(ProductDTO), Description = null)]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO), Description = null)]
         public async Task<IActionResult> Create([FromBody] CreateProductRequest req)
@@ -81,7 +80,7 @@ namespace TorroRex.API.Controllers
         /// the service throws.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorizeAttribute(SessionTokenType.AdminToken, AdminClaimType.ProductManagement)]
+        [SessionTokenAuthorizeAttribute(SessionTokenType.Admin, AdminClaimType.ProductManagement)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult), Description = null)]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO), Description = null)]
         public async Task<IActionResult> Delete(int id)
@@ -95,7 +94,7 @@ namespace TorroRex.API.Controllers
         /// The product id travels inside the request body, not in the route, unlike Get and Delete.
         /// </summary>
         [HttpPut]
-        [SessionTokenAuthorizeAttribute(SessionTokenType.AdminToken, AdminClaimType.ProductManagement)]
+        [SessionTokenAuthorizeAttribute(SessionTokenType.Admin, AdminClaimType.ProductManagement)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult), Description = null)]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO), Description = null)]
         public async Task<IActionResult> Update([FromBody] UpdateProductRequest req)

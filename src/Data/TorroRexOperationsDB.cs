@@ -72,6 +72,9 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<LineTerminationReason> LineTerminationReasons { get; set; }
         public DbSet<LineTermination> LineTerminations { get; set; }
         public DbSet<JuniorPackageRequest> JuniorPackageRequests { get; set; }
+        public DbSet<OtoOrder> OtoOrders { get; set; }
+        public DbSet<Models.OTO.Product> Products { get; set; }
+        public DbSet<PortInApplication> PortInApplications { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

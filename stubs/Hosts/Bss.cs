@@ -2,8 +2,8 @@
 // host: subscribers with their customer, account, payment type, offerings, balance and free units,
 // credit limit, usage, bills and recharges; SIM cards, numbers by tier, vouchers, one-off fees,
 // orders, port-in orders and trouble tickets. It starts from bss-data.json, keeps its state in memory and answers
-// in XML; a refusal is an <Error> with a code. POST /huawei/subscribers and /huawei/vouchers add
-// lines and vouchers, as the operator provisions them.
+// in XML; a refusal is an <Error> with a code. POST /huawei/subscribers, /vouchers, /sims and /numbers
+// add lines, vouchers, SIM cards and numbers, as the operator provisions them.
 using System.Xml.Serialization;
 
 namespace TorroRex.Stubs.Hosts
@@ -173,6 +173,14 @@ namespace TorroRex.Stubs.Hosts
         public DateTime CreatedAt { get; set; }
     }
 
+    /// <summary>A number at another operator that may port in, with its owner's id.</summary>
+    public class PortableNumber
+    {
+        public string Msisdn { get; set; }
+        public string DonorOperator { get; set; }
+        public string IdNumber { get; set; }
+    }
+
     public class FeeSummary
     {
         public List<Fee> Items { get; set; } = new();
@@ -204,6 +212,7 @@ namespace TorroRex.Stubs.Hosts
         public List<Order> Orders { get; set; } = new();
         public List<MnpOrder> MnpOrders { get; set; } = new();
         public List<Ticket> Tickets { get; set; } = new();
+        public List<PortableNumber> Portable { get; set; } = new();
     }
 
     public static class Bss
@@ -445,6 +454,12 @@ namespace TorroRex.Stubs.Hosts
                 .Where(n => n.Status == "Available" && (tier == null || n.Tier == tier) && (string.IsNullOrEmpty(pattern) || n.Msisdn.Contains(pattern))
                     && (simType == null || simType == "Unknown" || n.SimType == simType))
                 .Take(count ?? 20).ToList()));
+            bss.MapPost("/numbers", async (HttpRequest request) =>
+            {
+                data.Numbers.Add(await Read<Number>(request));
+                return Xml(new Result());
+            });
+            bss.MapGet("/numbers/{msisdn}", (string msisdn) => data.Numbers.FirstOrDefault(n => n.Msisdn == msisdn) is { } number ? Xml(number) : Refuse("NumberNotFound", $"No number {msisdn}"));
             bss.MapPost("/numbers/{msisdn}/{operation}", (string msisdn, string operation, string by) =>
             {
                 var number = data.Numbers.FirstOrDefault(n => n.Msisdn == msisdn);
@@ -473,7 +488,29 @@ namespace TorroRex.Stubs.Hosts
                 return Xml(summary);
             });
             bss.MapGet("/orders/{orderId}", (string orderId) => data.Orders.FirstOrDefault(o => o.OrderId == orderId) is { } order ? Xml(order) : Refuse("OrderNotFound", $"No order {orderId}"));
-            bss.MapGet("/mnp/{msisdn}", (string msisdn) => data.MnpOrders.FirstOrDefault(o => o.Msisdn == msisdn) is { } order ? Xml(order) : Refuse("OrderNotFound", $"No port-in order for {msisdn}"));
+            IResult Portable(string msisdn, string idNumber, Func<PortableNumber, IResult> action)
+            {
+                var number = data.Portable.FirstOrDefault(p => p.Msisdn == msisdn);
+                if (number == null || Find(msisdn) != null)
+                    return Refuse("NotPortable", $"{msisdn} can't port in");
+                return number.IdNumber != idNumber ? Refuse("IdMismatch", $"{msisdn} belongs to another id") : action(number);
+            }
+            bss.MapGet("/mnp/eligibility", (string msisdn, string idNumber) => Portable(msisdn, idNumber, _ => Xml(new Result())));
+            bss.MapPost("/mnp", (string msisdn, string idNumber) => Portable(msisdn, idNumber, number =>
+            {
+                var order = new MnpOrder { OrderId = "MNP" + (1001 + data.MnpOrders.Count), Msisdn = msisdn, DonorOperator = number.DonorOperator, Status = "InProgress", CreatedAt = DateTime.UtcNow };
+                data.MnpOrders.Add(order);
+                return Xml(order);
+            }));
+            bss.MapPut("/mnp/{orderId}", (string orderId, string status) =>
+            {
+                var order = data.MnpOrders.FirstOrDefault(o => o.OrderId == orderId);
+                if (order == null)
+                    return Refuse("OrderNotFound", $"No port-in order {orderId}");
+                order.Status = status;
+                return Xml(order);
+            });
+            bss.MapGet("/mnp/{msisdn}", (string msisdn) => data.MnpOrders.LastOrDefault(o => o.Msisdn == msisdn) is { } order ? Xml(order) : Refuse("OrderNotFound", $"No port-in order for {msisdn}"));
         }
     }
 }

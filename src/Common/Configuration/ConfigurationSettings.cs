@@ -18,6 +18,7 @@ namespace TorroRex.Common.Configuration
         public DisabledServicesSettings DisabledServices { get; set; }
         public UrlSettings Huawei { get; set; }
         public UrlSettings EtisalTroubleTickets { get; set; }
+        public OtoSettings Oto { get; set; }
         public SematiSettings Semati { get; set; }
         public EmailSettings Email { get; set; }
         public SmppSettings Smpp { get; set; }
@@ -145,6 +146,12 @@ namespace TorroRex.Common.Configuration
         public string URL { get; set; }
     }
 
+    public class OtoSettings : UrlSettings
+    {
+        /// <summary>Where the delivery partner reports an order's new status (the app's delivery/updateOrder).</summary>
+        public string CallbackUrl { get; set; }
+    }
+
     public class SematiSettings
     {
         public string BaseUrl { get; set; }
@@ -157,6 +164,8 @@ namespace TorroRex.Common.Configuration
         public string From { get; set; }
         /// <summary>Where health reports are mailed.</summary>
         public string HealthReportTo { get; set; }
+        /// <summary>Where the SIM order report is mailed.</summary>
+        public string ReportTo { get; set; }
     }
 
     public class SmppSettings

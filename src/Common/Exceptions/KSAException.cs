@@ -47,6 +47,9 @@ namespace TorroRex.Common.Exceptions
         /// <summary>The acting user's id is missing from the session.</summary>
         public const string InvalidUiid = "InvalidUiid";
         public const string ClientNotSignedIn = "ClientNotSignedIn";
+        public const string General_InformationException_WebPortalServicesDisable = "General_InformationException_WebPortalServicesDisable";
+        public const string General_InformationException_UnauthorizedAccess = "General_InformationException_UnauthorizedAccess";
+        public const string General_InformationException_UnauthorizedMissingParameters = "General_InformationException_UnauthorizedMissingParameters";
         public const string SimReplacementVerificationFailed = "SimReplacementVerificationFailed";
         public const string OperationNotAllowed = "OperationNotAllowed";
         public const string PhoneNumberInvalid = "PhoneNumberInvalid";

@@ -13,5 +13,9 @@ namespace TorroRex.Common.Extensions
 
         /// <summary>A Saudi number as the system keeps it: no country code and no leading 0 (5XXXXXXXX).</summary>
         public static string ToSaudiNationalNumber(this string msisdn) => msisdn.RemoveCountryCode().TrimStart('0');
+
+        /// <summary>Free text as it may be kept and passed on: markup tags and control characters taken out.</summary>
+        public static string SanitizeInput(this string input) =>
+            System.Text.RegularExpressions.Regex.Replace(input, @"<[^>]*>|[\p{C}<>]", "").Trim();
     }
 }

@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers.Mobile
 	/// response based on the accepted language
 	/// </summary>
 	[Route("api/mobile/v1/product")]
-	[SessionTokenAuthorize(SessionTokenType.Session)]
+	[SessionTokenAuthorize(SessionTokenType.All)]
 	public class MobileProductController : BaseAppController
 	{
 		/// <summary>

@@ -45,6 +45,7 @@ namespace TorroRex.Services.Base
             services.AddHttpClient("Huawei", c => c.BaseAddress = new Uri(config["Huawei:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("Semati", c => c.BaseAddress = new Uri(config["Semati:BaseUrl"].TrimEnd('/') + "/"));
             services.AddHttpClient("EtisalTroubleTickets", c => c.BaseAddress = new Uri(config["EtisalTroubleTickets:URL"].TrimEnd('/') + "/"));
+            services.AddHttpClient("Oto", c => c.BaseAddress = new Uri(config["Oto:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("T2", c => c.BaseAddress = new Uri(config["T2:URL"].TrimEnd('/') + "/"));
             return services;
         }
@@ -209,5 +210,13 @@ namespace TorroRex.Services.Base
         public static IEsimInformationService GetEsimInformationService(this IServiceProvider services) => services.GetService<IEsimInformationService>();
 
         public static IT2Service GetT2Service(this IServiceProvider services) => services.GetService<IT2Service>();
+
+        public static IOrderFactory GetOrderFactory(this IServiceProvider services) => services.GetService<IOrderFactory>();
+
+        public static IPickedNumberValidatorService GetPickedNumberValidatorService(this IServiceProvider services) => services.GetService<IPickedNumberValidatorService>();
+
+        public static IProductService GetProductService(this IServiceProvider services) => services.GetService<IProductService>();
+
+        public static INumberPortabilityService GetNumberPortabilityService(this IServiceProvider services) => services.GetService<INumberPortabilityService>();
     }
 }

@@ -65,12 +65,13 @@ namespace TorroRex.Services.Services.Implementations
             }
         }
 
-        /// <summary>Runs one check; a check that cannot be made or that throws is unhealthy with the reason.</summary>
+        /// <summary>Runs one check in a scope of its own; a check that cannot be made or that throws is unhealthy with the reason.</summary>
         private async Task<ServiceHealthCheckResult> Check(HealthCheckRegistration registration)
         {
             try
             {
-                var check = registration.Factory(_services);
+                using var scope = _services.CreateScope();
+                var check = registration.Factory(scope.ServiceProvider);
                 var result = await check.CheckHealthAsync(new HealthCheckContext { Registration = registration });
                 return new ServiceHealthCheckResult(registration.Name, result.Status.ToString(),
                     result.Exception == null ? result.Description : $"{result.Description}: {result.Exception.Message}", result.Data);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Http.Json;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
@@ -52,6 +53,22 @@ namespace TorroRex.Services.Services.Implementations
 
         public static Task<QuerySubAllInfoRspMsg> Subscriber(this HttpClient bss, string msisdn) =>
             bss.Bss<QuerySubAllInfoRspMsg>(HttpMethod.Get, "subscribers/" + Uri.EscapeDataString(msisdn ?? ""));
+    }
+
+    /// <summary>
+    /// Calls a partner system that speaks JSON; a refusal becomes a KSAException whose code is the
+    /// partner's name (its source in the third-party error texts) and the partner's code.
+    /// </summary>
+    public static class PartnerClient
+    {
+        public static async Task<T> Call<T>(this HttpClient partner, string source, HttpMethod method, string path, object body = null)
+        {
+            using var response = await partner.SendAsync(new HttpRequestMessage(method, path) { Content = body == null ? null : JsonContent.Create(body) });
+            if (!response.IsSuccessStatusCode)
+                throw new KSAException(source + "." + (response.Content.Headers.ContentType?.MediaType == "application/json"
+                    ? (await response.Content.ReadFromJsonAsync<BssError>()).Code : "Unavailable"));
+            return await response.Content.ReadFromJsonAsync<T>();
+        }
     }
 
     public abstract class HuaweiServiceBase

@@ -97,14 +97,7 @@ namespace TorroRex.Services.Services.Implementations
             _etisal = clients.CreateClient("EtisalTroubleTickets");
         }
 
-        private async Task<T> Call<T>(HttpMethod method, string path, object body = null)
-        {
-            using var response = await _etisal.SendAsync(new HttpRequestMessage(method, path) { Content = body == null ? null : JsonContent.Create(body) });
-            if (!response.IsSuccessStatusCode)
-                throw new KSAException("Etisal." + (response.Content.Headers.ContentType?.MediaType == "application/json"
-                    ? (await response.Content.ReadFromJsonAsync<BssError>()).Code : "Unavailable"));
-            return await response.Content.ReadFromJsonAsync<T>();
-        }
+        private Task<T> Call<T>(HttpMethod method, string path, object body = null) => _etisal.Call<T>("Etisal", method, path, body);
 
         private async Task<MobileCreateTTDTO> Create(EtisalTicket ticket, int? clientId, SessionTokenType deviceType)
         {

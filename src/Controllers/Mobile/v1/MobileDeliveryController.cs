@@ -25,7 +25,7 @@ using ProducesResponseTypeAttribute = Microsoft.AspNetCore.Mvc.ProducesResponseT
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/delivery")]
-    [SessionTokenAuthorize(SessionTokenType.MobileAppUser)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileDeliveryController : BaseAppController
     {
         private readonly IDeliveryOTOService _deliveryService;
@@ -105,13 +105,13 @@ namespace TorroRex.API.Controllers.Mobile.v1
 
             var clientDeviceType = this.GetClientDeviceType();
 
-            if (!RenreliaTHKConfigs.General.EnableWebPortalServices &&
-                clientDeviceType == SessionTokenType.WebPortalUser)
+            if (!_configurationSettings.General.EnableWebPortalServices &&
+                clientDeviceType == SessionTokenType.PublicWebPages)
             {
                 throw new KSAException(KSAExceptionCode.General_InformationException_WebPortalServicesDisable);
             }
-            if (!RenreliaTHKConfigs.General.EnableWebPortalServices &&
-                clientDeviceType == SessionTokenType.WebPortalUser)
+            if (!_configurationSettings.General.EnableWebPortalServices &&
+                clientDeviceType == SessionTokenType.PublicWebPages)
             {
                 throw new KSAException(KSAExceptionCode.General_InformationException_WebPortalServicesDisable);
             }
@@ -426,7 +426,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public IActionResult GetDisabledServices()
         {
-            return this.Ok(RenreliaTHKConfigs.DisabledServices);
+            return this.Ok(_configurationSettings.DisabledServices);
         }
     }
 }

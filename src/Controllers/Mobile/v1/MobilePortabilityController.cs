@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/portability")]
-    [SessionTokenAuthorizeAttribute(SessionTokenType.MobileAppToken)]
+    [SessionTokenAuthorizeAttribute(SessionTokenType.MobileApp)]
     public class MobilePortabilityController : BaseAppController
     {
         private readonly INumberPortabilityService _portabilityService;

@@ -26,12 +26,21 @@ namespace TorroRex.Entities.API.Models.OnboardingModels
         public bool ActivationSuccessfull { get; set; }
     }
 
+    /// <summary>A guest's number and the id it is registered to, for a SIM replacement.</summary>
     public class GuestStatusRequest
     {
+        [System.ComponentModel.DataAnnotations.Required]
+        public string Msisdn { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
+        public string IdNumber { get; set; }
     }
 
     public class GuestStatusDTO
     {
+        public string Msisdn { get; set; }
+        public bool IsVerified { get; set; }
+        /// <summary>The number's open SIM replacement order, if any.</summary>
+        public string PendingOrderId { get; set; }
     }
 
     public class ChangeSematiNationalityRequest

@@ -4,6 +4,12 @@ using TorroRex.Entities.Enums;
 
 namespace TorroRex.Entities.API.WebParams
 {
+    public class ProductParameters : WebParameters
+    {
+        public string NameEn { get; set; }
+        public bool? IsActive { get; set; }
+    }
+
     public class OtoOrderParameters : WebParameters
     {
         public string BoughtItemName { get; set; }
@@ -12,6 +18,8 @@ namespace TorroRex.Entities.API.WebParams
         public OrderOtoStatus? Status { get; set; }
         public SimType? SimType { get; set; }
         public OrderType? Type { get; set; }
+        public string MSISDN { get; set; }
+        public int? ClientId { get; set; }
     }
 
     public class ClientParameters : WebParameters

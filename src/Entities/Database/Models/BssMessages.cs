@@ -206,6 +206,7 @@ namespace TorroRex.Entities.Database.Models.XMLResponses.OfferingDedicated
         public string Tier { get; set; }
         public string SimType { get; set; }
         public string Status { get; set; }
+        public string PickedBy { get; set; }
     }
 
     [XmlType("Fee")]
