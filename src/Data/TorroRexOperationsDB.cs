@@ -75,6 +75,10 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<OtoOrder> OtoOrders { get; set; }
         public DbSet<Models.OTO.Product> Products { get; set; }
         public DbSet<PortInApplication> PortInApplications { get; set; }
+        public DbSet<ClientActivation> ClientActivations { get; set; }
+        public DbSet<SematiToken> SematiTokens { get; set; }
+        public DbSet<AbsherTokenProcess> AbsherTokenProcesses { get; set; }
+        public DbSet<ExtraSimActivation> ExtraSimActivations { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

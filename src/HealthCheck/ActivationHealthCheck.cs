@@ -5,6 +5,7 @@ using TorroRex.Common.Configuration;
 using TorroRex.Entities.API.WebParams;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
+using TorroRex.Services.Services.Contracts.Semati;
 using System;
 using System.Collections.Generic;
 using System.Threading;

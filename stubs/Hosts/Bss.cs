@@ -181,6 +181,17 @@ namespace TorroRex.Stubs.Hosts
         public string IdNumber { get; set; }
     }
 
+    public class Activation
+    {
+        public string Kind { get; set; }
+        public string Msisdn { get; set; }
+        public string ParentMsisdn { get; set; }
+        public string IccId { get; set; }
+        public string IdNumber { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+    }
+
     public class FeeSummary
     {
         public List<Fee> Items { get; set; } = new();
@@ -443,6 +454,40 @@ namespace TorroRex.Stubs.Hosts
                 if (sim == null)
                     return Refuse("SimNotFound", $"No SIM card {iccid}");
                 return puk != null && puk != sim.Puk ? Refuse("InvalidPuk", "The PUK does not match the SIM card") : Xml(sim);
+            });
+            bss.MapPost("/activations", async (HttpRequest request) =>
+            {
+                var a = await Read<Activation>(request);
+                var sim = data.Sims.FirstOrDefault(x => x.IccId == a.IccId);
+                if (sim == null)
+                    return Refuse("SimNotFound", $"No SIM card {a.IccId}");
+                if (sim.Status != "Available")
+                    return Refuse("SimInUse", $"SIM card {a.IccId} is {sim.Status}");
+                if (a.Kind == "Replacement")
+                {
+                    if (Find(a.Msisdn) == null)
+                        return Refuse("SubscriberNotFound", $"No subscriber {a.Msisdn}");
+                    data.Sims.Where(x => x.Msisdn == a.Msisdn && x.Status == "Active").ToList().ForEach(x => x.Status = "Replaced");
+                }
+                else
+                {
+                    var parent = Find(a.ParentMsisdn);
+                    if (a.Kind != "New" && parent == null)
+                        return Refuse("SubscriberNotFound", $"No subscriber {a.ParentMsisdn}");
+                    var number = a.Kind == "New" ? data.Numbers.FirstOrDefault(n => n.Msisdn == a.Msisdn) : data.Numbers.FirstOrDefault(n => n.Status == "Available" && n.Tier == "Free");
+                    if (number == null || number.Status == "Active" || Find(number.Msisdn) != null)
+                        return Refuse("NumberNotAvailable", $"{a.Msisdn} is not available");
+                    number.Status = "Active";
+                    a.Msisdn = number.Msisdn;
+                    data.Subscribers.Add(new Subscriber
+                    {
+                        Msisdn = a.Msisdn, SubscriberId = "S" + a.Msisdn, CustomerId = parent?.CustomerId ?? "C" + a.Msisdn, AccountId = parent?.AccountId ?? "A" + a.Msisdn,
+                        PaymentType = parent?.PaymentType ?? "Prepaid", PrimaryOfferingId = parent?.PrimaryOfferingId ?? "PRE_BASIC", ActivationDate = DateTime.UtcNow,
+                        Customer = a.Kind == "New" ? new Customer { FirstName = a.FirstName, LastName = a.LastName, IdNumber = a.IdNumber } : parent.Customer
+                    });
+                }
+                (sim.Status, sim.Msisdn) = ("Active", a.Msisdn);
+                return Xml(NewOrder(a.Msisdn, "Activate" + a.Kind, a.IccId));
             });
             bss.MapGet("/sims", (string msisdn) => Xml(data.Sims.Where(x => x.Msisdn != null && msisdn.Split(',').Contains(x.Msisdn)).ToList()));
             bss.MapPost("/sims", async (HttpRequest request) =>

@@ -20,6 +20,25 @@ namespace TorroRex.API.Tests
         public const string AdminPassword = "Admin@12345";
         public const string Bss = "http://127.0.0.1:5100/huawei/";
 
+        /// <summary>The activation's IAM token call reaches the program's own token endpoint in the test server.</summary>
+        protected override void ConfigureWebHost(Microsoft.AspNetCore.Hosting.IWebHostBuilder builder) =>
+            builder.ConfigureServices(services => services.AddHttpClient("Iam").ConfigurePrimaryHttpMessageHandler(() => Server.CreateHandler()));
+
+        /// <summary>Something the operator provisions in the billing system's stand-in (subscribers, numbers, SIM cards).</summary>
+        public static async Task Provide(string what, string xml)
+        {
+            using var hosts = new HttpClient();
+            (await hosts.PostAsync(Bss + what, new StringContent(xml, Encoding.UTF8, "application/xml"))).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>A number the operator has free in the billing system.</summary>
+        public static async Task<string> FreeNumber(string tier = "Silver")
+        {
+            var msisdn = "53" + Random.Shared.Next(1000000, 9999999);
+            await Provide("numbers", $"<Number><Msisdn>{msisdn}</Msisdn><Tier>{tier}</Tier><SimType>Physical</SimType><Status>Available</Status></Number>");
+            return msisdn;
+        }
+
         /// <summary>A client signed in through auth/key with the given account.</summary>
         public async Task<HttpClient> SignIn(string login = AdminLogin, string password = AdminPassword)
         {
@@ -68,11 +87,10 @@ namespace TorroRex.API.Tests
         /// <summary>A line the operator provisions in the billing system's stand-in.</summary>
         public static async Task Provision(string msisdn, string paymentType = "Prepaid", string primary = "PRE_BASIC", decimal balance = 100, string more = "")
         {
-            using var hosts = new HttpClient();
             var xml = $"<Subscriber><Msisdn>{msisdn}</Msisdn><SubscriberId>S{msisdn}</SubscriberId><CustomerId>C{msisdn}</CustomerId><AccountId>A{msisdn}</AccountId>"
                 + $"<PaymentType>{paymentType}</PaymentType><PrimaryOfferingId>{primary}</PrimaryOfferingId><Balance>{balance}</Balance>"
                 + $"<Customer><FirstName>Line</FirstName><LastName>{msisdn}</LastName><IdNumber>1{msisdn}</IdNumber></Customer>{more}</Subscriber>";
-            (await hosts.PostAsync(Bss + "subscribers", new StringContent(xml, Encoding.UTF8, "application/xml"))).EnsureSuccessStatusCode();
+            await Provide("subscribers", xml);
         }
 
         /// <summary>A client of the app whose number is a subscriber.</summary>

@@ -209,7 +209,7 @@ namespace TorroRex.API.Tests
             await ApiFixture.Provision(junior);
             JuniorPackageRequest Request(string line, JuniorPackageOperation operation) => new JuniorPackageRequest
             {
-                ParentMsisdn = parent, JuniorMsisdn = line, OfferingId = "JUNIOR_PKG", Operation = operation, Status = JuniorPackageStatus.Pending, CreatedAt = DateTime.UtcNow
+                ParentMsisdn = parent, JuniorMsisdn = line, OfferingId = "JUNIOR_PKG", Operation = operation, Status = QueueStatus.Pending, CreatedAt = DateTime.UtcNow
             };
             var (joined, failing) = _api.Db(db => (db.JuniorPackageRequests.Add(Request(junior, JuniorPackageOperation.Subscribe)).Entity,
                 db.JuniorPackageRequests.Add(Request(unknown, JuniorPackageOperation.Subscribe)).Entity));
@@ -219,14 +219,14 @@ namespace TorroRex.API.Tests
 
             await blue.SubscribeToJunior();
             Assert.Contains(await offerings.QueryPurchasedSupplementaryOfferings(junior), o => o.OfferingId == "JUNIOR_PKG");
-            Assert.Equal((JuniorPackageStatus.Done, JuniorPackageStatus.Pending, 1, "Huawei.SubscriberNotFound"), _api.Db(db =>
+            Assert.Equal((QueueStatus.Done, QueueStatus.Pending, 1, "Huawei.SubscriberNotFound"), _api.Db(db =>
                 (db.JuniorPackageRequests.Find(joined.Id).Status, db.JuniorPackageRequests.Find(failing.Id).Status, db.JuniorPackageRequests.Find(failing.Id).Retries,
                     db.JuniorPackageRequests.Find(failing.Id).LastError)));
 
             var leaving = _api.Db(db => db.JuniorPackageRequests.Add(Request(junior, JuniorPackageOperation.Unsubscribe)).Entity);
             await blue.UnSubscribeFromJunior();
             Assert.Empty(await offerings.QueryPurchasedSupplementaryOfferings(junior));
-            Assert.Equal(JuniorPackageStatus.Done, _api.Db(db => db.JuniorPackageRequests.Find(leaving.Id).Status));
+            Assert.Equal(QueueStatus.Done, _api.Db(db => db.JuniorPackageRequests.Find(leaving.Id).Status));
         }
     }
 }

@@ -22,16 +22,6 @@ namespace TorroRex.API.Tests
             _api = api;
         }
 
-        /// <summary>A number the operator has free in the billing system.</summary>
-        private static async Task<string> FreeNumber(string tier = "Silver")
-        {
-            var msisdn = "53" + Random.Shared.Next(1000000, 9999999);
-            using var hosts = new HttpClient();
-            (await hosts.PostAsync(ApiFixture.Bss + "numbers", new StringContent($"<Number><Msisdn>{msisdn}</Msisdn><Tier>{tier}</Tier><SimType>Physical</SimType><Status>Available</Status></Number>",
-                Encoding.UTF8, "application/xml"))).EnsureSuccessStatusCode();
-            return msisdn;
-        }
-
         /// <summary>A guest of the app, let in with an early access code.</summary>
         private async Task<HttpClient> Guest()
         {
@@ -72,7 +62,7 @@ namespace TorroRex.API.Tests
         {
             var guest = await Guest();
             var slot = (await guest.PostAsJsonAsync(Delivery + "availableTimeSlots", Riyadh).Json()).Data().Last().Str("id");
-            var number = await FreeNumber();
+            var number = await ApiFixture.FreeNumber();
             var order = new { itemToBeDeliveredName = "SIM", msisdn = "966" + number, numberTier = "Silver", details = new { latitude = 24.7, longitude = 46.7, address = "Olaya", shippingNotes = "<b>Ring</b> twice", slotId = slot } };
             var created = await guest.PostAsJsonAsync(Delivery + "createOrder", order).Json();
             Assert.Equal((number, "New", 146m, slot), (created.Str("msisdn"), created.Str("status"), created.GetProperty("amount").GetDecimal(), created.Str("slotId")));
@@ -94,10 +84,10 @@ namespace TorroRex.API.Tests
         {
             var (_, app) = await Client();
             var (_, other) = await Client();
-            var number = await FreeNumber();
+            var number = await ApiFixture.FreeNumber();
             await other.GetAsync($"api/mobile/v1/huawei/inventory/operateMsisdn?operationType=Pick&msisdn={number}").Json();
             Assert.Equal("Huawei.NumberNotAvailable", await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", msisdn = number, numberTier = "Silver", details = Riyadh }).Refused());
-            Assert.Equal("General.InvalidData", await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", msisdn = await FreeNumber(), numberTier = "Gold" }).Refused());
+            Assert.Equal("General.InvalidData", await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", msisdn = await ApiFixture.FreeNumber(), numberTier = "Gold" }).Refused());
             Assert.Equal(HttpStatusCode.NoContent, (await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "Router", msisdn = number })).StatusCode);
             Assert.Equal("General.InvalidRequest", await (await Guest()).PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", numberTier = "Free" }).Refused());
         }
@@ -115,11 +105,11 @@ namespace TorroRex.API.Tests
             Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo",
                 await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SimReplacement", msisdn = stranger.PhoneNumber, details = Riyadh }).Refused());
 
-            var number = await FreeNumber();
+            var number = await ApiFixture.FreeNumber();
             var esim = await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", msisdn = number, numberTier = "Silver", simType = "eSim" }).Json();
             Assert.Equal(("PendingForHuawei", 128.75m, false), (esim.Str("status"), esim.GetProperty("amount").GetDecimal(), esim.TryGetProperty("partnerOrderId", out _)));
             Assert.Equal("Waiting for activation", (await app.GetAsync($"{Delivery}orderStatus?orderId={esim.Str("orderId")}").Json()).Str("statusName"));
-            var other = await FreeNumber("Gold");
+            var other = await ApiFixture.FreeNumber("Gold");
             await app.PostAsJsonAsync(Delivery + "changeMsisdn", new { orderId = esim.Str("orderId"), msisdn = other, numberTier = "Gold" }).Json();
             var details = await app.GetAsync(Delivery + "details").Json();
             Assert.Equal((other, 528.75m), (details.Str("msisdn"), details.GetProperty("amount").GetDecimal()));
@@ -212,7 +202,7 @@ namespace TorroRex.API.Tests
         public async Task The_order_health_checks_count_todays_orders_and_the_report_mails_the_SIM_orders()
         {
             var (_, app) = await Client();
-            var created = await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", msisdn = await FreeNumber(), numberTier = "Silver", details = Riyadh }).Json();
+            var created = await app.PostAsJsonAsync(Delivery + "createOrder", new { itemToBeDeliveredName = "SIM", msisdn = await ApiFixture.FreeNumber(), numberTier = "Silver", details = Riyadh }).Json();
             var results = (await _api.CreateClient().GetFromJsonAsync<JsonElement>("api/HealthCheck")).GetProperty("results").EnumerateArray().ToDictionary(r => r.Str("name"));
             Assert.True(int.Parse(results["Deliviry Orders"].GetProperty("data").GetProperty("data").GetString()) >= 1);
             Assert.Equal("Healthy", results["OTO service"].Str("status"));

@@ -19,6 +19,8 @@ namespace TorroRex.Common.Configuration
         public UrlSettings Huawei { get; set; }
         public UrlSettings EtisalTroubleTickets { get; set; }
         public OtoSettings Oto { get; set; }
+        public IamSettings Iam { get; set; }
+        public PartnerSettings Absher { get; set; }
         public SematiSettings Semati { get; set; }
         public EmailSettings Email { get; set; }
         public SmppSettings Smpp { get; set; }
@@ -144,6 +146,19 @@ namespace TorroRex.Common.Configuration
     public class UrlSettings
     {
         public string URL { get; set; }
+    }
+
+    /// <summary>A partner system and the credentials we sign in to it with.</summary>
+    public class PartnerSettings : UrlSettings
+    {
+        public string ClientId { get; set; }
+        public string ClientSecret { get; set; }
+    }
+
+    /// <summary>The IAM token endpoint the identity requests are made with, and where the identity app calls back.</summary>
+    public class IamSettings : PartnerSettings
+    {
+        public string CallbackUrl { get; set; }
     }
 
     public class OtoSettings : UrlSettings

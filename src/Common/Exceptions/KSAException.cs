@@ -80,6 +80,13 @@ namespace TorroRex.Common.Exceptions
             public const string Msisdn_doesnt_match_the_client_profile_owner = "Client.Msisdn_doesnt_match_the_client_profile_owner";
         }
 
+        public static class Activation
+        {
+            public const string IdentityNotVerified = "Activation.IdentityNotVerified";
+            public const string NoOrderToActivate = "Activation.NoOrderToActivate";
+            public const string NationalIdMismatch = "Activation.NationalIdMismatch";
+        }
+
         public static class SharedBenefits
         {
             public const string InvalidTransferee = "SharedBenefits.InvalidTransferee";

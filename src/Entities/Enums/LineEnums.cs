@@ -13,10 +13,18 @@ namespace TorroRex.Entities.Enums
         Unsubscribe
     }
 
-    public enum JuniorPackageStatus
+    /// <summary>The state of a queued request that a job carries out and retries.</summary>
+    public enum QueueStatus
     {
         Pending,
         Done,
         Failed
+    }
+
+    public enum ClientActivationStatus
+    {
+        Waiting,
+        Completed,
+        Rejected
     }
 }

@@ -10,6 +10,8 @@ using TorroRex.Entities.Database.TorroRexOperationsDB;
 using TorroRex.Repositories.Repositories.Contracts;
 using TorroRex.Services.Services.Contracts;
 using TorroRex.Services.Services.Contracts.Adjust;
+using TorroRex.Services.Services.Contracts.Semati;
+using TorroRex.Services.Strategies.Email;
 
 namespace TorroRex.Services.Base
 {
@@ -46,6 +48,8 @@ namespace TorroRex.Services.Base
             services.AddHttpClient("Semati", c => c.BaseAddress = new Uri(config["Semati:BaseUrl"].TrimEnd('/') + "/"));
             services.AddHttpClient("EtisalTroubleTickets", c => c.BaseAddress = new Uri(config["EtisalTroubleTickets:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("Oto", c => c.BaseAddress = new Uri(config["Oto:URL"].TrimEnd('/') + "/"));
+            services.AddHttpClient("Iam", c => c.BaseAddress = new Uri(config["Iam:URL"].TrimEnd('/') + "/"));
+            services.AddHttpClient("Absher", c => c.BaseAddress = new Uri(config["Absher:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("T2", c => c.BaseAddress = new Uri(config["T2:URL"].TrimEnd('/') + "/"));
             return services;
         }
@@ -218,5 +222,28 @@ namespace TorroRex.Services.Base
         public static IProductService GetProductService(this IServiceProvider services) => services.GetService<IProductService>();
 
         public static INumberPortabilityService GetNumberPortabilityService(this IServiceProvider services) => services.GetService<INumberPortabilityService>();
+
+        public static IEligibilityService GetEligibilitySematiService(this IServiceProvider services) => services.GetService<IEligibilityService>();
+
+        public static IMobileVerificationService GetMobileVerificationService(this IServiceProvider services) => services.GetService<IMobileVerificationService>();
+
+        public static IIndividualService GetIndividualSematiService(this IServiceProvider services) => services.GetService<IIndividualService>();
+
+        public static ISematiTokenRepository GetSematiTokenRepository(this IServiceProvider services) => services.GetService<ISematiTokenRepository>();
+
+        public static IAbsherService GetAbsherService(this IServiceProvider services) => services.GetService<IAbsherService>();
+
+        public static IAbsherTokenProcessRepository GetAbsherTokenProcessRepository(this IServiceProvider services) => services.GetService<IAbsherTokenProcessRepository>();
+
+        public static IClientRepository GetClientRepository(this IServiceProvider services) => services.GetService<IClientRepository>();
+
+        public static IOtoOrderRepository GetOtoOrderRepository(this IServiceProvider services) => services.GetService<IOtoOrderRepository>();
+
+        public static INationalityRepository GetNationalityRepository(this IServiceProvider services) => services.GetService<INationalityRepository>();
+
+        public static IEContractService GetEContractService(this IServiceProvider services) => services.GetService<IEContractService>();
+
+        public static IEmailSendingStrategy<Entities.API.Models.EmailModels.EContractPdfEmailData> GetEContractPdfEmailStrategy(this IServiceProvider services) =>
+            services.GetService<IEmailSendingStrategy<Entities.API.Models.EmailModels.EContractPdfEmailData>>();
     }
 }

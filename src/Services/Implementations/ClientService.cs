@@ -23,6 +23,7 @@ using TorroRex.Entities.Database.TorroRexOperationsDB;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
+using TorroRex.Services.Services.Contracts.Semati;
 
 namespace TorroRex.Services.Services.Implementations
 {

@@ -61,9 +61,12 @@ namespace TorroRex.Services.Services.Implementations
     /// </summary>
     public static class PartnerClient
     {
-        public static async Task<T> Call<T>(this HttpClient partner, string source, HttpMethod method, string path, object body = null)
+        public static async Task<T> Call<T>(this HttpClient partner, string source, HttpMethod method, string path, object body = null, string bearer = null)
         {
-            using var response = await partner.SendAsync(new HttpRequestMessage(method, path) { Content = body == null ? null : JsonContent.Create(body) });
+            var request = new HttpRequestMessage(method, path) { Content = body == null ? null : JsonContent.Create(body) };
+            if (bearer != null)
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", bearer);
+            using var response = await partner.SendAsync(request);
             if (!response.IsSuccessStatusCode)
                 throw new KSAException(source + "." + (response.Content.Headers.ContentType?.MediaType == "application/json"
                     ? (await response.Content.ReadFromJsonAsync<BssError>()).Code : "Unavailable"));

@@ -378,7 +378,7 @@ namespace TorroRex.Services.Services.Implementations
 
         private async Task Process(JuniorPackageOperation operation)
         {
-            foreach (var request in await _db.JuniorPackageRequests.Where(r => r.Operation == operation && r.Status == JuniorPackageStatus.Pending).OrderBy(r => r.Id).ToListAsync())
+            foreach (var request in await _db.JuniorPackageRequests.Where(r => r.Operation == operation && r.Status == QueueStatus.Pending).OrderBy(r => r.Id).ToListAsync())
             {
                 var path = $"subscribers/{Uri.EscapeDataString(request.JuniorMsisdn)}/parent?offeringId={Uri.EscapeDataString(request.OfferingId)}";
                 try
@@ -387,13 +387,13 @@ namespace TorroRex.Services.Services.Implementations
                         await Bss<RetrieveOrderRspMsg>(HttpMethod.Post, $"{path}&parent={Uri.EscapeDataString(request.ParentMsisdn)}");
                     else
                         await Bss<RetrieveOrderRspMsg>(HttpMethod.Delete, path);
-                    request.Status = JuniorPackageStatus.Done;
+                    request.Status = QueueStatus.Done;
                 }
                 catch (KSAException e)
                 {
                     request.LastError = e.Code;
                     if (++request.Retries >= MaxRetries)
-                        request.Status = JuniorPackageStatus.Failed;
+                        request.Status = QueueStatus.Failed;
                 }
                 await _db.SaveChangesAsync();
             }

@@ -5,11 +5,8 @@ using Microsoft.Extensions.Logging;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
-using TorroRex.API.Controllers.Base.Filters;
-using TorroRex.Common.Enums;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Absher;
-using TorroRex.Entities.Database.Models.Tables.Webapp;
 using TorroRex.Entities.Enums;
 using TorroRex.Repositories.Repositories.Contracts;
 using TorroRex.Services.Base;
@@ -19,12 +16,11 @@ using System.Net;
 using System.Threading.Tasks;
 using TorroRex.Common.Exceptions;
 using TorroRex.Common.Extensions;
-using TorroRex.Entities.API.Models.Mada;
 
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/absher")]
-    [SessionTokenAuthorize(SessionTokenType.ConsumerApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
 
     public class MobileAbsherController : BaseAppController
     {

@@ -20,7 +20,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
     /// MobileEligibilityController
     /// </summary>
     [Route("api/mobile/v1/eligibility")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileEligibilityController : BaseAppController
     {
         private readonly IEligibilityService _eligibilityService;

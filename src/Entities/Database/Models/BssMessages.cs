@@ -194,6 +194,19 @@ namespace TorroRex.Entities.Database.Models.XMLResponses.OfferingDedicated
         public string ActivationCode { get; set; }
     }
 
+    /// <summary>A SIM card to activate: a new line (New), an extra SIM or a junior line of a parent line (ExtraSim, Junior; the number is given out), or a replacement card (Replacement).</summary>
+    [XmlRoot("Activation")]
+    public class BssActivation
+    {
+        public string Kind { get; set; }
+        public string Msisdn { get; set; }
+        public string ParentMsisdn { get; set; }
+        public string IccId { get; set; }
+        public string IdNumber { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+    }
+
     [XmlType("Ticket"), XmlRoot("Ticket")]
     public class BssTicket : API.Models.HuaweiModels.TroubleTicketDetailsDTO
     {

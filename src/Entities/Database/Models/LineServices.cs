@@ -80,7 +80,7 @@ namespace TorroRex.Entities.Database.Models
         public string JuniorMsisdn { get; set; }
         public string OfferingId { get; set; }
         public JuniorPackageOperation Operation { get; set; }
-        public JuniorPackageStatus Status { get; set; }
+        public QueueStatus Status { get; set; }
         public int Retries { get; set; }
         public string LastError { get; set; }
         public DateTime CreatedAt { get; set; }

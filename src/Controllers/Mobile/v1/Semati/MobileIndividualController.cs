@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
 using TorroRex.API.Extensions;
-using TorroRex.Common.Secuirty.Encryption;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.SematiJWTToken;
 using TorroRex.Entities.API.Models.SematiModels;
@@ -26,7 +25,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1.Semati
 {
     [Route("api/mobile/v1/individual")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileIndividualController : BaseAppController
     {
         private readonly IIndividualService _individualService;
