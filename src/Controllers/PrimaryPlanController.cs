@@ -21,7 +21,7 @@ namespace TorroRex.API.Controllers
     /// attribute.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Plans)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewPlanList)]
     public class PrimaryPlanController : BaseWebController
     {
         private readonly IPrimaryPlanService _planService;
@@ -34,8 +34,8 @@ namespace TorroRex.API.Controllers
         /// object Create returns.
         /// </summary>
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<PrimaryPlanGridView>))]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(PrimaryPlanGridView))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> CreatePlan([FromBody] CreatePrimaryPlanRequest request)
         {
@@ -46,7 +46,7 @@ namespace TorroRex.API.Controllers
             return Ok(response);
         }
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> UpdatePlan([FromBody] UpdatePrimaryPlanRequest request)
@@ -104,7 +104,7 @@ namespace TorroRex.API.Controllers
         /// nothing, so the response is an empty OK.
         /// </summary>
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.Application, AdminClaimType.Create)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

@@ -25,7 +25,7 @@ namespace TorroRex.API.Controllers
     /// permission.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanViewPlanList)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewPlanList)]
     public class SecondaryPlanController : BaseWebController
     {
         private readonly ISecondaryPlanService _planService;
@@ -36,7 +36,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpPost]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManagePlans)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(SecondaryPlanDTO))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> CreatePlan([FromBody] CreateSecondaryPlanRequest request)
@@ -54,7 +54,7 @@ namespace TorroRex.API.Controllers
         /// Accepts a multipart upload bound to the parameter named "file".
         /// </summary>
         [HttpPost("ImportBTLOffersXLS")]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManagePlans)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> ImportBTLOffersXLS(IFormFile file)
@@ -62,7 +62,7 @@ namespace TorroRex.API.Controllers
             // EndsWith with a string argument is an ordinal, case-sensitive test. "offers.xlsx"
             // passes, while "offers.XLSX" and legacy ".xls" files are rejected despite the route
             // name.
-            if (!file.FileName.EndsWith(".xlsx"))
+            if (file?.FileName.EndsWith(".xlsx") != true)
             {
                 // Throwing here stops the upload before the service opens the file.
                 throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
@@ -74,7 +74,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpPut]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManagePlans)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> UpdatePlan([FromBody] UpdateSecondaryPlanRequest request)
@@ -144,7 +144,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpDelete("{id}")]
-        [SessionTokenAuthorize(SessionTokenType.ADMIN, AdminClaimType.CanManagePlans)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Delete(int id)

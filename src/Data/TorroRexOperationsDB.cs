@@ -79,6 +79,9 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<SematiToken> SematiTokens { get; set; }
         public DbSet<AbsherTokenProcess> AbsherTokenProcesses { get; set; }
         public DbSet<ExtraSimActivation> ExtraSimActivations { get; set; }
+        public DbSet<PrimaryPlan> PrimaryPlans { get; set; }
+        public DbSet<SecondaryPlan> SecondaryPlans { get; set; }
+        public DbSet<BTLOffer> BTLOffers { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

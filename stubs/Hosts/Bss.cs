@@ -1,7 +1,7 @@
 // Stand-in for the operator's billing and customer system (BSS), under /huawei on the stand-in
 // host: subscribers with their customer, account, payment type, offerings, balance and free units,
 // credit limit, usage, bills and recharges; SIM cards, numbers by tier, vouchers, one-off fees,
-// orders, port-in orders and trouble tickets. It starts from bss-data.json, keeps its state in memory and answers
+// orders, port-in orders and trouble tickets (PUT /huawei/offerings/{id}?fee= changes a fee). It starts from bss-data.json, keeps its state in memory and answers
 // in XML; a refusal is an <Error> with a code. POST /huawei/subscribers, /vouchers, /sims and /numbers
 // add lines, vouchers, SIM cards and numbers, as the operator provisions them.
 using System.Xml.Serialization;
@@ -448,6 +448,14 @@ namespace TorroRex.Stubs.Hosts
             bss.MapGet("/tickets/{serialNumber}", (string serialNumber) =>
                 data.Tickets.FirstOrDefault(t => t.SerialNumber == serialNumber) is { } ticket ? Xml(ticket) : Refuse("TicketNotFound", $"No ticket {serialNumber}"));
             bss.MapGet("/offerings", () => Xml(data.Offerings));
+            bss.MapPut("/offerings/{offeringId}", (string offeringId, decimal fee) =>
+            {
+                var offering = OfferingOf(offeringId);
+                if (offering == null)
+                    return Refuse("OfferingNotFound", $"No offering {offeringId}");
+                offering.Fee = fee;
+                return Xml(new Result());
+            });
             bss.MapGet("/sims/{iccid}", (string iccid, string puk) =>
             {
                 var sim = data.Sims.FirstOrDefault(x => x.IccId == iccid);

@@ -20,7 +20,7 @@ namespace TorroRex.API.Tests
 
         private HttpClient Guest(string language) => _api.WithSession(new SessionToken { Type = SessionTokenType.MobileApp, IsGuest = true }, language);
 
-        private static ByteArrayContent Workbook(params string[][] rows)
+        internal static ByteArrayContent Workbook(params string[][] rows)
         {
             using var workbook = new XLWorkbook();
             var sheet = workbook.Worksheets.Add("Import file");

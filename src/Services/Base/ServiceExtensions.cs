@@ -223,6 +223,10 @@ namespace TorroRex.Services.Base
 
         public static INumberPortabilityService GetNumberPortabilityService(this IServiceProvider services) => services.GetService<INumberPortabilityService>();
 
+        public static IPrimaryPlanService GetPrimaryPlanService(this IServiceProvider services) => services.GetService<IPrimaryPlanService>();
+
+        public static ISecondaryPlanService GetSecondaryPlanService(this IServiceProvider services) => services.GetService<ISecondaryPlanService>();
+
         public static IEligibilityService GetEligibilitySematiService(this IServiceProvider services) => services.GetService<IEligibilityService>();
 
         public static IMobileVerificationService GetMobileVerificationService(this IServiceProvider services) => services.GetService<IMobileVerificationService>();

@@ -224,6 +224,10 @@ namespace TorroRex.Services.Services.Implementations
                 || await db.SecondaryLines.AnyAsync(l => l.OwnerClientId == clientId && l.Msisdn == msisdn);
         }
 
+        /// <summary>The number asked about: as given, or the client's own when none is given.</summary>
+        public static async Task<string> NumberOf(this TorroRexOperationsDB db, int? clientId, string msisdn) =>
+            string.IsNullOrWhiteSpace(msisdn) ? await db.LineOf(clientId, null) : msisdn.ToSaudiNationalNumber();
+
         /// <summary>
         /// The number a client acts on: its own when none is given; otherwise the number, which must be
         /// the client's (Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo). A guest's number is taken as sent.

@@ -250,9 +250,6 @@ namespace TorroRex.Services.Services.Implementations
         public static async Task<decimal> TierPrice(TorroRexOperationsDB db, NumberTiers? tier) =>
             tier == null ? 0 : await db.NumberCategoryMappings.Where(m => m.Tier == tier).OrderBy(m => m.Price).Select(m => m.Price).FirstOrDefaultAsync();
 
-        protected Task<string> Number(int? clientId, string msisdn) =>
-            string.IsNullOrWhiteSpace(msisdn) ? _db.LineOf(clientId, null) : Task.FromResult(msisdn.ToSaudiNationalNumber());
-
         protected async Task<T> Save<T>(OtoOrder order, int? clientId, DeliveryDetails delivery = null, params string[] items)
         {
             (order.OrderId, order.ClientId, order.AddedDate) = ("TR" + Guid.NewGuid().ToString("N")[..10].ToUpperInvariant(), clientId, DateTime.UtcNow);
@@ -320,28 +317,28 @@ namespace TorroRex.Services.Services.Implementations
         public async Task<ERechargeOrderView> CreateOrder(CreateERechargeOrderModel model, int? clientId, ServiceLanguage language)
         {
             var denomination = await _db.RechargeDenominations.FirstOrDefaultAsync(d => d.Id == model.DenominationId && d.IsActive) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
-            return await Save<ERechargeOrderView>(new OtoOrder { BoughtItemName = OrderKinds.ERecharge, MSISDN = await Number(clientId, model.PhoneNumber), Email = model.Email, Amount = denomination.Amount },
+            return await Save<ERechargeOrderView>(new OtoOrder { BoughtItemName = OrderKinds.ERecharge, MSISDN = await _db.NumberOf(clientId, model.PhoneNumber), Email = model.Email, Amount = denomination.Amount },
                 clientId);
         }
 
         public async Task<ERechargeOrderView> CreateOrder(RechargeOrderModel model, int? clientId, ServiceLanguage language)
         {
             Positive(model.Amount);
-            return await Save<ERechargeOrderView>(new OtoOrder { BoughtItemName = OrderKinds.RechargeAnyAmount, MSISDN = await Number(clientId, model.PhoneNumber), Email = model.Email,
+            return await Save<ERechargeOrderView>(new OtoOrder { BoughtItemName = OrderKinds.RechargeAnyAmount, MSISDN = await _db.NumberOf(clientId, model.PhoneNumber), Email = model.Email,
                 Amount = model.Amount }, clientId);
         }
 
         public async Task<InvoiceOrderView> CreateOrder(CreateInvoiceOrderModel model, int? clientId, ServiceLanguage language)
         {
             Positive(model.Amount);
-            return await Save<InvoiceOrderView>(new OtoOrder { BoughtItemName = OrderKinds.Invoice, MSISDN = await Number(clientId, model.PhoneNumber), Amount = model.Amount }, clientId);
+            return await Save<InvoiceOrderView>(new OtoOrder { BoughtItemName = OrderKinds.Invoice, MSISDN = await _db.NumberOf(clientId, model.PhoneNumber), Amount = model.Amount }, clientId);
         }
 
         public async Task<ShopOrderView> CreateOrder(CreateShopOrderModel model, int? clientId, ServiceLanguage language)
         {
             Positive(model.Quantity);
             var product = await _db.Products.FirstOrDefaultAsync(p => p.Id == model.ProductId && p.IsActive) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
-            return await Save<ShopOrderView>(new OtoOrder { BoughtItemName = OrderKinds.Shop, MSISDN = await Number(clientId, null), ProductId = product.Id, Quantity = model.Quantity,
+            return await Save<ShopOrderView>(new OtoOrder { BoughtItemName = OrderKinds.Shop, MSISDN = await _db.NumberOf(clientId, null), ProductId = product.Id, Quantity = model.Quantity,
                 Amount = product.Price * model.Quantity }, clientId, model.Details ?? new DeliveryDetails(), $"{model.Quantity} x {product.NameEn}");
         }
     }

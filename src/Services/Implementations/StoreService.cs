@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Reflection;
 using System.Linq;
 using System.Threading.Tasks;
-using ClosedXML.Excel;
 using Mapster;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using TorroRex.Common.Exceptions;
 using TorroRex.Common.Extensions;
+using TorroRex.Common.Helpers;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.StoreModels;
 using TorroRex.Entities.API.Models.StoreModels.Mobile;
@@ -54,31 +52,13 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task ImportStores(IFormFile file, string sheetName, int? userId)
         {
-            XLWorkbook workbook;
-            try
+            foreach (var row in ExcelReader.Read<AddStoreRequest>(file, sheetName))
             {
-                workbook = new XLWorkbook(file.OpenReadStream());
-            }
-            catch (Exception)
-            {
-                throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
-            }
-            using (workbook)
-            {
-                if (!workbook.TryGetWorksheet(sheetName, out var sheet))
+                if (string.IsNullOrWhiteSpace(row.NameEn))
                     throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
-                var columns = sheet.Row(1).CellsUsed()
-                    .Select(c => (Property: typeof(Store).GetProperty(c.GetString().Trim(), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase), Column: c.Address.ColumnNumber))
-                    .Where(c => c.Property != null && typeof(AddStoreRequest).GetProperty(c.Property.Name) != null).ToList();
-                foreach (var row in sheet.RowsUsed().Skip(1))
-                {
-                    var store = new Store { CreatedBy = userId, CreatedDate = DateTime.UtcNow };
-                    foreach (var (property, column) in columns.Where(c => !row.Cell(c.Column).IsEmpty()))
-                        property.SetValue(store, Convert.ChangeType(row.Cell(column).GetString(), Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType, CultureInfo.InvariantCulture));
-                    if (string.IsNullOrWhiteSpace(store.NameEn))
-                        throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
-                    _db.Stores.Add(store);
-                }
+                var store = row.Adapt<Store>();
+                (store.CreatedBy, store.CreatedDate) = (userId, DateTime.UtcNow);
+                _db.Stores.Add(store);
             }
             await _db.SaveChangesAsync();
         }

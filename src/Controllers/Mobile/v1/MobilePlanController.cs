@@ -28,7 +28,7 @@ using TorroRex.Entities.API.Models.AlhilalJunior;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/plan")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobilePlanController : BaseAppController
     {
         private readonly ISecondaryPlanService _secondaryPlanService;
@@ -173,7 +173,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetPlanDetails(int planId, string promoCode = null, decimal? discountOfferPrice = null)
         {
-            var response = await _secondaryPlanService.GetSecondaryPlanDetails(planId, GetCurrentClientId(), GetClientLanguage(), promoCode);
+            var response = await _secondaryPlanService.GetSecondaryPlanDetails(planId, GetCurrentClientId(), GetClientLanguage(), promoCode, discountOfferPrice);
             return Ok(response);
         }
 
@@ -185,7 +185,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetPrimaryPlanDetails(int planId, string promoCode = null)
         {
-            var response = await _primaryPlanService.GetPrimaryPlanDetails(planId, GetCurrentClientId(), GetClientLanguage());
+            var response = await _primaryPlanService.GetPrimaryPlanDetails(planId, GetCurrentClientId(), GetClientLanguage(), promoCode);
             return Ok(response);
         }
 
@@ -208,7 +208,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [Route("secondary/{id}")]
         [AllowAnonymous]
         [AllowReadOnly]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(PrimaryPlanGridView))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(SecondaryPlanDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSecondaryPlanDetails(int id)
         {

@@ -1,9 +1,0 @@
-using System.Threading.Tasks;
-
-namespace TorroRex.Services.Services.Contracts
-{
-    public interface ISecondaryPlanService
-    {
-        Task RefreshSecondaryPlans();
-    }
-}
