@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
-using TorroRex.Common.Enums;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.PromoCode;
 using TorroRex.Entities.Enums;

@@ -82,6 +82,16 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<PrimaryPlan> PrimaryPlans { get; set; }
         public DbSet<SecondaryPlan> SecondaryPlans { get; set; }
         public DbSet<BTLOffer> BTLOffers { get; set; }
+        public DbSet<PromoCodeBatch> PromoCodeBatches { get; set; }
+        public DbSet<PromoCodePlan> PromoCodePlans { get; set; }
+        public DbSet<PromoCodePool> PromoCodePools { get; set; }
+        public DbSet<GeneratedPromoCode> GeneratedPromoCodes { get; set; }
+        public DbSet<Promotion> Promotions { get; set; }
+        public DbSet<PromotionRedemption> PromotionRedemptions { get; set; }
+        public DbSet<AcquisitionPromoCode> AcquisitionPromoCodes { get; set; }
+        public DbSet<ClientReferralCode> ClientReferralCodes { get; set; }
+        public DbSet<ReferralCodeLog> ReferralCodeLogs { get; set; }
+        public DbSet<ReferralCodeTerms> ReferralCodeTerms { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

@@ -335,17 +335,18 @@ namespace TorroRex.Stubs.Hosts
                 s.FreeUnits = offering.FreeUnits.Select(f => new FreeUnit { Code = f.Code, Total = f.Total, ExpiryDate = DateTime.UtcNow.AddDays(30) }).ToList();
                 return Xml(NewOrder(msisdn, "ChangePrimaryOffering", offeringId));
             }));
-            bss.MapPost("/subscribers/{msisdn}/supplementary", (string msisdn, string offeringId) => Subscribed(msisdn, s =>
+            bss.MapPost("/subscribers/{msisdn}/supplementary", (string msisdn, string offeringId, bool? free) => Subscribed(msisdn, s =>
             {
                 var offering = OfferingOf(offeringId);
                 if (offering?.Type != "Supplementary")
                     return Refuse("OfferingNotFound", $"No supplementary offering {offeringId}");
                 if (s.Supplementary.Any(o => o.OfferingId == offeringId))
                     return Refuse("AlreadySubscribed", $"{msisdn} has {offeringId}");
-                if (s.PaymentType == "Prepaid" && s.Balance < offering.Fee)
-                    return Refuse("InsufficientBalance", $"Balance {s.Balance} is less than {offering.Fee}");
+                var fee = free == true ? 0 : offering.Fee;
+                if (s.PaymentType == "Prepaid" && s.Balance < fee)
+                    return Refuse("InsufficientBalance", $"Balance {s.Balance} is less than {fee}");
                 if (s.PaymentType == "Prepaid")
-                    s.Balance -= offering.Fee;
+                    s.Balance -= fee;
                 s.Supplementary.Add(new PurchasedOffering { OfferingId = offeringId, EffectiveDate = DateTime.UtcNow });
                 s.FreeUnits.AddRange(offering.FreeUnits.Select(f => new FreeUnit { Code = f.Code, Total = f.Total, ExpiryDate = DateTime.UtcNow.AddDays(30) }));
                 return Xml(NewOrder(msisdn, "AddSupplementaryOffering", offeringId));

@@ -38,6 +38,7 @@ namespace TorroRex.Common.Exceptions
             public const string Unauthorized = "General.Unauthorized";
             public const string SessionExpired = "General.SessionExpired";
             public const string ClientNotLogIn = "General.ClientNotLogIn";
+            public const string BadRequest = "General.BadRequest";
             public const string AdminNotFound = "General.AdminNotFound";
             public const string TbiIntgFailedCheckHomeAddressCoverage = "General.TbiIntgFailedCheckHomeAddressCoverage";
             public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";
@@ -85,6 +86,15 @@ namespace TorroRex.Common.Exceptions
             public const string IdentityNotVerified = "Activation.IdentityNotVerified";
             public const string NoOrderToActivate = "Activation.NoOrderToActivate";
             public const string NationalIdMismatch = "Activation.NationalIdMismatch";
+        }
+
+        public static class PromoCode
+        {
+            public const string Invalid = "PromoCode.Invalid";
+            public const string Used = "PromoCode.Used";
+            public const string NotApplicable = "PromoCode.NotApplicable";
+            public const string BatchInactive = "PromoCode.BatchInactive";
+            public const string NoOpenOrder = "PromoCode.NoOpenOrder";
         }
 
         public static class SharedBenefits

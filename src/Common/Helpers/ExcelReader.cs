@@ -42,4 +42,17 @@ namespace TorroRex.Common.Helpers
             }
         }
     }
+
+    public static class ExcelWriter
+    {
+        /// <summary>An xlsx workbook of the rows on one sheet, one column per property.</summary>
+        public static byte[] Write<T>(IEnumerable<T> rows, string sheetName)
+        {
+            using var workbook = new XLWorkbook();
+            workbook.Worksheets.Add(sheetName).Cell(1, 1).InsertTable(rows);
+            using var stream = new System.IO.MemoryStream();
+            workbook.SaveAs(stream);
+            return stream.ToArray();
+        }
+    }
 }

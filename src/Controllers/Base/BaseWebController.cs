@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using ClosedXML.Excel;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using TorroRex.API.Extensions;
@@ -31,13 +29,7 @@ namespace TorroRex.API.Controllers.Base
 
         /// <summary>An xlsx workbook of the rows, one column per property, sent as name.xlsx.</summary>
         [NonAction]
-        public IActionResult ToXls<T>(IEnumerable<T> rows, string name)
-        {
-            using var workbook = new XLWorkbook();
-            workbook.Worksheets.Add(name).Cell(1, 1).InsertTable(rows);
-            using var stream = new MemoryStream();
-            workbook.SaveAs(stream);
-            return File(stream.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", name + ".xlsx");
-        }
+        public IActionResult ToXls<T>(IEnumerable<T> rows, string name) =>
+            File(Common.Helpers.ExcelWriter.Write(rows, name), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", name + ".xlsx");
     }
 }

@@ -27,4 +27,20 @@ namespace TorroRex.Entities.Enums
         Completed,
         Rejected
     }
+
+    /// <summary>What a promo code is for: a new line's plan, a change of plan, or an add-on.</summary>
+    public enum PromoCodeUsageContext
+    {
+        Onboarding,
+        PlanChange,
+        Addon
+    }
+
+    public enum PromoCodeStatus
+    {
+        Available,
+        Applied,
+        Redeemed,
+        Deleted
+    }
 }

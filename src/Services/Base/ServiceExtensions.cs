@@ -223,6 +223,20 @@ namespace TorroRex.Services.Base
 
         public static INumberPortabilityService GetNumberPortabilityService(this IServiceProvider services) => services.GetService<INumberPortabilityService>();
 
+        public static IPromoCodeService GetPromoCodeService(this IServiceProvider services) => services.GetService<IPromoCodeService>();
+
+        public static Exporting.Contracts.IExcelExportService GetExcelExportService(this IServiceProvider services) => services.GetService<Exporting.Contracts.IExcelExportService>();
+
+        public static IPromoOffersService GetPromoOffersService(this IServiceProvider services) => services.GetService<IPromoOffersService>();
+
+        public static IAcquisitionPromoCodeService GetAcquisitionPromoCodeService(this IServiceProvider services) => services.GetService<IAcquisitionPromoCodeService>();
+
+        public static IReferralCodeLogService GetReferralCodeLogService(this IServiceProvider services) => services.GetService<IReferralCodeLogService>();
+
+        public static IReferralCodeTermsService GetReferralCodeTermsService(this IServiceProvider services) => services.GetService<IReferralCodeTermsService>();
+
+        public static IClientReferralCodeInfoService GetClientReferralCodeInfoService(this IServiceProvider services) => services.GetService<IClientReferralCodeInfoService>();
+
         public static IPrimaryPlanService GetPrimaryPlanService(this IServiceProvider services) => services.GetService<IPrimaryPlanService>();
 
         public static ISecondaryPlanService GetSecondaryPlanService(this IServiceProvider services) => services.GetService<ISecondaryPlanService>();

@@ -138,10 +138,11 @@ namespace TorroRex.Services.Services.Implementations
     public class PrimaryPlanService : PlanServiceBase<PrimaryPlan, PrimaryPlanGridView, CreatePrimaryPlanRequest, UpdatePrimaryPlanRequest, PrimaryPlanParameters>, IPrimaryPlanService
     {
         private readonly IAccountHuaweiService _account;
+        private readonly IPromoCodeService _promoCodes;
 
-        public PrimaryPlanService(TorroRexOperationsDB db, IHttpClientFactory clients, IAccountHuaweiService account) : base(db, clients, "Primary")
+        public PrimaryPlanService(TorroRexOperationsDB db, IHttpClientFactory clients, IAccountHuaweiService account, IPromoCodeService promoCodes) : base(db, clients, "Primary")
         {
-            _account = account;
+            (_account, _promoCodes) = (account, promoCodes);
         }
 
         public Task RefreshPrimaryPlans() => Refresh();
@@ -183,7 +184,8 @@ namespace TorroRex.Services.Services.Implementations
         {
             var plan = await Active().FirstOrDefaultAsync(p => p.Id == planId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             var details = View<PrimaryPlanDetailsDto>(plan, language);
-            (details.Description, details.PromoCode, details.DiscountedPrice) = (language.Localize(plan.DescriptionEn, plan.DescriptionAr), promoCode, plan.Price);
+            (details.Description, details.PromoCode, details.DiscountedPrice) = (language.Localize(plan.DescriptionEn, plan.DescriptionAr), promoCode,
+                promoCode == null ? plan.Price : await _promoCodes.DiscountedPrice(promoCode, plan.Id, plan.Price, false));
             return details;
         }
 
@@ -225,8 +227,11 @@ namespace TorroRex.Services.Services.Implementations
 
     public class SecondaryPlanService : PlanServiceBase<SecondaryPlan, SecondaryPlanDTO, CreateSecondaryPlanRequest, UpdateSecondaryPlanRequest, SecondaryPlanParameters>, ISecondaryPlanService
     {
-        public SecondaryPlanService(TorroRexOperationsDB db, IHttpClientFactory clients) : base(db, clients, "Supplementary")
+        private readonly IPromoCodeService _promoCodes;
+
+        public SecondaryPlanService(TorroRexOperationsDB db, IHttpClientFactory clients, IPromoCodeService promoCodes) : base(db, clients, "Supplementary")
         {
+            _promoCodes = promoCodes;
         }
 
         public Task RefreshSecondaryPlans() => Refresh();
@@ -285,13 +290,14 @@ namespace TorroRex.Services.Services.Implementations
                 Plans = Views<SecondaryPlanDTO>((await Active().ToListAsync()).Where(p => p.IsOnboarding && p.PlanType != PlanType.Roaming && (p.PaymentType == null || p.PaymentType == paymentType)), language)
             };
 
-        /// <summary>A plan's details; a discounted offer price below the plan's is the price to pay.</summary>
+        /// <summary>A plan's details; a discounted offer price below the plan's is the price to pay, less a promo code's discount on the plan.</summary>
         public async Task<SecondaryPlanDetailsDto> GetSecondaryPlanDetails(int planId, int? clientId, ServiceLanguage language, string promoCode, decimal? discountOfferPrice)
         {
             var plan = await Active().FirstOrDefaultAsync(p => p.Id == planId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             var details = View<SecondaryPlanDetailsDto>(plan, language);
+            var price = discountOfferPrice < plan.Price ? discountOfferPrice.Value : plan.Price;
             (details.Description, details.PromoCode, details.DiscountedPrice) = (language.Localize(plan.DescriptionEn, plan.DescriptionAr), promoCode,
-                discountOfferPrice < plan.Price ? discountOfferPrice.Value : plan.Price);
+                promoCode == null ? price : await _promoCodes.DiscountedPrice(promoCode, plan.Id, price, true));
             return details;
         }
 

@@ -7,7 +7,6 @@ using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
-using TorroRex.Entities.API.Models.Notifications;
 using TorroRex.Entities.API.Models.PromoCode;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
@@ -16,7 +15,7 @@ using TorroRex.Services.Services.Contracts;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/PromoCode")]
-    [SessionTokenAuthorizeAttribute(SessionTokenType.MobileAppToken)]
+    [SessionTokenAuthorizeAttribute(SessionTokenType.MobileApp)]
     public class MobilePromoCodeController : BaseAppController
     {
         private readonly IPromoCodeService _promoCodeService;

@@ -10,6 +10,7 @@ using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.AcquisitionPromoCode;
 using TorroRex.Entities.API.Models.HuaweiModels;
+using TorroRex.Entities.API.Models.PromoOffersModels;
 using TorroRex.Entities.API.Models.ReferralCode.DTO;
 using TorroRex.Entities.API.Models.ReferralCode.RequestModels;
 using TorroRex.Services.Base;

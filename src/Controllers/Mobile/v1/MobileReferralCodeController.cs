@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/ReferralCode")]
-    [SessionTokenAuthorize(SessionTokenType.GP)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileReferralCodeController : BaseAppController
     {
 
