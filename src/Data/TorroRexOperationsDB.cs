@@ -92,6 +92,13 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<ClientReferralCode> ClientReferralCodes { get; set; }
         public DbSet<ReferralCodeLog> ReferralCodeLogs { get; set; }
         public DbSet<ReferralCodeTerms> ReferralCodeTerms { get; set; }
+        public DbSet<Payment> Payments { get; set; }
+        public DbSet<Refund> Refunds { get; set; }
+        public DbSet<RecurringPayment> RecurringPayments { get; set; }
+        public DbSet<EInvoice> EInvoices { get; set; }
+        public DbSet<EContract> EContracts { get; set; }
+        public DbSet<PromissoryNote> PromissoryNotes { get; set; }
+        public DbSet<TopUpTransaction> TopUpTransactions { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

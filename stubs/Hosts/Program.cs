@@ -1,7 +1,8 @@
 // Stand-ins for the outside systems the API calls, all on 127.0.0.1, keeping their state in
 // memory: an HTTP host on port 5100 (and port 80, which the Etisal health check probes) with one
 // path prefix per system (/huawei: the BSS, /etisal: trouble tickets, /t2: ads, /oto: delivery, /semati: line registry
-// and identity app, /absher: identity verification), a mail sink speaking SMTP on port 2525, and an SMS
+// and identity app, /absher: identity verification,
+// /hyperpay: card payments, /ding and /dtone: international top-up, /notes: promissory notes), a mail sink speaking SMTP on port 2525, and an SMS
 // centre speaking SMPP on port 2775.
 using TorroRex.Stubs.Hosts;
 
@@ -21,6 +22,11 @@ app.MapT2();
 app.MapOto(Seed<OtoData>("oto-data.json"));
 app.MapSemati(Seed<SematiData>("semati-data.json"));
 app.MapAbsher();
+app.MapHyperPay();
+var topUp = Seed<TopUpData>("topup-data.json");
+app.MapTopUp("/ding", topUp);
+app.MapTopUp("/dtone", topUp);
+app.MapNotes();
 app.MapGet("/", () => "stand-in hosts");
 app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
 app.MapGet("/sms/messages", (SmsCentre centre, string to) => centre.Messages.Where(m => to == null || m.To == to));

@@ -26,7 +26,7 @@ namespace TorroRex.API.Tests
             var admin = await _api.SignIn();
             var name = Unique("Land");
             foreach (var code in new[] { "QA", "QB", "QC" })
-                await admin.PostAsJsonAsync("api/Country", new { code = code + name[^1], nameEn = name + code }).Json();
+                await admin.PostAsJsonAsync("api/Country", new { code = new string(Random.Shared.GetItems<char>("ABCDEFGHIJKLMNOPQRSTUVWXYZ", 3)), nameEn = name + code }).Json();
 
             var page = await admin.GetAsync($"api/Country/GetAllCountries?nameEn={name}&perPage=2&page=2&sort=-nameEn").Json();
             Assert.Equal(3, page.Int("count"));

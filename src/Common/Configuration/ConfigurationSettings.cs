@@ -21,6 +21,7 @@ namespace TorroRex.Common.Configuration
         public OtoSettings Oto { get; set; }
         public IamSettings Iam { get; set; }
         public PartnerSettings Absher { get; set; }
+        public InvoiceSettings Invoice { get; set; }
         public SematiSettings Semati { get; set; }
         public EmailSettings Email { get; set; }
         public SmppSettings Smpp { get; set; }
@@ -124,6 +125,12 @@ namespace TorroRex.Common.Configuration
     public class HyperPaySettings
     {
         public string BaseUrl { get; set; }
+        /// <summary>The hex key the gateway seals its webhook with (AES-256-GCM).</summary>
+        public string WebhookKey { get; set; }
+        /// <summary>Where the gateway sends its webhook (the app's hyperPay/checkStatus).</summary>
+        public string NotificationUrl { get; set; }
+        /// <summary>The gateway entity of each device type, and "Default".</summary>
+        public System.Collections.Generic.Dictionary<string, string> EntityIds { get; set; }
         public bool EnableRecurringJob { get; set; }
         public string RecurringJobInterval { get; set; }
     }
@@ -146,6 +153,14 @@ namespace TorroRex.Common.Configuration
     public class UrlSettings
     {
         public string URL { get; set; }
+    }
+
+    /// <summary>The seller on tax invoices, and the VAT rate the prices include.</summary>
+    public class InvoiceSettings
+    {
+        public string SellerName { get; set; }
+        public string VatNumber { get; set; }
+        public decimal VatRate { get; set; }
     }
 
     /// <summary>A partner system and the credentials we sign in to it with.</summary>

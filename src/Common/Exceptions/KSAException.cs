@@ -39,6 +39,7 @@ namespace TorroRex.Common.Exceptions
             public const string SessionExpired = "General.SessionExpired";
             public const string ClientNotLogIn = "General.ClientNotLogIn";
             public const string BadRequest = "General.BadRequest";
+            public const string UnauthorizedAccess = "General.UnauthorizedAccess";
             public const string AdminNotFound = "General.AdminNotFound";
             public const string TbiIntgFailedCheckHomeAddressCoverage = "General.TbiIntgFailedCheckHomeAddressCoverage";
             public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";
@@ -78,6 +79,7 @@ namespace TorroRex.Common.Exceptions
             public const string InvalidUsernameOrPassword = "Client.InvalidUsernameOrPassword";
             public const string InvalidClientMsisdn = "Client.InvalidClientMsisdn";
             public const string ClientDoesNotOwnMsisdnUnableToGetPlanInfo = "Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo";
+            public const string ThisAccountIsNotAuthorizedForActivation = "Client.ThisAccountIsNotAuthorizedForActivation";
             public const string Msisdn_doesnt_match_the_client_profile_owner = "Client.Msisdn_doesnt_match_the_client_profile_owner";
         }
 
@@ -86,6 +88,13 @@ namespace TorroRex.Common.Exceptions
             public const string IdentityNotVerified = "Activation.IdentityNotVerified";
             public const string NoOrderToActivate = "Activation.NoOrderToActivate";
             public const string NationalIdMismatch = "Activation.NationalIdMismatch";
+        }
+
+        public static class Payment
+        {
+            public const string OrderNotPayable = "Payment.OrderNotPayable";
+            public const string OrderNotPaid = "Payment.OrderNotPaid";
+            public const string InvalidNotification = "Payment.InvalidNotification";
         }
 
         public static class PromoCode

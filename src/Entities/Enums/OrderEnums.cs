@@ -57,4 +57,36 @@ namespace TorroRex.Entities.Enums
         Mobile,
         OSSFlag
     }
+
+    public enum PaymentStatus
+    {
+        Pending,
+        Paid,
+        Failed,
+        Refunded
+    }
+
+    /// <summary>The days of the month a recurring payment is made on: the 1st to 3rd, 15th to 17th, or 28th to 30th.</summary>
+    public enum RecurringWindow
+    {
+        Day1 = 1,
+        Day15 = 15,
+        Day28 = 28
+    }
+
+    public enum RecurringPaymentStatus
+    {
+        [EnumDescription("Waiting for the first payment", "بانتظار الدفعة الأولى")]
+        Pending,
+        [EnumDescription("Active", "فعال")]
+        Active,
+        [EnumDescription("Paused", "متوقف")]
+        Paused
+    }
+
+    public enum ContractStatus
+    {
+        Draft,
+        Generated
+    }
 }

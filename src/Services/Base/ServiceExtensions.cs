@@ -31,6 +31,8 @@ namespace TorroRex.Services.Base
                 foreach (var contract in type.GetInterfaces().Where(i => i.Name == "I" + type.Name))
                     services.AddScoped(contract, type);
 
+            services.AddScoped<IEmailSendingStrategy<Entities.API.Models.EmailModels.EContractPdfEmailData>, Services.Implementations.EContractPdfEmailStrategy>();
+            services.AddSingleton(TimeProvider.System);
             services.AddHttpContextAccessor();
             services.AddScoped<API.Attributes.PortalEventKeyAttribute>();
             services.AddScoped<API.Attributes.AdjustEventKeyAttribute>();
@@ -50,6 +52,9 @@ namespace TorroRex.Services.Base
             services.AddHttpClient("Oto", c => c.BaseAddress = new Uri(config["Oto:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("Iam", c => c.BaseAddress = new Uri(config["Iam:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("Absher", c => c.BaseAddress = new Uri(config["Absher:URL"].TrimEnd('/') + "/"));
+            services.AddHttpClient("HyperPay", c => c.BaseAddress = new Uri(config["HyperPayConfig:BaseUrl"].TrimEnd('/') + "/"));
+            foreach (var partner in new[] { "Notes", "Ding", "DTone" })
+                services.AddHttpClient(partner, c => c.BaseAddress = new Uri(config[partner + ":URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("T2", c => c.BaseAddress = new Uri(config["T2:URL"].TrimEnd('/') + "/"));
             return services;
         }
@@ -222,6 +227,16 @@ namespace TorroRex.Services.Base
         public static IProductService GetProductService(this IServiceProvider services) => services.GetService<IProductService>();
 
         public static INumberPortabilityService GetNumberPortabilityService(this IServiceProvider services) => services.GetService<INumberPortabilityService>();
+
+        public static IHyperPayService GetHyperPayService(this IServiceProvider services) => services.GetService<IHyperPayService>();
+
+        public static IEInvoiceService GetInvoiceService(this IServiceProvider services) => services.GetService<IEInvoiceService>();
+
+        public static IPromissoryNoteService GetPromissoryNoteService(this IServiceProvider services) => services.GetService<IPromissoryNoteService>();
+
+        public static IDingInternationalTransferService GetDingInternationalTransferService(this IServiceProvider services) => services.GetService<IDingInternationalTransferService>();
+
+        public static IInternationalTransferService GetInternationalTransferService(this IServiceProvider services) => services.GetService<IInternationalTransferService>();
 
         public static IPromoCodeService GetPromoCodeService(this IServiceProvider services) => services.GetService<IPromoCodeService>();
 

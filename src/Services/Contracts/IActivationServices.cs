@@ -49,9 +49,6 @@ namespace TorroRex.Services.Services.Contracts
         Task<CreateAbshserInfoResponse> CheckActivationStatus(CreateAbshserInfoRequest request, ServiceLanguage language);
     }
 
-    public interface IEContractService
-    {
-    }
 }
 
 namespace TorroRex.Services.Strategies.Email
@@ -59,5 +56,6 @@ namespace TorroRex.Services.Strategies.Email
     /// <summary>Mails a kind of data in its own way.</summary>
     public interface IEmailSendingStrategy<TData>
     {
+        Task SendAsync(TData data);
     }
 }

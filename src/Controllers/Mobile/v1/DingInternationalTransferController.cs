@@ -7,36 +7,25 @@ using Microsoft.Extensions.Caching.Distributed;
 using Newtonsoft.Json.Linq;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
-using TorroRex.API.Controllers.Base.Filters;
 using TorroRex.API.Extensions;
-using TorroRex.Common.Enums;
 using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.DingModels;
-using TorroRex.Entities.API.Models.Package;
-using TorroRex.Entities.API.Models.QRCode;
 using TorroRex.Entities.Base.Models;
-using TorroRex.Entities.Constants;
-using TorroRex.Entities.Database.Models.Tables.Admin;
-using TorroRex.Entities.Database.Models.Tables.Webapp;
 using TorroRex.Entities.Enums;
-using TorroRex.Entities.Mappers;
-using TorroRex.Repositories.Base;
 using TorroRex.Repositories.Repositories.Contracts;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
 using Microsoft.Extensions.Caching.Memory;
 using System.Net.NetworkInformation;
-using TorroRex.Entities.Exceptions;
 using NSwag.Annotations;
 using System.Net;
-using TorroRex.Entities.API.Models.Mada;
 
 
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/DingInternationalTransfer")]
-    [SessionTokenAuthorize(SessionTokenType.ConsumerApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class DingInternationalTransferController : BaseAppController
     {
 

@@ -12,7 +12,6 @@ using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.SalesAppModels;
 using TorroRex.Entities.API.WebParams;
 using TorroRex.Entities.Base.Models;
-using TorroRex.Entities.Database.Models.Tables.Webapp;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Common.Exceptions;
@@ -22,7 +21,7 @@ using System.Collections;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/Invoice")]
-    [SessionTokenAuthorize(SessionTokenType.ConsumerApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class InvoiceController : BaseAppController
     {
         private readonly IEInvoiceService _eInvoiceService;

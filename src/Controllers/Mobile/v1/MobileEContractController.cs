@@ -19,7 +19,7 @@ using System.IO;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/econtract")]
-    [SessionTokenAuthorize(SessionTokenType.UserApp)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileEContractController : BaseAppController
     {
         private readonly IEContractService _eContractService;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
-using TorroRex.API.Mappers.Payment;
 using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.Base;
@@ -22,7 +21,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/hyperPay")]
-    [SessionTokenAuthorize(SessionTokenType.MOBILE)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
 
     public class MobileHyperPayController : BaseAppController
     {

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers.Mobile.v1
 {
     [Route("api/mobile/v1/InternationalTransfer")]
-    [SessionTokenAuthorize(SessionTokenType.MOBILE)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileInternationalTransferController : BaseAppController
     {
         private readonly IInternationalTransferService _internationalTransferService;

@@ -8,7 +8,6 @@ using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models;
 using TorroRex.Entities.API.Models.SalesAppModels;
-using TorroRex.Entities.BusinessEntities;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
@@ -22,7 +21,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
     /// PromissoryNoteController
     /// </summary>
     [Route("api/mobile/v1/promissoryNote")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class PromissoryNoteController : BaseAppController
     {
         private readonly IPromissoryNoteService _promissoryNoteService;

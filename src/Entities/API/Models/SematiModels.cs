@@ -171,5 +171,9 @@ namespace TorroRex.Entities.API.Models.EmailModels
     /// <summary>An e-contract's PDF to mail.</summary>
     public class EContractPdfEmailData
     {
+        public string To { get; set; }
+        public string ContractId { get; set; }
+        public byte[] Pdf { get; set; }
+        public Enums.ServiceLanguage Language { get; set; }
     }
 }
