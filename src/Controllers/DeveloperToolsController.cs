@@ -224,7 +224,7 @@ namespace TorroRex.API.Controllers
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> AccountInfo([Required] string msisdn)
         {
-            var result = await _accountHuaweiService.QueryAccountInformationBase(msisdn);
+            var result = await _accountHuaweiService.QueryAccountInformation(msisdn);
             return Ok(result);
         }
 

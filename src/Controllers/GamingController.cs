@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
-using TorroRex.API.Base;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
@@ -23,7 +22,7 @@ namespace TorroRex.API.Controllers
     /// ViewGaming gates every action; add, update and delete also require ModifyGaming.
     /// </summary>
     [Route("api/[controller]")]
-    [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ViewGaming)]
+    [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ViewGaming)]
     public class GamingController : BaseWebController
     {
         private readonly IBenefitGameService _benefitGameService;
@@ -58,7 +57,7 @@ namespace TorroRex.API.Controllers
         [HttpPost]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ModifyGaming)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ModifyGaming)]
         public async Task<IActionResult> AddConfiguration([FromBody] AddGameConfigurationModel details)
         {
             // A session can pass authorization yet yield no user id; this check turns that into a
@@ -81,7 +80,7 @@ namespace TorroRex.API.Controllers
         [HttpPut]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ModifyGaming)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ModifyGaming)]
         public async Task<IActionResult> UpdateConfiguration([FromBody] BenefitGameDetailsView details)
         {
             // Same guard as AddConfiguration: the update is attributed to the current user, so a
@@ -101,7 +100,7 @@ namespace TorroRex.API.Controllers
         [HttpDelete("{id}")]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
-        [SessionTokenAuthorize(SessionTokenType.AdminSite, AdminClaimType.ModifyGaming)]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ModifyGaming)]
         public async Task<IActionResult> Delete(int id)
         {
             await _benefitGameService.Delete(id);

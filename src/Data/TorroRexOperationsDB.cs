@@ -99,6 +99,10 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<EContract> EContracts { get; set; }
         public DbSet<PromissoryNote> PromissoryNotes { get; set; }
         public DbSet<TopUpTransaction> TopUpTransactions { get; set; }
+        public DbSet<GameConfiguration> GameConfigurations { get; set; }
+        public DbSet<GameTransaction> GameTransactions { get; set; }
+        public DbSet<BlueIDsTickets> BlueIDsTickets { get; set; }
+        public DbSet<WebookTicket> WebookTickets { get; set; }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {

@@ -14,7 +14,8 @@ namespace TorroRex.API.Filters
 {
     /// <summary>
     /// Applies every SessionTokenAuthorize on the controller and on the action: the session must be
-    /// of a kind each one admits and hold each one's claims. AllowAnonymous (on either) lets any
+    /// of a kind the action's own ones admit (the controller's, when the action names none) and hold
+    /// the claims of each. AllowAnonymous (on either) lets any
     /// request through; a guest session needs AllowGuest and a read-only one AllowReadOnly. A refusal
     /// answers 401 with the reason in the client's language.
     /// </summary>
@@ -25,8 +26,8 @@ namespace TorroRex.API.Filters
             if (context.ActionDescriptor is not ControllerActionDescriptor action)
                 return;
 
-            var authorizations = action.ControllerTypeInfo.GetCustomAttributes<SessionTokenAuthorizeAttribute>(true)
-                .Concat(action.MethodInfo.GetCustomAttributes<SessionTokenAuthorizeAttribute>(true)).ToList();
+            var own = action.MethodInfo.GetCustomAttributes<SessionTokenAuthorizeAttribute>(true).ToList();
+            var authorizations = action.ControllerTypeInfo.GetCustomAttributes<SessionTokenAuthorizeAttribute>(true).Concat(own).ToList();
             if (authorizations.Count == 0 || Has<AllowAnonymousAttribute>(action))
                 return;
 
@@ -40,7 +41,7 @@ namespace TorroRex.API.Filters
             else if (session.IsGuest && !Has<AllowGuestAttribute>(action))
                 refusal = KSAExceptionCode.General.Auth_GuestUserNotAllowedException;
             else if ((session.IsReadOnly && !Has<AllowReadOnlyAttribute>(action))
-                || authorizations.Any(a => (a.TokenType & session.Type) == 0 || !a.RequiredClaims.All(session.Claims.Contains)))
+                || (own.Count > 0 ? own : authorizations).Any(a => (a.TokenType & session.Type) == 0) || !authorizations.All(a => a.RequiredClaims.All(session.Claims.Contains)))
                 refusal = KSAExceptionCode.General.Unauthorized;
 
             if (refusal != null)

@@ -83,6 +83,8 @@ namespace TorroRex.Stubs.Hosts
         public decimal CreditLimit { get; set; }
         /// <summary>For a junior line: the parent line whose package it shares.</summary>
         public string ParentMsisdn { get; set; }
+        /// <summary>A junior line's relations to its parent: kind|parent|value (benefit, fnf, payment).</summary>
+        public List<string> Relations { get; set; } = new();
         public Customer Customer { get; set; } = new();
         public List<PurchasedOffering> Supplementary { get; set; } = new();
         public List<FreeUnit> FreeUnits { get; set; } = new();
@@ -417,6 +419,30 @@ namespace TorroRex.Stubs.Hosts
                 receiver.FreeUnits.Add(new FreeUnit { Code = code, Total = amount, ExpiryDate = units.Max(f => f.ExpiryDate) });
                 return Xml(new Result());
             }));
+            bss.MapPost("/subscribers/{msisdn}/freeUnits/{code}/consume", (string msisdn, string code, decimal amount) => Subscribed(msisdn, s =>
+            {
+                var units = s.FreeUnits.Where(f => f.Code == code && f.ExpiryDate > DateTime.UtcNow).ToList();
+                if (amount <= 0 || units.Sum(f => f.Total - f.Used) < amount)
+                    return Refuse("InsufficientFreeUnits", $"{msisdn} has less than {amount} {code}");
+                foreach (var unit in units)
+                {
+                    var taken = Math.Min(amount, unit.Total - unit.Used);
+                    (unit.Used, amount) = (unit.Used + taken, amount - taken);
+                }
+                return Xml(new Result { ResultDesc = units.Sum(f => f.Total - f.Used).ToString(System.Globalization.CultureInfo.InvariantCulture) });
+            }));
+            bss.MapPost("/subscribers/{msisdn}/relations/{kind}", (string msisdn, string kind, string parent, string value) => Subscribed(msisdn, s =>
+            {
+                if (Find(parent) == null || parent == msisdn)
+                    return Refuse("SubscriberNotFound", $"No parent line {parent}");
+                s.Relations.RemoveAll(r => r.StartsWith($"{kind}|{parent}|") && r.Split('|')[2].Split(':')[0] == (value ?? "").Split(':')[0]);
+                s.Relations.Add($"{kind}|{parent}|{value}");
+                return Xml(NewOrder(msisdn, "Add relation " + kind, parent));
+            }));
+            bss.MapDelete("/subscribers/{msisdn}/relations/{kind}", (string msisdn, string kind, string parent, string value) => Subscribed(msisdn, s =>
+                s.Relations.RemoveAll(r => r.StartsWith($"{kind}|{parent}|") && r.Split('|')[2].StartsWith(value ?? "")) == 0
+                    ? Refuse("NotSubscribed", $"{msisdn} has no {kind} relation to {parent}")
+                    : Xml(NewOrder(msisdn, "Remove relation " + kind, parent))));
             bss.MapPost("/subscribers/{msisdn}/parent", (string msisdn, string parent, string offeringId) => Subscribed(msisdn, s =>
             {
                 if (Find(parent) == null || parent == msisdn)
@@ -527,7 +553,7 @@ namespace TorroRex.Stubs.Hosts
                 }
                 else
                 {
-                    if (number.Status != "Picked" || number.PickedBy != by)
+                    if (number.Status != "Picked" || by != null && number.PickedBy != by)
                         return Refuse("NumberNotPicked", $"{msisdn} is not picked by {by}");
                     (number.Status, number.PickedBy) = ("Available", null);
                 }

@@ -2,7 +2,8 @@
 // memory: an HTTP host on port 5100 (and port 80, which the Etisal health check probes) with one
 // path prefix per system (/huawei: the BSS, /etisal: trouble tickets, /t2: ads, /oto: delivery, /semati: line registry
 // and identity app, /absher: identity verification,
-// /hyperpay: card payments, /ding and /dtone: international top-up, /notes: promissory notes), a mail sink speaking SMTP on port 2525, and an SMS
+// /hyperpay: card payments, /ding and /dtone: international top-up, /notes: promissory notes,
+// /webook: events, /vimeo: videos, /alhilal: the partner club), a mail sink speaking SMTP on port 2525, and an SMS
 // centre speaking SMPP on port 2775.
 using TorroRex.Stubs.Hosts;
 
@@ -27,6 +28,7 @@ var topUp = Seed<TopUpData>("topup-data.json");
 app.MapTopUp("/ding", topUp);
 app.MapTopUp("/dtone", topUp);
 app.MapNotes();
+app.MapPartners(Seed<PartnersData>("partners-data.json"));
 app.MapGet("/", () => "stand-in hosts");
 app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
 app.MapGet("/sms/messages", (SmsCentre centre, string to) => centre.Messages.Where(m => to == null || m.To == to));

@@ -40,6 +40,7 @@ namespace TorroRex.Common.Exceptions
             public const string ClientNotLogIn = "General.ClientNotLogIn";
             public const string BadRequest = "General.BadRequest";
             public const string UnauthorizedAccess = "General.UnauthorizedAccess";
+            public const string UnAuthorized = "General.UnAuthorized";
             public const string AdminNotFound = "General.AdminNotFound";
             public const string TbiIntgFailedCheckHomeAddressCoverage = "General.TbiIntgFailedCheckHomeAddressCoverage";
             public const string Auth_GuestUserNotAllowedException = "General.Auth_GuestUserNotAllowedException";
@@ -79,6 +80,7 @@ namespace TorroRex.Common.Exceptions
             public const string InvalidUsernameOrPassword = "Client.InvalidUsernameOrPassword";
             public const string InvalidClientMsisdn = "Client.InvalidClientMsisdn";
             public const string ClientDoesNotOwnMsisdnUnableToGetPlanInfo = "Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo";
+            public const string CompleteBasicProfileDataFirst = "Client.CompleteBasicProfileDataFirst";
             public const string ThisAccountIsNotAuthorizedForActivation = "Client.ThisAccountIsNotAuthorizedForActivation";
             public const string Msisdn_doesnt_match_the_client_profile_owner = "Client.Msisdn_doesnt_match_the_client_profile_owner";
         }

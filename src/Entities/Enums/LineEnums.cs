@@ -43,4 +43,22 @@ namespace TorroRex.Entities.Enums
         Redeemed,
         Deleted
     }
+
+    public enum Gender
+    {
+        Male,
+        Female
+    }
+
+    public enum BlueGroupOperationType
+    {
+        Add,
+        Remove
+    }
+
+    public enum BluePaymentRelationOperationType
+    {
+        Add,
+        Remove
+    }
 }

@@ -27,4 +27,9 @@ namespace TorroRex.Repositories.Repositories.Contracts
     public interface INationalityRepository
     {
     }
+
+    public interface IBlueIDsTicketsRepository
+    {
+        Task Add(BlueIDsTickets ticket);
+    }
 }

@@ -22,4 +22,20 @@ namespace TorroRex.Repositories.Repositories.Implementation
             await _db.SaveChangesAsync();
         }
     }
+
+    public class BlueIDsTicketsRepository : IBlueIDsTicketsRepository
+    {
+        private readonly TorroRexOperationsDB _db;
+
+        public BlueIDsTicketsRepository(TorroRexOperationsDB db)
+        {
+            _db = db;
+        }
+
+        public async Task Add(BlueIDsTickets ticket)
+        {
+            _db.BlueIDsTickets.Add(ticket);
+            await _db.SaveChangesAsync();
+        }
+    }
 }

@@ -53,7 +53,7 @@ namespace TorroRex.Services.Base
             services.AddHttpClient("Iam", c => c.BaseAddress = new Uri(config["Iam:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("Absher", c => c.BaseAddress = new Uri(config["Absher:URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("HyperPay", c => c.BaseAddress = new Uri(config["HyperPayConfig:BaseUrl"].TrimEnd('/') + "/"));
-            foreach (var partner in new[] { "Notes", "Ding", "DTone" })
+            foreach (var partner in new[] { "Notes", "Ding", "DTone", "Webook", "Vimeo", "Alhilal" })
                 services.AddHttpClient(partner, c => c.BaseAddress = new Uri(config[partner + ":URL"].TrimEnd('/') + "/"));
             services.AddHttpClient("T2", c => c.BaseAddress = new Uri(config["T2:URL"].TrimEnd('/') + "/"));
             return services;
@@ -227,6 +227,18 @@ namespace TorroRex.Services.Base
         public static IProductService GetProductService(this IServiceProvider services) => services.GetService<IProductService>();
 
         public static INumberPortabilityService GetNumberPortabilityService(this IServiceProvider services) => services.GetService<INumberPortabilityService>();
+
+        public static IBenefitGameService GetBenefitGameService(this IServiceProvider services) => services.GetService<IBenefitGameService>();
+
+        public static IWBKService GetWBKService(this IServiceProvider services) => services.GetService<IWBKService>();
+
+        public static IBlueIDsTicketsRepository GetBlueIDsTicketsRepository(this IServiceProvider services) => services.GetService<IBlueIDsTicketsRepository>();
+
+        public static IVideoAPIService GetVideoAPIService(this IServiceProvider services) => services.GetService<IVideoAPIService>();
+
+        public static IAlhilaService GetAlhilaferService(this IServiceProvider services) => services.GetService<IAlhilaService>();
+
+        public static IBlueHuaweiService GetBlueHuaweiService(this IServiceProvider services) => services.GetService<IBlueHuaweiService>();
 
         public static IHyperPayService GetHyperPayService(this IServiceProvider services) => services.GetService<IHyperPayService>();
 

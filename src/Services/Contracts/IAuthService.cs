@@ -10,5 +10,7 @@ namespace TorroRex.Services.Services.Contracts
         /// and issues a session of the account's kind and claims, or a client's app session.
         /// </summary>
         Task<string> Login(OpenLoginModel model);
+        Task<string> GenerateGameSessionToken(Entities.API.Models.GamingModels.GenerateGameSessionTokenRequest request, int clientId);
+        Task DeleteGameToken(int clientId, int gameId);
     }
 }

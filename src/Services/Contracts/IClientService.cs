@@ -17,6 +17,10 @@ namespace TorroRex.Services.Services.Contracts
     public interface IClientService
     {
         Task<TotalsWithData<ClientGridView>> GetTotalsWithData(ClientParameters parameters);
+        /// <summary>The national id a number is registered to in the line registry.</summary>
+        Task<string> GetNationalityId(string phoneNumber);
+        /// <summary>Removes the extra-SIM orders, with their activations, of the client with the e-mail address.</summary>
+        Task DeleteExtraSimOrders(string userEmail);
         Task<BaseListResponse<ClientGridView>> GetGridView(ClientParameters parameters);
         Task<ClientTotals> GetClientTotals(ClientParameters parameters);
         Task<ClientDetailView> GetDetails(int id);

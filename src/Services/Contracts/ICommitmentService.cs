@@ -9,6 +9,8 @@ namespace TorroRex.Services.Services.Contracts
     public interface ICommitmentService
     {
         Task<CommitmentDTO> Create(BaseCommitmentRequest request);
+        /// <summary>Commitments from a sheet, one per row, by the request's column names.</summary>
+        Task ImportFromExcel(Microsoft.AspNetCore.Http.IFormFile file);
         Task<CommitmentDTO> Update(BaseCommitmentRequest request);
         Task<BaseListResponse<CommitmentGridView>> GetAll(CommitmentParameters parameters);
         Task<TotalsBase> GetCommitmentTotals(CommitmentParameters parameters);

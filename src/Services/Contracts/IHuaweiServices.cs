@@ -19,6 +19,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<List<PurchasedOfferingDTO>> QueryPurchasedSupplementaryOfferings(string msisdn, ServiceLanguage language, int? clientId);
         Task<AllSubscriptions> GetSubscriptionsList(string msisdn, ServiceLanguage language, int? clientId);
         Task<QueryAcctInfoRspMsg> QueryAccountInformation(string msisdn);
+        Task<Entities.API.Models.DeveloperToolModels.AccountDetailsDTO> QueryClientBalanceDetails(string msisdn);
         /// <summary>The Blue giga coins left: the remaining GIGA_COIN free units.</summary>
         Task<decimal> queryBlueGigaCoin(QueryBalanceRequest request, ServiceLanguage language);
     }
@@ -38,6 +39,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<BillDetailsResponseDTO> QueryBillDetails(QueryCDRRequest request, ServiceLanguage language);
         /// <summary>The usage records of a number (the client's own when none is given) between two times.</summary>
         Task<SimUsageResponse> GetSimUsage(SimUsageFilterRequest request, int clientId, int? primaryClientId);
+        Task<List<QueryCDRResponseDTO>> QueryCDR(SimUsageFilterRequest request);
         /// <summary>Writes a bill as a CSV file in the bill folder and gives it back.</summary>
         Task<BillFileResponse> QueryBillHistoryFile(BillFileRequest request);
     }
@@ -55,6 +57,8 @@ namespace TorroRex.Services.Services.Contracts
         Task<QueryAvailableNumbersDTO> QueryAvailableNumbers(BrireroSimType simType, string pattern, NumberTiers tier, int count, int clientId);
         /// <summary>The tiers mapped for a plan (or for every plan), with their prices.</summary>
         Task<NumberCategoryMobileResponseDTO> AvailableNumberTiers(int planId, ServiceLanguage language, int? clientId);
+        /// <summary>Gives back numbers picked by anyone, each answered with what became of it.</summary>
+        Task<List<Entities.API.Models.DeveloperToolModels.UnpickMsisdnDTO>> UnpickMsisdnList(List<string> msisdns);
         /// <summary>Picks a free number for the client, or gives back one it picked.</summary>
         Task<QueryOperateMsisdnDTO> QueryOperateMsisdn(MsisdnOperationType operation, string msisdn, int clientId, BrireroSimType simType);
     }

@@ -21,5 +21,8 @@ namespace TorroRex.Services.Services.Contracts
         /// anything else is refused with Otp.InvalidCode.
         /// </summary>
         Task ValidateConfirmationCode(string target, string code, OTPType type);
+
+        /// <summary>Sends the auto-payment confirmation SMS with the code, and gives its text.</summary>
+        Task<string> GetAutoPaymentSMS(Entities.API.Models.Auth.Mobile.PhoneNumberMobile phoneNumber, ServiceLanguage language, string code);
     }
 }

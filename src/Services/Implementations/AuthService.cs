@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TorroRex.Common.Exceptions;
@@ -36,5 +37,17 @@ namespace TorroRex.Services.Services.Implementations
 
             throw new KSAException(KSAExceptionCode.Client.InvalidUsernameOrPassword);
         }
+
+        /// <summary>A session of the game app for one active game (General.NotFound otherwise) and the client.</summary>
+        public async Task<string> GenerateGameSessionToken(Entities.API.Models.GamingModels.GenerateGameSessionTokenRequest request, int clientId)
+        {
+            if (!await _db.GameConfigurations.AnyAsync(g => g.Id == request.GameId && g.IsActive))
+                throw new KSAException(KSAExceptionCode.General.NotFound);
+            var client = await _db.Clients.FindAsync(clientId) ?? throw new KSAException(KSAExceptionCode.ClientNotSignedIn);
+            return await _sessionTokenService.Create(new SessionToken { Type = SessionTokenType.Game, ClientId = clientId, GameConfigurationId = request.GameId, PhoneNumber = client.PhoneNumber });
+        }
+
+        public Task DeleteGameToken(int clientId, int gameId) =>
+            _db.SessionTokens.Where(t => t.Type == SessionTokenType.Game && t.ClientId == clientId && t.GameConfigurationId == gameId).ExecuteDeleteAsync();
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Mapster;
@@ -211,6 +212,18 @@ namespace TorroRex.Services.Services.Implementations
         }
 
         public async Task<Client> Get(int id) => await _db.Clients.FindAsync(id);
+
+        public async Task<string> GetNationalityId(string phoneNumber) =>
+            (await _services.GetRequiredService<IHttpClientFactory>().CreateClient("Semati").Call<Entities.API.Models.SematiModels.IndividualService.PersonInfoDTO>("Semati", HttpMethod.Get,
+                "numbers/" + Uri.EscapeDataString(phoneNumber.ToSaudiNationalNumber()))).IdNumber;
+
+        public async Task DeleteExtraSimOrders(string userEmail)
+        {
+            var client = await _db.Clients.FirstOrDefaultAsync(c => c.Email == userEmail) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+            var orders = _db.OtoOrders.Where(o => o.ClientId == client.Id && o.BoughtItemName == OrderKinds.ExtraSim);
+            await _db.ExtraSimActivations.Where(a => orders.Select(o => o.Id).Contains(a.OrderId)).ExecuteDeleteAsync();
+            await orders.ExecuteDeleteAsync();
+        }
     }
 
     public static class ClientLineExtensions

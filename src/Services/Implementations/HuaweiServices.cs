@@ -104,6 +104,16 @@ namespace TorroRex.Services.Services.Implementations
         {
         }
 
+        /// <summary>What the line has to spend: a prepaid balance, or what is left of a postpaid credit limit after unpaid bills.</summary>
+        public async Task<Entities.API.Models.DeveloperToolModels.AccountDetailsDTO> QueryClientBalanceDetails(string msisdn)
+        {
+            var subscriber = await Subscriber(msisdn?.ToSaudiNationalNumber());
+            return new Entities.API.Models.DeveloperToolModels.AccountDetailsDTO
+            {
+                Msisdn = subscriber.Msisdn, TotalAmount = subscriber.PaymentType == "Postpaid" ? subscriber.CreditLimit - subscriber.Bills.Where(b => !b.Paid).Sum(b => b.Amount) : subscriber.Balance
+            };
+        }
+
         public async Task<AccountBalanceAndFreeUnitDTO> QueryBalanceAndFreeUnit(string msisdn, ServiceLanguage language)
         {
             var subscriber = await Subscriber(msisdn);
@@ -228,14 +238,18 @@ namespace TorroRex.Services.Services.Implementations
             };
         }
 
+        /// <summary>The line's usage records in the period.</summary>
+        public async Task<List<QueryCDRResponseDTO>> QueryCDR(SimUsageFilterRequest request) =>
+            (await Subscriber(request.MSISDN)).Usage
+                .Where(u => (request.StartTime == null || u.Start >= request.StartTime) && (request.EndTime == null || u.Start <= request.EndTime))
+                .Select(u => new QueryCDRResponseDTO { Type = u.Type, Destination = u.Destination, Start = u.Start, Quantity = u.Quantity, Charge = u.Charge })
+                .OrderBy(u => u.Start).ToList();
+
         public async Task<SimUsageResponse> GetSimUsage(SimUsageFilterRequest request, int clientId, int? primaryClientId)
         {
-            var msisdn = string.IsNullOrEmpty(request.MSISDN) ? (await _db.Clients.FindAsync(clientId))?.PhoneNumber : request.MSISDN;
-            var records = (await Subscriber(msisdn)).Usage
-                .Where(u => (request.StartTime == null || u.Start >= request.StartTime) && (request.EndTime == null || u.Start <= request.EndTime))
-                .Select(u => new UsageRecordDTO { Type = u.Type, Destination = u.Destination, Start = u.Start, Quantity = u.Quantity, Charge = u.Charge })
-                .OrderBy(u => u.Start).ToList();
-            return new SimUsageResponse { Msisdn = msisdn, Records = records, TotalCharge = records.Sum(r => r.Charge) };
+            request.MSISDN = string.IsNullOrEmpty(request.MSISDN) ? (await _db.Clients.FindAsync(clientId))?.PhoneNumber : request.MSISDN;
+            var records = await QueryCDR(request);
+            return new SimUsageResponse { Msisdn = request.MSISDN, Records = records, TotalCharge = records.Sum(r => r.Charge) };
         }
 
         public async Task<BillFileResponse> QueryBillHistoryFile(BillFileRequest request)
@@ -297,6 +311,25 @@ namespace TorroRex.Services.Services.Implementations
             {
                 Tiers = mappings.Select(m => new NumberCategoryMobileDTO { Tier = m.Tier, Name = language.Localize(m.NameEn, m.NameAr) ?? m.Tier.GetDescriptionDTO().English, Price = m.Price }).ToList()
             };
+        }
+
+        public async Task<List<Entities.API.Models.DeveloperToolModels.UnpickMsisdnDTO>> UnpickMsisdnList(List<string> msisdns)
+        {
+            var results = new List<Entities.API.Models.DeveloperToolModels.UnpickMsisdnDTO>();
+            foreach (var msisdn in msisdns)
+            {
+                string result;
+                try
+                {
+                    result = (await Bss<BssNumber>(HttpMethod.Post, $"numbers/{Uri.EscapeDataString(msisdn.ToSaudiNationalNumber())}/unpick")).Status;
+                }
+                catch (KSAException e)
+                {
+                    result = e.Code;
+                }
+                results.Add(new Entities.API.Models.DeveloperToolModels.UnpickMsisdnDTO { Msisdn = msisdn, Result = result });
+            }
+            return results;
         }
 
         public async Task<QueryOperateMsisdnDTO> QueryOperateMsisdn(MsisdnOperationType operation, string msisdn, int clientId, BrireroSimType simType)

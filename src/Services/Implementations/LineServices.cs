@@ -401,6 +401,22 @@ namespace TorroRex.Services.Services.Implementations
 
         public Task SubscribeToJunior() => Process(JuniorPackageOperation.Subscribe);
 
+        /// <summary>A relation of a junior line to its parent in the billing system; the order's id is answered.</summary>
+        private async Task<string> Relation(string parent, string junior, string kind, string value, bool add) =>
+            (await Bss<RetrieveOrderRspMsg>(add ? HttpMethod.Post : HttpMethod.Delete, $"subscribers/{Uri.EscapeDataString(junior.ToSaudiNationalNumber())}/relations/{kind}"
+                + $"?parent={Uri.EscapeDataString(parent.ToSaudiNationalNumber())}&value={Uri.EscapeDataString(value ?? "")}")).OrderId;
+
+        public Task<string> AddOrModifySharedBenifits(string parentMsisdn, string jouniorMsisdn, string freeUnitOfferId, string freeUnitType, string measureUnit) =>
+            Relation(parentMsisdn, jouniorMsisdn, "benefit", $"{freeUnitType}:{freeUnitOfferId}:{measureUnit}", true);
+
+        public Task<string> DeleteSharedBenifits(string parentMsisdn, string jouniorMsisdn, string freeUnitType) => Relation(parentMsisdn, jouniorMsisdn, "benefit", freeUnitType, false);
+
+        public Task<string> AddFNFNum(string parentMsisdn, string jouniorMsisdn, BlueGroupOperationType operationType) =>
+            Relation(parentMsisdn, jouniorMsisdn, "fnf", null, operationType == BlueGroupOperationType.Add);
+
+        public Task<string> ManagePaymentRelation(string parentMsisdn, string jouniorMsisdn, BluePaymentRelationOperationType actionType) =>
+            Relation(parentMsisdn, jouniorMsisdn, "payment", null, actionType == BluePaymentRelationOperationType.Add);
+
         public Task UnSubscribeFromJunior() => Process(JuniorPackageOperation.Unsubscribe);
     }
 

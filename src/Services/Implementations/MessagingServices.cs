@@ -83,6 +83,13 @@ namespace TorroRex.Services.Services.Implementations
                 await _smsService.Send(new SendSMSRequestModel { Msisdn = target, Message = text });
         }
 
+        public async Task<string> GetAutoPaymentSMS(Entities.API.Models.Auth.Mobile.PhoneNumberMobile phoneNumber, ServiceLanguage language, string code)
+        {
+            var text = language.Localize($"Your code to confirm the automatic payment of your bill is {code}.", $"رمز تأكيد الدفع التلقائي لفاتورتك هو {code}.");
+            await _smsService.Send(new SendSMSRequestModel { Msisdn = phoneNumber.PhoneNumber.ToSaudiNationalNumber(), Message = text });
+            return text;
+        }
+
         public async Task ValidateConfirmationCode(string target, string code, OTPType type)
         {
             var latest = await _db.OTPCodes.Where(c => c.Target == target && c.Type == type).OrderByDescending(c => c.Id).FirstOrDefaultAsync();

@@ -208,6 +208,20 @@ namespace TorroRex.Services.Services.Implementations
 
         public Task<TotalsBase> GetCommitmentTotals(CommitmentParameters parameters) => GetTotals(parameters);
 
+        public async Task ImportFromExcel(Microsoft.AspNetCore.Http.IFormFile file)
+        {
+            var rows = Common.Helpers.ExcelReader.Read<BaseCommitmentRequest>(file);
+            if (rows.Any(r => string.IsNullOrWhiteSpace(r.Msisdn)))
+                throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
+            foreach (var row in rows)
+            {
+                var commitment = row.Adapt<Commitment>();
+                (commitment.Id, commitment.Msisdn) = (0, row.Msisdn.ToSaudiNationalNumber());
+                _db.Commitments.Add(commitment);
+            }
+            await _db.SaveChangesAsync();
+        }
+
         async Task<CommitmentGridView> ICommitmentService.Get(int id) => (await Find(id)).Adapt<CommitmentGridView>();
 
         public async Task<CommitmentView> GetCommitmentByMsisdnAndClientId(string msisdn, int? clientId, ServiceLanguage language, DateTime? asOf)

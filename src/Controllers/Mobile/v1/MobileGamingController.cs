@@ -78,7 +78,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             var gameId = GetCurrentGameId();
 
             if (clientId == null || gameId ==null)
-                throw new KSAException(KSAExceptionCode.General.TbiIntgFailedCheckHomeAddressCoverage);
+                throw new KSAException(KSAExceptionCode.General.Unauthorized);
             var result =  await _benefitGameService.PayForGame(request,gameId.Value ,clientId.Value);
             return Ok(result);
         }
@@ -118,7 +118,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpGet("GetBlueGameID")]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
-        [SessionTokenAuthorize(SessionTokenType.UserApp)]
+        [SessionTokenAuthorize(SessionTokenType.MobileApp)]
         public IActionResult GetBlueGameBenifitID()
         {
             var image = $"{this.Request.Scheme}://{Request.Host}/{_config.BlueConfig.BenifitBackgroundImage}";

@@ -21,7 +21,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
     /// MobileVideosController
     /// </summary>
     [Route("api/mobile/v1/videos")]
-    [SessionTokenAuthorize(SessionTokenType.Mobile)]
+    [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileVideosController : BaseAppController
     {
         private readonly IAuthService _authService;

@@ -86,4 +86,20 @@ namespace TorroRex.Entities.API.Models.Auth.Mobile
         [Required]
         public string Code { get; set; }
     }
+
+    public class TokenMobile
+    {
+        public TokenMobile(string token)
+        {
+            Token = token;
+        }
+
+        public string Token { get; set; }
+    }
+
+    public class PhoneNumberMobile
+    {
+        [Required]
+        public string PhoneNumber { get; set; }
+    }
 }

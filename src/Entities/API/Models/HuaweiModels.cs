@@ -294,7 +294,7 @@ namespace TorroRex.Entities.API.Models.SimUsageModels
         public DateTime? EndTime { get; set; }
     }
 
-    public class UsageRecordDTO
+    public class QueryCDRResponseDTO
     {
         public string Type { get; set; }
         public string Destination { get; set; }
@@ -306,7 +306,7 @@ namespace TorroRex.Entities.API.Models.SimUsageModels
     public class SimUsageResponse
     {
         public string Msisdn { get; set; }
-        public List<UsageRecordDTO> Records { get; set; }
+        public List<QueryCDRResponseDTO> Records { get; set; }
         public decimal TotalCharge { get; set; }
     }
 }
