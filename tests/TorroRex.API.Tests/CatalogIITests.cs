@@ -77,6 +77,8 @@ namespace TorroRex.API.Tests
             Assert.Equal(new[] { "Second", "First" }, reordered.EnumerateArray().Select(t => t.Str("nameEn")));
             Assert.Equal(new[] { "Second", "First" }, (await admin.GetAsync($"api/Tag?group={group}").Json()).EnumerateArray().Select(t => t.Str("nameEn")));
             Assert.Equal(2, (await admin.GetAsync($"api/Tag/totals?group={group}").Json()).EnumerateArray().Single().Int("count"));
+            var edited = await admin.PutAsJsonAsync($"api/Tag/{first.Int("id")}", new { nameEn = "Renamed", group, position = 2 }).Json();
+            Assert.Equal(("Renamed", first.GetProperty("createdBy").GetInt32()), (edited.Str("nameEn"), edited.GetProperty("createdBy").GetInt32()));
 
             var tag = await admin.PostAsJsonAsync("api/PlanTag", new { nameEn = Unique("Hot"), color = "#f00" }).Json();
             var category = await admin.PostAsJsonAsync("api/PlanCategory", new { nameEn = Unique("Prepaid") }).Json();

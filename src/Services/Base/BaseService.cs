@@ -72,9 +72,12 @@ namespace TorroRex.Services.Base
 
         public virtual async Task<TDto> Update(TUpdate request, int? userId)
         {
-            var entity = request.Adapt(await Find(request.Id));
+            var entity = await Find(request.Id);
+            var created = entity is IAudited before ? (before.CreatedBy, before.CreatedDate) : default;
+            request.Adapt(entity);
             if (entity is IAudited audited)
             {
+                (audited.CreatedBy, audited.CreatedDate) = created;
                 audited.UpdatedBy = userId;
                 audited.UpdatedDate = DateTime.UtcNow;
             }
