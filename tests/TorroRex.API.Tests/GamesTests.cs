@@ -148,7 +148,7 @@ namespace TorroRex.API.Tests
             Assert.Equal("Available", (await tools.PostAsJsonAsync(Tools + "UnpickMsisdnList/unpickMsisdnList", new[] { number }).Json()).EnumerateArray().Single().Str("result"));
             var sheet = CatalogIITests.Workbook(new[] { "Msisdn", "DescriptionEn", "MonthlyAmount" }, new[] { client.PhoneNumber, "Imported", "99" });
             await tools.PostAsync(Tools + "ImportCommitmentsFromExcel", new MultipartFormDataContent { { sheet, "file", "commitments.xlsx" } }).Json();
-            Assert.True(_api.Db(db => db.Commitments.Any(c => c.Msisdn == client.PhoneNumber && c.MonthlyAmount == 99)));
+            Assert.Equal(99m, (await app.GetAsync("api/mobile/v1/commitment/Details").Json()).GetProperty("monthlyAmount").GetDecimal());
             _api.Db(db => db.OtoOrders.Add(new OtoOrder { OrderId = "TR" + client.PhoneNumber, ClientId = client.Id, BoughtItemName = "ExtraSIM", MSISDN = client.PhoneNumber, AddedDate = DateTime.UtcNow }));
             await tools.GetAsync($"{Tools}DeleteExtraSimOrders?userEmail={client.Email}").Json();
             Assert.False(_api.Db(db => db.OtoOrders.Any(o => o.ClientId == client.Id)));

@@ -220,9 +220,7 @@ namespace TorroRex.Services.Services.Implementations
         /// <summary>A number the owner may add: neither one of its own lines nor one it follows already.</summary>
         private async Task EnsureAddable(int owner, string msisdn)
         {
-            if (await _db.Clients.AnyAsync(c => c.Id == owner && c.PhoneNumber == msisdn)
-                || await _db.ClientLines.AnyAsync(l => l.ClientId == owner && l.Msisdn == msisdn)
-                || await _db.SecondaryLines.AnyAsync(l => l.OwnerClientId == owner && l.Msisdn == msisdn))
+            if (await _db.Owns(owner, msisdn))
                 throw new KSAException(KSAExceptionCode.General.AlreadyExists);
         }
 
@@ -241,7 +239,7 @@ namespace TorroRex.Services.Services.Implementations
             var line = new SecondaryLine
             {
                 OwnerClientId = owner,
-                Msisdn = request.Msisdn,
+                Msisdn = request.Msisdn.ToSaudiNationalNumber(),
                 Name = request.Name,
                 IsDefault = !await _db.SecondaryLines.AnyAsync(l => l.OwnerClientId == owner),
                 AddedDate = DateTime.UtcNow

@@ -201,10 +201,11 @@ namespace TorroRex.Services.Services.Implementations
         {
             if (clientId != null)
                 return clientId;
-            var client = await _db.Clients.FirstOrDefaultAsync(c => c.PhoneNumber == msisdn);
+            var number = msisdn.ToSaudiNationalNumber();
+            var client = await _db.Clients.FirstOrDefaultAsync(c => c.PhoneNumber == number);
             if (client == null)
             {
-                client = new Client { Guid = Guid.NewGuid(), PhoneNumber = msisdn, RegistrationDate = DateTime.UtcNow };
+                client = new Client { Guid = Guid.NewGuid(), PhoneNumber = number, RegistrationDate = DateTime.UtcNow };
                 _db.Clients.Add(client);
                 await _db.SaveChangesAsync();
             }

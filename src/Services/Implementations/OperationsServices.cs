@@ -217,6 +217,7 @@ namespace TorroRex.Services.Services.Implementations
             {
                 var commitment = row.Adapt<Commitment>();
                 (commitment.Id, commitment.Msisdn) = (0, row.Msisdn.ToSaudiNationalNumber());
+                commitment.ClientId ??= await _db.Clients.Where(c => c.PhoneNumber == commitment.Msisdn).Select(c => (int?)c.Id).FirstOrDefaultAsync();
                 _db.Commitments.Add(commitment);
             }
             await _db.SaveChangesAsync();
@@ -227,6 +228,7 @@ namespace TorroRex.Services.Services.Implementations
         public async Task<CommitmentView> GetCommitmentByMsisdnAndClientId(string msisdn, int? clientId, ServiceLanguage language, DateTime? asOf)
         {
             var date = asOf ?? DateTime.UtcNow;
+            msisdn = msisdn.ToSaudiNationalNumber();
             var commitment = await _db.Commitments.AsNoTracking().Where(c => c.Msisdn == msisdn && c.ClientId == clientId)
                 .OrderByDescending(c => c.EndDate).FirstOrDefaultAsync() ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             var remaining = commitment.EndDate <= date ? 0 : (commitment.EndDate.Year - date.Year) * 12 + commitment.EndDate.Month - date.Month + (commitment.EndDate.Day > date.Day ? 1 : 0);
