@@ -143,11 +143,13 @@ namespace TorroRex.API.Tests
             Assert.Equal(new[] { code, referralLike }, added.EnumerateArray().Select(c => c.GetString()));
             Assert.Contains("ACQ", (await _api.CreateClient().GetAsync(Offers + "AvailablePrefixes").Json()).EnumerateArray().Select(p => p.GetString()));
 
-            var (_, app) = await WithOrder();
+            var (buyer, app) = await WithOrder();
             var acquisition = await app.PostAsJsonAsync(Offers + "ApplyCode", new { code }).Json();
             Assert.Equal((26m, 46m), (acquisition.GetProperty("priceToPay").GetDecimal(), acquisition.GetProperty("totals").GetDecimal()));
             Assert.Equal(46m, (await app.PostAsJsonAsync(Offers + "CancelCode", new { code }).Json()).GetProperty("priceToPay").GetDecimal());
             Assert.Equal(26m, (await app.PostAsJsonAsync(Offers + "ApplyAcquisitionPromoCode", new { code }).Json()).GetProperty("priceToPay").GetDecimal());
+            _api.Db(db => db.OtoOrders.Single(o => o.ClientId == buyer.Id).IsPaid = true);
+            Assert.Equal("PromoCode.NoOpenOrder", await app.PostAsJsonAsync(Offers + "CancelCode", new { code }).Refused());
             var (_, other) = await WithOrder();
             Assert.Equal("PromoCode.Used", await other.PostAsJsonAsync(Offers + "ApplyCode", new { code }).Refused());
             Assert.Equal("PromoCode.Invalid", await other.PostAsJsonAsync(Offers + "ApplyCode", new { code = referralLike }).Refused());

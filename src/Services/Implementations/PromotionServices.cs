@@ -368,6 +368,10 @@ namespace TorroRex.Services.Services.Implementations
             await _db.OtoOrders.Where(o => o.ClientId == clientId && !o.IsPaid && o.Status != OrderOtoStatus.Cancelled && (orderId == null || o.OrderId == orderId))
                 .OrderByDescending(o => o.Id).FirstOrDefaultAsync() ?? throw new KSAException(KSAExceptionCode.PromoCode.NoOpenOrder);
 
+        /// <summary>The order a code was applied to, while it can still change: unpaid and not cancelled (PromoCode.NoOpenOrder).</summary>
+        protected async Task<OtoOrder> StillOpen(int? orderId) =>
+            await _db.OtoOrders.FirstOrDefaultAsync(o => o.Id == orderId && !o.IsPaid && o.Status != OrderOtoStatus.Cancelled) ?? throw new KSAException(KSAExceptionCode.PromoCode.NoOpenOrder);
+
         protected async Task<T> Priced<T>(OtoOrder order, string code, ServiceLanguage language) where T : ReferralCodeDTO, new()
         {
             var discounts = await _db.AcquisitionPromoCodes.Where(c => c.OrderId == order.Id).SumAsync(c => c.AppliedAmount)
@@ -425,7 +429,7 @@ namespace TorroRex.Services.Services.Implementations
         {
             var code = await _db.AcquisitionPromoCodes.FirstOrDefaultAsync(c => c.Code == request.Code.Trim().ToUpperInvariant() && c.ClientId == clientId)
                 ?? throw new KSAException(KSAExceptionCode.General.NotFound);
-            var order = await _db.OtoOrders.FindAsync(code.OrderId);
+            var order = await StillOpen(code.OrderId);
             order.Amount += code.AppliedAmount;
             (code.ClientId, code.OrderId, code.AppliedAmount) = (null, null, 0);
             await _db.SaveChangesAsync();
@@ -489,7 +493,7 @@ namespace TorroRex.Services.Services.Implementations
         {
             var log = await _db.ReferralCodeLogs.FirstOrDefaultAsync(l => l.Code == request.Code.Trim().ToUpperInvariant() && l.RefereeClientId == clientId && l.Status == PromoCodeStatus.Applied)
                 ?? throw new KSAException(KSAExceptionCode.General.NotFound);
-            var order = await _db.OtoOrders.FindAsync(log.OrderId);
+            var order = await StillOpen(log.OrderId);
             order.Amount += log.Discount;
             log.Status = PromoCodeStatus.Deleted;
             await _db.SaveChangesAsync();
