@@ -76,6 +76,7 @@ namespace TorroRex.API.Tests
             Assert.Equal(2, (await app.GetAsync("api/mobile/v1/huawei/billing/billDetails/202611").Json()).GetProperty("items").GetArrayLength());
             var usage = await app.PostAsJsonAsync("api/mobile/v1/huawei/billing/SimUsage", new { startTime = "2026-11-01", endTime = "2026-11-30" }).Json();
             Assert.Equal(("Voice", 1.5m), (usage.GetProperty("records").EnumerateArray().Single().Str("type"), usage.GetProperty("totalCharge").GetDecimal()));
+            Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await app.PostAsJsonAsync("api/mobile/v1/huawei/billing/SimUsage", new { msisdn = "500000001" }).Refused());
 
             var file = await app.PostAsJsonAsync("api/mobile/v1/huawei/billing/BillHistoryFile", new { phoneNumber = client.PhoneNumber, billCycleId = "202611" }).Json();
             Assert.Contains("\"Monthly fee\",200", Encoding.UTF8.GetString(Convert.FromBase64String(file.Str("content"))));

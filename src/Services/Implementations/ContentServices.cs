@@ -130,7 +130,7 @@ namespace TorroRex.Services.Services.Implementations
             return new BaseListResponse<NationalityDTO>
             {
                 Count = nationalities.Count,
-                Data = nationalities.Skip((Math.Max(parameters.Page, 1) - 1) * parameters.PerPage).Take(parameters.PerPage)
+                Data = nationalities.AsQueryable().Page(parameters)
             };
         }
     }

@@ -247,7 +247,7 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task<SimUsageResponse> GetSimUsage(SimUsageFilterRequest request, int clientId, int? primaryClientId)
         {
-            request.MSISDN = string.IsNullOrEmpty(request.MSISDN) ? (await _db.Clients.FindAsync(clientId))?.PhoneNumber : request.MSISDN;
+            request.MSISDN = await _db.LineOf(clientId, request.MSISDN);
             var records = await QueryCDR(request);
             return new SimUsageResponse { Msisdn = request.MSISDN, Records = records, TotalCharge = records.Sum(r => r.Charge) };
         }

@@ -329,7 +329,7 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task<IEnumerable<InvoiceHistoryDto>> GetInvoiceHistory(InvoiceHistoryParameters parameters, int clientId, ServiceLanguage language) =>
             (await _db.EInvoices.AsNoTracking().Include(i => i.Order).Where(i => i.ClientId == clientId).OrderByDescending(i => i.Id)
-                .Skip((parameters.Page - 1) * parameters.PerPage).Take(parameters.PerPage).ToListAsync())
+                .Page(parameters).ToListAsync())
                 .Select(i =>
                 {
                     var dto = i.Adapt<InvoiceHistoryDto>();

@@ -116,7 +116,7 @@ namespace TorroRex.Services.Services.Implementations
         {
             var numbers = (await Shares(clientId, parameters.Action, null, language)).GroupBy(d => (d.PhoneNumber, d.Action))
                 .Select(g => new SharedBenefitsHistoryItem { PhoneNumber = g.Key.PhoneNumber, Action = g.Key.Action, Shares = g.Count(), LastDate = g.Max(d => d.Date.Value) }).ToList();
-            return new ShareBenefitsHistoryDTO { Count = numbers.Count, Data = numbers.Skip((parameters.Page - 1) * parameters.PerPage).Take(parameters.PerPage).ToList() };
+            return new ShareBenefitsHistoryDTO { Count = numbers.Count, Data = numbers.AsQueryable().Page(parameters).ToList() };
         }
 
         public Task<List<BenefitDetails>> GetBenefitHistoryDetails(BenefitsHistoryRequest request, int clientId, ServiceLanguage language) =>

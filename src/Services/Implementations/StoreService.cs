@@ -87,7 +87,7 @@ namespace TorroRex.Services.Services.Implementations
                 IconImage = s.IconImage,
                 Distance = Distance(parameters.Latitude, parameters.Longitude, s.Latitude, s.Longitude)
             }).OrderBy(s => s.Distance ?? double.MaxValue).ToList();
-            return new BaseListResponse<StoreMobileModel> { Count = stores.Count, Data = stores.Skip((Math.Max(parameters.Page, 1) - 1) * parameters.PerPage).Take(parameters.PerPage) };
+            return new BaseListResponse<StoreMobileModel> { Count = stores.Count, Data = stores.AsQueryable().Page(parameters) };
         }
 
         /// <summary>The great-circle distance in km between two places, when both are known.</summary>
