@@ -147,7 +147,8 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Extra_SIMs_are_retried_by_the_job_and_junior_and_replacement_SIMs_are_activated_on_the_clients_line()
         {
-            var (client, app) = await Client();
+            var (client, app) = await _api.Subscriber(paymentType: "Postpaid", primary: "POST_200");
+            app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
             var details = new { latitude = 24.7, longitude = 46.7 };
             await Delivered(app, new { itemToBeDeliveredName = "ExtraSIM", msisdn = client.PhoneNumber, details });
             var failed = await app.PostAsJsonAsync(User + "activateExtraSim", new { iccId = "8996600000000000000" });
@@ -159,7 +160,7 @@ namespace TorroRex.API.Tests
                 await scope.ServiceProvider.GetRequiredService<IOnboardingService>().RetryExtraSimActivation();
             var extra = _api.Db(db => db.ExtraSimActivations.Find(activation.Id));
             Assert.Equal((Entities.Enums.QueueStatus.Done, 1), (extra.Status, extra.Retries));
-            Assert.True(_api.Db(db => db.ClientLines.Any(l => l.ClientId == client.Id && l.Type == Entities.Enums.LineType.ExtraSim && l.Msisdn == extra.Msisdn)));
+            Assert.True(_api.Db(db => db.ClientLines.Any(l => l.ClientId == client.Id && l.Type == Entities.Enums.LineType.ExtraSim && l.Msisdn == extra.Msisdn && l.PaymentType == Entities.Enums.PaymentType.Postpaid)));
 
             await Delivered(app, new { itemToBeDeliveredName = "BlueJunior", msisdn = client.PhoneNumber, details });
             await ApiFixture.FreeNumber("Free");

@@ -10,6 +10,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using TorroRex.Common.Configuration;
 using TorroRex.Common.Exceptions;
+using TorroRex.Common.Extensions;
 using TorroRex.Entities.API.Models.Absher;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.OnboardingModels;
@@ -250,7 +251,7 @@ namespace TorroRex.Services.Services.Implementations
                 _db.ClientLines.Add(new ClientLine
                 {
                     ClientId = order.ClientId.Value, Msisdn = activated.Msisdn, Type = line, MainMsisdn = line == LineType.Primary ? null : order.MSISDN, IccId = iccid,
-                    PaymentType = PaymentType.Prepaid, IsActive = true, ActivationDate = DateTime.UtcNow
+                    PaymentType = (await Subscriber(activated.Msisdn)).PaymentType.StringToEnum<PaymentType>(), IsActive = true, ActivationDate = DateTime.UtcNow
                 });
             (order.Status, order.UpdatedDate) = (OrderOtoStatus.Finished, DateTime.UtcNow);
             if (done != null)

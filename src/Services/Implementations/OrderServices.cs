@@ -211,7 +211,8 @@ namespace TorroRex.Services.Services.Implementations
             var msisdn = request.Msisdn.ToSaudiNationalNumber();
             var client = await _db.Clients.FindAsync(clientId);
             await _services.GetPickedNumberValidatorService().Validate(msisdn, clientId, client.Guid, request.NumberTier);
-            await _services.GetInventoryHuaweiService().QueryOperateMsisdn(MsisdnOperationType.Unpick, order.MSISDN, clientId, BrireroSimType.Unknown);
+            if (order.MSISDN != msisdn)
+                await _services.GetInventoryHuaweiService().QueryOperateMsisdn(MsisdnOperationType.Unpick, order.MSISDN, clientId, BrireroSimType.Unknown);
             order.Amount += await OrderCreatorBase.TierPrice(_db, request.NumberTier) - await OrderCreatorBase.TierPrice(_db, order.NumberTier);
             (order.MSISDN, order.NumberTier, order.UpdatedDate) = (msisdn, request.NumberTier, DateTime.UtcNow);
             await _db.SaveChangesAsync();
