@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using System.Text.Json;
-using ClosedXML.Excel;
 using TorroRex.Entities.Database.Models;
 using TorroRex.Entities.Enums;
 
@@ -68,19 +67,8 @@ namespace TorroRex.API.Tests
             var phone = NewPhone();
             var code = await admin.PostAsJsonAsync("api/EarlyAccessCode", new { phoneNumber = phone, expiryDate = DateTime.UtcNow.AddDays(30) }).Json();
             var (first, second) = (NewPhone(), NewPhone());
-            using (var workbook = new XLWorkbook())
-            {
-                var sheet = workbook.Worksheets.Add("codes");
-                sheet.Cell(1, 1).Value = "PhoneNumber";
-                sheet.Cell(1, 2).Value = "ExpiryDate";
-                sheet.Cell(2, 1).Value = first;
-                sheet.Cell(2, 2).Value = DateTime.UtcNow.AddDays(-1);
-                sheet.Cell(3, 1).Value = second;
-                sheet.Cell(3, 2).Value = DateTime.UtcNow.AddDays(10);
-                using var stream = new MemoryStream();
-                workbook.SaveAs(stream);
-                await admin.PostAsync("api/EarlyAccessCode/import", new MultipartFormDataContent { { new ByteArrayContent(stream.ToArray()), "file", "codes.xlsx" } }).Json();
-            }
+            var sheet = CatalogIITests.Workbook(new[] { "PhoneNumber", "ExpiryDate" }, new[] { first, DateTime.UtcNow.AddDays(-1).ToString("s") }, new[] { second, DateTime.UtcNow.AddDays(10).ToString("s") });
+            await admin.PostAsync("api/EarlyAccessCode/import", new MultipartFormDataContent { { sheet, "file", "codes.xlsx" } }).Json();
             Assert.Equal(1, (await admin.GetAsync($"api/EarlyAccessCode/totals?phoneNumber={second}").Json()).Int("count"));
             Assert.Equal("Upload.ExcelFormatMismatch", await admin.PostAsync("api/EarlyAccessCode/import", new MultipartFormDataContent { { new StringContent("x"), "file", "codes.csv" } }).Refused());
             await admin.PutAsJsonAsync("api/EarlyAccessCode", new { id = code.Int("id"), expiryDate = DateTime.UtcNow.AddDays(60) }).Json();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ClosedXML.Excel;
 using Mapster;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
@@ -54,20 +53,15 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task ImportStores(IFormFile file)
         {
-            using var workbook = new XLWorkbook(file.OpenReadStream());
-            var sheet = workbook.Worksheets.First();
-            var header = sheet.Row(1).CellsUsed().ToDictionary(c => c.GetString().Trim(), c => c.Address.ColumnNumber, StringComparer.OrdinalIgnoreCase);
-            if (!header.TryGetValue(nameof(EarlyAccessCode.PhoneNumber), out var phoneColumn) || !header.TryGetValue(nameof(EarlyAccessCode.ExpiryDate), out var expiryColumn))
-                throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
-            foreach (var row in sheet.RowsUsed().Skip(1))
+            foreach (var row in ExcelReader.Read<EarlyAccessCode>(file))
             {
-                var phoneNumber = row.Cell(phoneColumn).GetString().Trim();
-                if (!row.Cell(expiryColumn).TryGetValue(out DateTime expiry) || phoneNumber.Length == 0)
+                var phoneNumber = row.PhoneNumber?.Trim();
+                if (string.IsNullOrEmpty(phoneNumber) || row.ExpiryDate == default)
                     throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
                 var code = await _db.EarlyAccessCodes.FirstOrDefaultAsync(c => c.PhoneNumber == phoneNumber);
                 if (code == null)
                     _db.EarlyAccessCodes.Add(code = new EarlyAccessCode { PhoneNumber = phoneNumber, AddedDate = DateTime.UtcNow });
-                code.ExpiryDate = expiry;
+                code.ExpiryDate = row.ExpiryDate;
             }
             await _db.SaveChangesAsync();
         }
