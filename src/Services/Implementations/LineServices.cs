@@ -432,12 +432,7 @@ namespace TorroRex.Services.Services.Implementations
             _t2 = clients.CreateClient("T2");
         }
 
-        public async Task<EnableAdsResponse> EnableAds(EnableAdsRequest request, int clientId)
-        {
-            using var response = await _t2.PostAsJsonAsync("ads", new { msisdn = await _db.LineOf(clientId, request.PhoneNumber) });
-            if (!response.IsSuccessStatusCode)
-                throw new KSAException(KSAExceptionCode.General.ERR);
-            return await response.Content.ReadFromJsonAsync<EnableAdsResponse>();
-        }
+        public async Task<EnableAdsResponse> EnableAds(EnableAdsRequest request, int clientId) =>
+            await _t2.Call<EnableAdsResponse>("T2", HttpMethod.Post, "ads", new { msisdn = await _db.LineOf(clientId, request.PhoneNumber) });
     }
 }
