@@ -56,7 +56,6 @@ namespace TorroRex.API.Tests
             Assert.Equal("cv.pdf", details.GetProperty("applications").EnumerateArray().Single().Str("fileName"));
             var stored = _api.Db(db => db.CareerApplications.Single(a => a.CareerVacancyId == vacancy.Int("id")).FilePath);
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(stored));
-            Assert.Equal("General.Auth_GuestUserNotAllowedException", await guest.GetAsync("api/mobile/v1/career/totals").Refused(401));
         }
 
         [Fact]

@@ -104,8 +104,8 @@ namespace TorroRex.API.Tests
             var (client, app) = await _api.Subscriber("Arabic", more: more);
 
             Assert.True(Find((await app.GetAsync($"{Plan}secondary/all?msisdn={client.PhoneNumber}").Json()).GetProperty("data"), addon).GetProperty("isPurchased").GetBoolean());
-            Assert.DoesNotContain((await app.GetAsync($"{Plan}secondary/all?isDataPlan=true").Json()).Data(), p => p.Int("id") == addon.Int("id"));
-            Assert.Contains((await app.GetAsync($"{Plan}secondary/all?isDataPlan=true").Json()).Data(), p => p.Int("id") == data.Int("id"));
+            var dataPlans = (await app.GetAsync($"{Plan}secondary/all?isDataPlan=true").Json()).Data().Select(p => p.Int("id")).ToList();
+            Assert.True(dataPlans.Contains(data.Int("id")) && !dataPlans.Contains(addon.Int("id")));
             Assert.Contains((await app.GetAsync(Plan + "roaming/all").Json()).Data(), p => p.Int("id") == roaming.Int("id"));
             Assert.Contains((await app.GetAsync($"{Plan}categories?msisdn={client.PhoneNumber}").Json()).Data(), c => c.Int("id") == category.Int("id") && c.Str("name") == "تواصل");
             Assert.Contains((await app.GetAsync($"{Plan}secondary/getOnBoardingSecondaryPlans?paymentType=Prepaid").Json()).GetProperty("plans").EnumerateArray(), p => p.Int("id") == addon.Int("id"));
