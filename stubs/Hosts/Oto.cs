@@ -104,7 +104,6 @@ namespace TorroRex.Stubs.Hosts
                     return Results.Json(order);
                 }
             });
-            oto.MapGet("/orders/{id}", (string id) => orders.FirstOrDefault(o => o.PartnerOrderId == id) is { } order ? Results.Json(order) : Refuse("OrderNotFound", $"No order {id}", 404));
             oto.MapPost("/orders/{id}/{action}", async (string id, string action) =>
             {
                 var order = orders.FirstOrDefault(o => o.PartnerOrderId == id);

@@ -46,7 +46,6 @@ namespace TorroRex.Stubs.Hosts
                     return Results.Json(new { bookingId = booking.Item1, eventId = e.Id, eventName = e.Name, tickets = booking.Item4 });
                 }
             });
-            app.MapGet("/webook/bookings", (string msisdn) => bookings.Where(b => b.Msisdn == msisdn).Select(b => new { bookingId = b.Id, eventId = b.EventId, tickets = b.Tickets }));
 
             app.MapGet("/vimeo/videos", () => new { total = data.Videos.Count, videos = data.Videos });
 

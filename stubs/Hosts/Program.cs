@@ -29,7 +29,6 @@ app.MapTopUp("/ding", topUp);
 app.MapTopUp("/dtone", topUp);
 app.MapNotes();
 app.MapPartners(Seed<PartnersData>("partners-data.json"));
-app.MapGet("/", () => "stand-in hosts");
 app.MapGet("/mail/messages", (MailSink sink, string to) => sink.Messages.Where(m => to == null || m.To.Contains(to)));
 app.MapGet("/sms/messages", (SmsCentre centre, string to) => centre.Messages.Where(m => to == null || m.To == to));
 app.Run();

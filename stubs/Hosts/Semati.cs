@@ -95,8 +95,6 @@ namespace TorroRex.Stubs.Hosts
                 requests[identity.TransId] = identity;
                 return Results.Json(new { identity.TransId, identity.Random });
             });
-            semati.MapGet("/nafath/{transId}", (string transId) =>
-                requests.TryGetValue(transId, out var identity) ? Results.Json(identity) : Refuse("RequestNotFound", $"No request {transId}", 404));
             semati.MapPost("/nafath/{transId}/{answer}", async (string transId, string answer) =>
             {
                 if (!requests.TryGetValue(transId, out var identity) || identity.Status != "WAITING" || answer != "complete" && answer != "reject")
