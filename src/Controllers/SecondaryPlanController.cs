@@ -62,7 +62,7 @@ namespace TorroRex.API.Controllers
             // EndsWith with a string argument is an ordinal, case-sensitive test. "offers.xlsx"
             // passes, while "offers.XLSX" and legacy ".xls" files are rejected despite the route
             // name.
-            if (file?.FileName.EndsWith(".xlsx") != true)
+            if (!file.FileName.EndsWith(".xlsx"))
             {
                 // Throwing here stops the upload before the service opens the file.
                 throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
