@@ -62,7 +62,6 @@ namespace TorroRex.Entities.Database.TorroRexOperationsDB
         public DbSet<ClientAddress> ClientAddresses { get; set; }
         public DbSet<ClientDeviceDetails> ClientDeviceDetails { get; set; }
         public DbSet<ContactUsRequest> ContactUsRequests { get; set; }
-        public DbSet<SimCard> SimCards { get; set; }
         public DbSet<AdjustEvent> AdjustEvents { get; set; }
         public DbSet<CreditLimitChange> CreditLimitChanges { get; set; }
         public DbSet<CallScreenBlacklist> CallScreenBlacklists { get; set; }

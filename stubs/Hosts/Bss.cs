@@ -2,8 +2,9 @@
 // host: subscribers with their customer, account, payment type, offerings, balance and free units,
 // credit limit, usage, bills and recharges; SIM cards, numbers by tier, vouchers, one-off fees,
 // orders, port-in orders and trouble tickets (PUT /huawei/offerings/{id}?fee= changes a fee). It starts from bss-data.json, keeps its state in memory and answers
-// in XML; a refusal is an <Error> with a code. POST /huawei/subscribers, /vouchers, /sims and /numbers
-// add lines, vouchers, SIM cards and numbers, as the operator provisions them.
+// in XML; a refusal is an <Error> with a code. POST /huawei/subscribers, /vouchers, /sims, /numbers and /portable
+// add lines, vouchers, SIM cards, numbers and numbers another operator holds, as the operator provisions them;
+// a completed port-in makes its number one to activate.
 using System.Xml.Serialization;
 
 namespace TorroRex.Stubs.Hosts
@@ -575,6 +576,11 @@ namespace TorroRex.Stubs.Hosts
                     return Refuse("NotPortable", $"{msisdn} can't port in");
                 return number.IdNumber != idNumber ? Refuse("IdMismatch", $"{msisdn} belongs to another id") : action(number);
             }
+            bss.MapPost("/portable", async (HttpRequest request) =>
+            {
+                data.Portable.Add(await Read<PortableNumber>(request));
+                return Xml(new Result());
+            });
             bss.MapGet("/mnp/eligibility", (string msisdn, string idNumber) => Portable(msisdn, idNumber, _ => Xml(new Result())));
             bss.MapPost("/mnp", (string msisdn, string idNumber) => Portable(msisdn, idNumber, number =>
             {
@@ -588,6 +594,8 @@ namespace TorroRex.Stubs.Hosts
                 if (order == null)
                     return Refuse("OrderNotFound", $"No port-in order {orderId}");
                 order.Status = status;
+                if (status == "Completed" && data.Numbers.All(n => n.Msisdn != order.Msisdn))
+                    data.Numbers.Add(new Number { Msisdn = order.Msisdn, Status = "Ported" });
                 return Xml(order);
             });
             bss.MapGet("/mnp/{msisdn}", (string msisdn) => data.MnpOrders.LastOrDefault(o => o.Msisdn == msisdn) is { } order ? Xml(order) : Refuse("OrderNotFound", $"No port-in order for {msisdn}"));

@@ -11,7 +11,6 @@ namespace TorroRex.API.Tests
     [Collection("Api")]
     public class ActivationTests
     {
-        private const string Semati = "http://127.0.0.1:5100/semati/";
         private const string Individual = "api/mobile/v1/individual/";
         private const string User = "api/mobile/v1/user/";
         private readonly ApiFixture _api;
@@ -21,22 +20,6 @@ namespace TorroRex.API.Tests
             _api = api;
         }
 
-        /// <summary>A person in the line registry, with the numbers registered to them.</summary>
-        private static async Task<string> Person(params string[] numbers)
-        {
-            var idNumber = "1" + Random.Shared.Next(100000000, 999999999);
-            using var hosts = new HttpClient();
-            (await hosts.PostAsJsonAsync(Semati + "persons", new { idNumber, name = "Person " + idNumber, nationality = "SA", numbers })).EnsureSuccessStatusCode();
-            return idNumber;
-        }
-
-        private static async Task<string> Sim()
-        {
-            var iccid = "89966" + Random.Shared.NextInt64(10_000_000_000_000, 99_999_999_999_999);
-            await ApiFixture.Provide("sims", $"<Sim><IccId>{iccid}</IccId><Status>Available</Status><SimType>Physical</SimType></Sim>");
-            return iccid;
-        }
-
         private async Task<(Client Client, HttpClient App)> Client()
         {
             var (client, app) = await _api.Subscriber();
@@ -44,31 +27,13 @@ namespace TorroRex.API.Tests
             return (client, app);
         }
 
-        /// <summary>An order of the client's that the delivery partner has delivered, as it reports it.</summary>
-        private async Task<JsonElement> Delivered(HttpClient app, object order)
-        {
-            var created = await app.PostAsJsonAsync("api/mobile/v1/delivery/createOrder", order).Json();
-            await _api.CreateClient().PutAsJsonAsync("api/mobile/v1/delivery/updateOrder", new { orderId = created.Str("orderId"), status = "delivered" }).Json();
-            return created;
-        }
-
-        /// <summary>Starts the client's identity confirmation and gives the identity app's answer, sent back as its callback would be.</summary>
-        private async Task<string> Confirm(HttpClient app, string idNumber, string answer = "complete")
-        {
-            var transId = (await app.PostAsJsonAsync(Individual + "InitiateActivationProcess", new { idNumber }).Json()).Str("transId");
-            using var hosts = new HttpClient();
-            var identity = await hosts.PostAsync($"{Semati}nafath/{transId}/{answer}", null).Json();
-            (await _api.CreateClient().PostAsJsonAsync(Individual + "callbackbackup", new { response = identity.Str("response") })).EnsureSuccessStatusCode();
-            return transId;
-        }
-
         [Fact]
         public async Task A_person_is_eligible_below_the_most_lines_and_a_clients_number_is_verified_against_its_national_id()
         {
             var (client, app) = await Client();
-            var idNumber = await Person(client.PhoneNumber);
+            var idNumber = await ApiFixture.Person(client.PhoneNumber);
             Assert.True((await app.PostAsJsonAsync("api/mobile/v1/eligibility/check", new { idNumber }).Json()).GetProperty("isEligible").GetBoolean());
-            var full = await Person("590000001", "590000002", "590000003", "590000004");
+            var full = await ApiFixture.Person("590000001", "590000002", "590000003", "590000004");
             Assert.Equal("Semati.NotEligible", await app.PostAsJsonAsync("api/mobile/v1/eligibility/check", new { idNumber = full }).Refused());
 
             Assert.False((await app.GetAsync("api/mobile/v1/eligibility/mobileVerify").Json()).GetProperty("isVerified").GetBoolean());
@@ -81,33 +46,33 @@ namespace TorroRex.API.Tests
         public async Task A_new_number_then_its_SIM_card_are_registered_to_a_person()
         {
             var (_, app) = await Client();
-            var idNumber = await Person();
+            var idNumber = await ApiFixture.Person();
             var number = await ApiFixture.FreeNumber();
             Assert.Equal(1, (await app.PostAsJsonAsync(Individual + "mobileNumber", new { idNumber, msisdn = number }).Json()).Int("lines"));
-            await app.PostAsJsonAsync(Individual + "sim", new { idNumber, msisdn = number, iccId = await Sim() }).Json();
-            Assert.Equal("Semati.NumberNotRegistered", await app.PostAsJsonAsync(Individual + "sim", new { idNumber, msisdn = await ApiFixture.FreeNumber(), iccId = await Sim() }).Refused());
+            await app.PostAsJsonAsync(Individual + "sim", new { idNumber, msisdn = number, iccId = await ApiFixture.Sim() }).Json();
+            Assert.Equal("Semati.NumberNotRegistered", await app.PostAsJsonAsync(Individual + "sim", new { idNumber, msisdn = await ApiFixture.FreeNumber(), iccId = await ApiFixture.Sim() }).Refused());
         }
 
         [Fact]
         public async Task A_client_confirms_its_identity_and_activates_its_delivered_SIM_once()
         {
             var (client, app) = await Client();
-            var iccId = await Sim();
+            var iccId = await ApiFixture.Sim();
             Assert.Equal("Activation.IdentityNotVerified", await app.PostAsJsonAsync(User + "activate-sim", new { iccId }).Refused());
-            var idNumber = await Person();
-            var transId = await Confirm(app, idNumber);
+            var idNumber = await ApiFixture.Person();
+            var transId = await _api.Confirm(app, idNumber);
             Assert.Equal("Completed", (await app.PostAsJsonAsync(Individual + "CheckActivationStatus", new { transId }).Json()).Str("status"));
             Assert.Equal(1, _api.Db(db => db.SematiTokens.Count(t => t.TransactionId == transId)));
             Assert.Equal("Activation.NoOrderToActivate", await app.PostAsJsonAsync(User + "activate-sim", new { iccId }).Refused());
 
             var number = await ApiFixture.FreeNumber("Free");
-            await Delivered(app, new { itemToBeDeliveredName = "SIM", msisdn = number, numberTier = "Free", details = new { latitude = 24.7, longitude = 46.7 } });
+            await _api.Delivered(app, new { itemToBeDeliveredName = "SIM", msisdn = number, numberTier = "Free", details = new { latitude = 24.7, longitude = 46.7 } });
             var activated = await app.PostAsJsonAsync(User + "activate-sim", new { iccId }).Json();
             Assert.Equal((true, number), (activated.GetProperty("activationSuccessfull").GetBoolean(), activated.Str("msisdn")));
             Assert.Equal("PRE_BASIC", (await app.GetAsync($"api/mobile/v1/huawei/offering/purchasedPrimaryOffering?phoneNumber={number}").Json()).Str("offeringId"));
             Assert.Equal(idNumber, _api.Db(db => db.Clients.Find(client.Id).NationalId));
 
-            await Delivered(app, new { itemToBeDeliveredName = "SIM", msisdn = await ApiFixture.FreeNumber("Free"), numberTier = "Free", details = new { latitude = 24.7, longitude = 46.7 } });
+            await _api.Delivered(app, new { itemToBeDeliveredName = "SIM", msisdn = await ApiFixture.FreeNumber("Free"), numberTier = "Free", details = new { latitude = 24.7, longitude = 46.7 } });
             var again = await app.PostAsJsonAsync(User + "activate-sim", new { iccId });
             Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
             Assert.Equal("Huawei.SimInUse", (await again.Content.ReadFromJsonAsync<JsonElement>()).Str("code"));
@@ -117,9 +82,9 @@ namespace TorroRex.API.Tests
         public async Task A_rejected_identity_confirmation_lets_no_SIM_be_activated()
         {
             var (_, app) = await Client();
-            var transId = await Confirm(app, await Person(), "reject");
+            var transId = await _api.Confirm(app, await ApiFixture.Person(), "reject");
             Assert.Equal("Rejected", (await app.PostAsJsonAsync(Individual + "CheckActivationStatus", new { transId }).Json()).Str("status"));
-            Assert.Equal("Activation.IdentityNotVerified", await app.PostAsJsonAsync(User + "activate-sim", new { iccId = await Sim() }).Refused());
+            Assert.Equal("Activation.IdentityNotVerified", await app.PostAsJsonAsync(User + "activate-sim", new { iccId = await ApiFixture.Sim() }).Refused());
             (await _api.CreateClient().PostAsJsonAsync(Individual + "LogCallback", new { response = "logged" })).EnsureSuccessStatusCode();
         }
 
@@ -145,16 +110,16 @@ namespace TorroRex.API.Tests
         }
 
         [Fact]
-        public async Task Extra_SIMs_are_retried_by_the_job_and_junior_and_replacement_SIMs_are_activated_on_the_clients_line()
+        public async Task Extra_SIMs_are_retried_by_the_job_and_replacement_SIMs_are_activated_on_the_clients_line()
         {
             var (client, app) = await _api.Subscriber(paymentType: "Postpaid", primary: "POST_200");
             app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
             var details = new { latitude = 24.7, longitude = 46.7 };
-            await Delivered(app, new { itemToBeDeliveredName = "ExtraSIM", msisdn = client.PhoneNumber, details });
+            await _api.Delivered(app, new { itemToBeDeliveredName = "ExtraSIM", msisdn = client.PhoneNumber, details });
             var failed = await app.PostAsJsonAsync(User + "activateExtraSim", new { iccId = "8996600000000000000" });
             Assert.Equal(HttpStatusCode.BadRequest, failed.StatusCode);
             var activation = _api.Db(db => db.ExtraSimActivations.Single(a => a.ClientId == client.Id));
-            _api.Db(db => db.ExtraSimActivations.Find(activation.Id).IccId = Sim().Result);
+            _api.Db(db => db.ExtraSimActivations.Find(activation.Id).IccId = ApiFixture.Sim().Result);
             await ApiFixture.FreeNumber("Free");
             using (var scope = _api.Services.CreateScope())
                 await scope.ServiceProvider.GetRequiredService<IOnboardingService>().RetryExtraSimActivation();
@@ -162,20 +127,15 @@ namespace TorroRex.API.Tests
             Assert.Equal((Entities.Enums.QueueStatus.Done, 1), (extra.Status, extra.Retries));
             Assert.True(_api.Db(db => db.ClientLines.Any(l => l.ClientId == client.Id && l.Type == Entities.Enums.LineType.ExtraSim && l.Msisdn == extra.Msisdn && l.PaymentType == Entities.Enums.PaymentType.Postpaid)));
 
-            await Delivered(app, new { itemToBeDeliveredName = "BlueJunior", msisdn = client.PhoneNumber, details });
-            await ApiFixture.FreeNumber("Free");
-            var junior = (await app.PostAsJsonAsync(User + "activateJuniorSim", new { iccId = await Sim() }).Json()).Str("msisdn");
-            Assert.True(_api.Db(db => db.JuniorPackageRequests.Any(r => r.JuniorMsisdn == junior && r.ParentMsisdn == client.PhoneNumber)));
-
-            var replacement = await Delivered(app, new { itemToBeDeliveredName = "SimReplacement", msisdn = client.PhoneNumber, details });
-            Assert.Equal(client.PhoneNumber, (await app.PostAsJsonAsync(User + "activateSimReplacement", new { orderId = replacement.Str("orderId"), iccId = await Sim() }).Json()).Str("msisdn"));
+            var replacement = await _api.Delivered(app, new { itemToBeDeliveredName = "SimReplacement", msisdn = client.PhoneNumber, details });
+            Assert.Equal(client.PhoneNumber, (await app.PostAsJsonAsync(User + "activateSimReplacement", new { orderId = replacement.Str("orderId"), iccId = await ApiFixture.Sim() }).Json()).Str("msisdn"));
         }
 
         [Fact]
         public async Task The_activations_health_check_counts_recent_identity_confirmations()
         {
             var (_, app) = await Client();
-            await app.PostAsJsonAsync(Individual + "InitiateActivationProcess", new { idNumber = await Person() }).Json();
+            await app.PostAsJsonAsync(Individual + "InitiateActivationProcess", new { idNumber = await ApiFixture.Person() }).Json();
             var results = (await _api.CreateClient().GetFromJsonAsync<JsonElement>("api/HealthCheck")).GetProperty("results").EnumerateArray().ToDictionary(r => r.Str("name"));
             Assert.True(int.Parse(results["Activations"].GetProperty("data").GetProperty("data").GetString()) >= 1);
             Assert.Equal("Healthy", results["Semati service"].Str("status"));

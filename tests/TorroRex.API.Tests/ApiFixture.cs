@@ -19,6 +19,7 @@ namespace TorroRex.API.Tests
         public const string AdminLogin = "admin";
         public const string AdminPassword = "Admin@12345";
         public const string Bss = "http://127.0.0.1:5100/huawei/";
+        public const string Semati = "http://127.0.0.1:5100/semati/";
 
         /// <summary>The activation's IAM token call reaches the program's own token endpoint in the test server.</summary>
         protected override void ConfigureWebHost(Microsoft.AspNetCore.Hosting.IWebHostBuilder builder) =>
@@ -99,6 +100,47 @@ namespace TorroRex.API.Tests
             var (client, app) = await NewClient(language);
             await Provision(client.PhoneNumber, paymentType, primary, balance, more);
             return (client, app);
+        }
+
+        /// <summary>A person in the line registry, with the numbers registered to them.</summary>
+        public static async Task<string> Person(params string[] numbers)
+        {
+            var idNumber = "1" + Random.Shared.Next(100000000, 999999999);
+            using var hosts = new HttpClient();
+            (await hosts.PostAsJsonAsync(Semati + "persons", new { idNumber, name = "Person " + idNumber, nationality = "SA", numbers })).EnsureSuccessStatusCode();
+            return idNumber;
+        }
+
+        public static async Task<string> Sim()
+        {
+            var iccid = "89966" + Random.Shared.NextInt64(10_000_000_000_000, 99_999_999_999_999);
+            await Provide("sims", $"<Sim><IccId>{iccid}</IccId><Status>Available</Status><SimType>Physical</SimType></Sim>");
+            return iccid;
+        }
+
+        /// <summary>An order of the client's that the delivery partner has delivered, as it reports it.</summary>
+        public async Task<JsonElement> Delivered(HttpClient app, object order, string kind = "createOrder")
+        {
+            var created = await app.PostAsJsonAsync("api/mobile/v1/delivery/" + kind, order).Json();
+            await CreateClient().PutAsJsonAsync("api/mobile/v1/delivery/updateOrder", new { orderId = created.Str("orderId"), status = "delivered" }).Json();
+            return created;
+        }
+
+        /// <summary>Starts the client's identity confirmation and gives the identity app's answer, sent back as its callback would be.</summary>
+        public async Task<string> Confirm(HttpClient app, string idNumber, string answer = "complete")
+        {
+            var transId = (await app.PostAsJsonAsync("api/mobile/v1/individual/InitiateActivationProcess", new { idNumber }).Json()).Str("transId");
+            using var hosts = new HttpClient();
+            var identity = await hosts.PostAsync($"{Semati}nafath/{transId}/{answer}", null).Json();
+            (await CreateClient().PostAsJsonAsync("api/mobile/v1/individual/callbackbackup", new { response = identity.Str("response") })).EnsureSuccessStatusCode();
+            return transId;
+        }
+
+        /// <summary>The figure a check of the program's health report ends its description with.</summary>
+        public async Task<int> HealthFigure(string check)
+        {
+            var report = await CreateClient().GetFromJsonAsync<JsonElement>("api/HealthCheck");
+            return int.Parse(report.GetProperty("results").EnumerateArray().Single(r => r.Str("name") == check).Str("description").Split(' ').Last());
         }
 
         /// <summary>The last code the stand-in SMS centre or mail sink received for a number or address.</summary>

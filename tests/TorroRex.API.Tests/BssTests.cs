@@ -36,7 +36,7 @@ namespace TorroRex.API.Tests
             Assert.Equal("ADD_SOCIAL", (await app.GetAsync("api/mobile/v1/huawei/account/queryPurchasedSupplementaryOfferings").Json()).EnumerateArray().Single().Str("offeringId"));
             var subscriptions = await app.GetAsync("api/mobile/v1/huawei/account/getSubscriptionsList").Json();
             Assert.Equal("الأساسية", subscriptions.GetProperty("primary").Str("name"));
-            Assert.Equal("A" + client.PhoneNumber, (await app.GetAsync("api/mobile/v1/huawei/account/QueryAccountInfo").Json()).Str("accountId"));
+            Assert.Equal("A" + client.PhoneNumber, (await app.GetAsync($"api/mobile/v1/huawei/account/QueryAccountInfo?phoneNumber=0{client.PhoneNumber}").Json()).Str("accountId"));
 
             var (other, _) = await _api.Subscriber();
             Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await app.GetAsync($"api/mobile/v1/huawei/account/queryBalanceAndFreeUnit?phoneNumber={other.PhoneNumber}").Refused());
@@ -172,13 +172,18 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Payment_type_changes_once_it_is_allowed()
         {
-            var (client, app) = await _api.Subscriber();
+            var (client, app) = await _api.NewClient();
             app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
+            await ApiFixture.Provide("numbers", $"<Number><Msisdn>{client.PhoneNumber}</Msisdn><Tier>Free</Tier><SimType>Physical</SimType></Number>");
+            await _api.Delivered(app, new { itemToBeDeliveredName = "SIM", msisdn = client.PhoneNumber, numberTier = "Free", details = new { latitude = 24.7, longitude = 46.7 } });
+            await _api.Confirm(app, await ApiFixture.Person());
+            await app.PostAsJsonAsync("api/mobile/v1/user/activate-sim", new { iccId = await ApiFixture.Sim() }).Json();
             Assert.Equal("Huawei.SamePaymentType", await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { paymentType = "Prepaid" }).Refused());
             await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { paymentType = "Postpaid" }).Json();
 
             await app.PutAsJsonAsync("api/mobile/v1/huawei/offering/changePaymentType", new { paymentType = "Postpaid", offeringId = "POST_200" }).Json();
             Assert.Equal("Postpaid", (await app.GetAsync("api/mobile/v1/huawei/subscriber/querySubInfo").Json()).Str("paymentType"));
+            Assert.Equal("Postpaid", (await app.GetAsync("api/mobile/v1/huawei/billing/dueBalance").Json()).Str("paymentType"));
         }
 
         [Fact]

@@ -237,16 +237,18 @@ namespace TorroRex.API.Tests
         }
 
         [Fact]
-        public async Task A_sim_card_is_checked_against_the_card_on_record()
+        public async Task A_sim_card_is_checked_against_the_line_the_billing_system_activated_it_on()
         {
-            var iccId = "8996" + Random.Shared.NextInt64(1_000_000_000, 9_999_999_999);
-            var msisdn = NewPhone();
-            _api.Db(db => db.SimCards.Add(new SimCard { IccId = iccId, Msisdn = msisdn }));
-            var (_, app) = await _api.NewClient();
+            var (client, app) = await _api.Subscriber(paymentType: "Postpaid", primary: "POST_200");
+            app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
+            await _api.Delivered(app, new { itemToBeDeliveredName = "ExtraSIM", msisdn = client.PhoneNumber, details = new { latitude = 24.7, longitude = 46.7 } });
+            await ApiFixture.FreeNumber("Free");
+            var iccId = await ApiFixture.Sim();
+            var msisdn = (await app.PostAsJsonAsync("api/mobile/v1/user/activateExtraSim", new { iccId }).Json()).Str("msisdn");
 
-            Assert.Equal("Matched", await (await app.PostAsJsonAsync("api/mobile/v1/SimCard/validateSimCard", new { iccId, msisdn })).Content.ReadFromJsonAsync<string>());
-            Assert.Equal("Mismatch", await (await app.PostAsJsonAsync("api/mobile/v1/SimCard/validateSimCard", new { iccId, msisdn = NewPhone() })).Content.ReadFromJsonAsync<string>());
-            Assert.Equal("NotFound", await (await app.PostAsJsonAsync("api/mobile/v1/SimCard/validateSimCard", new { iccId = "1", msisdn })).Content.ReadFromJsonAsync<string>());
+            async Task<string> Check(string card, string number) =>
+                await (await app.PostAsJsonAsync("api/mobile/v1/SimCard/validateSimCard", new { iccId = card, msisdn = number })).Content.ReadFromJsonAsync<string>();
+            Assert.Equal(("Matched", "Mismatch", "NotFound"), (await Check(iccId, "966" + msisdn), await Check(iccId, client.PhoneNumber), await Check("1", msisdn)));
         }
 
         [Fact]
@@ -267,7 +269,8 @@ namespace TorroRex.API.Tests
         public async Task A_client_reads_the_commitment_of_its_number()
         {
             var (client, app) = await _api.NewClient("Arabic");
-            _api.Db(db => db.Commitments.Add(new Commitment { Msisdn = client.PhoneNumber, ClientId = client.Id, DescriptionAr = "التزام الجهاز", StartDate = DateTime.UtcNow.AddMonths(-2), EndDate = DateTime.UtcNow.AddMonths(10).AddDays(1), MonthlyAmount = 100, EarlyTerminationFee = 400 }));
+            await (await _api.SignIn()).PostAsJsonAsync("api/Commitment", new { msisdn = "966" + client.PhoneNumber, descriptionAr = "التزام الجهاز", startDate = DateTime.UtcNow.AddMonths(-2),
+                endDate = DateTime.UtcNow.AddMonths(10).AddDays(1), monthlyAmount = 100, earlyTerminationFee = 400 }).Json();
 
             var commitment = await app.GetAsync("api/mobile/v1/commitment/Details").Json();
             Assert.Equal(("التزام الجهاز", 11, 400m), (commitment.Str("description"), commitment.Int("remainingMonths"), commitment.GetProperty("earlyTerminationFee").GetDecimal()));
@@ -277,10 +280,16 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task Registration_and_code_health_checks_count_from_the_data()
         {
+            var before = await _api.HealthFigure("Registrations");
+            var phones = new[] { NewPhone(), NewPhone() };
+            foreach (var phoneNumber in phones)
+                await Guest().PostAsJsonAsync("api/mobile/v1/huawei/utility/orderSummary", new { phoneNumber, itemToBeDeliveredName = "SimReplacement", itemToBeDeliveredUniqueId = "SIM_REPLACEMENT" }).Json();
+            Assert.Equal(before + 2, await _api.HealthFigure("Registrations"));
+            Assert.Equal(1, (await (await _api.SignIn()).GetAsync($"api/Client/totals?phoneNumber={phones[0]}").Json()).Int("count"));
+
             var report = await _api.CreateClient().GetFromJsonAsync<JsonElement>("api/HealthCheck");
             var results = report.GetProperty("results").EnumerateArray().Where(r => r.TryGetProperty("description", out _)).ToDictionary(r => r.Str("name"), r => r.Str("description"));
             Assert.StartsWith("OTP Requests Numbers: ", results["Otp Orders"]);
-            Assert.StartsWith("OTO Order Numbers: ", results["Registrations"]);
         }
     }
 }

@@ -202,31 +202,30 @@ namespace TorroRex.API.Tests
         }
 
         [Fact]
-        public async Task The_junior_jobs_join_pending_lines_to_their_parents_package_and_take_them_off()
+        public async Task The_junior_jobs_join_an_activated_junior_line_to_its_parents_package_and_take_it_off_once_cancelled()
         {
-            var (parent, junior, unknown) = (NewNumber(), NewNumber(), NewNumber());
-            await ApiFixture.Provision(parent);
-            await ApiFixture.Provision(junior);
-            JuniorPackageRequest Request(string line, JuniorPackageOperation operation) => new JuniorPackageRequest
+            var (parent, app) = await _api.Subscriber();
+            app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
+            await _api.Delivered(app, new { itemToBeDeliveredName = "BlueJunior", msisdn = parent.PhoneNumber, details = new { latitude = 24.7, longitude = 46.7 } });
+            await ApiFixture.FreeNumber("Free");
+            var junior = (await app.PostAsJsonAsync(User + "activateJuniorSim", new { iccId = await ApiFixture.Sim() }).Json()).Str("msisdn");
+            var failing = _api.Db(db => db.JuniorPackageRequests.Add(new JuniorPackageRequest
             {
-                ParentMsisdn = parent, JuniorMsisdn = line, OfferingId = "JUNIOR_PKG", Operation = operation, Status = QueueStatus.Pending, CreatedAt = DateTime.UtcNow
-            };
-            var (joined, failing) = _api.Db(db => (db.JuniorPackageRequests.Add(Request(junior, JuniorPackageOperation.Subscribe)).Entity,
-                db.JuniorPackageRequests.Add(Request(unknown, JuniorPackageOperation.Subscribe)).Entity));
+                ParentMsisdn = parent.PhoneNumber, JuniorMsisdn = NewNumber(), OfferingId = "JUNIOR_PKG", Operation = JuniorPackageOperation.Subscribe, Status = QueueStatus.Pending, CreatedAt = DateTime.UtcNow
+            }).Entity);
             using var scope = _api.Services.CreateScope();
             var blue = scope.ServiceProvider.GetRequiredService<IBlueHuaweiService>();
             var offerings = scope.ServiceProvider.GetRequiredService<IOfferingHuaweiService>();
 
             await blue.SubscribeToJunior();
             Assert.Contains(await offerings.QueryPurchasedSupplementaryOfferings(junior), o => o.OfferingId == "JUNIOR_PKG");
-            Assert.Equal((QueueStatus.Done, QueueStatus.Pending, 1, "Huawei.SubscriberNotFound"), _api.Db(db =>
-                (db.JuniorPackageRequests.Find(joined.Id).Status, db.JuniorPackageRequests.Find(failing.Id).Status, db.JuniorPackageRequests.Find(failing.Id).Retries,
-                    db.JuniorPackageRequests.Find(failing.Id).LastError)));
+            Assert.Equal((QueueStatus.Pending, 1, "Huawei.SubscriberNotFound"), _api.Db(db =>
+                (db.JuniorPackageRequests.Find(failing.Id).Status, db.JuniorPackageRequests.Find(failing.Id).Retries, db.JuniorPackageRequests.Find(failing.Id).LastError)));
 
-            var leaving = _api.Db(db => db.JuniorPackageRequests.Add(Request(junior, JuniorPackageOperation.Unsubscribe)).Entity);
+            var reason = (await app.PostAsync(User + "GetCancelLineReasons", null).Json()).EnumerateArray().First().Int("id");
+            await app.PostAsJsonAsync(User + "CancelSim", new { msisdn = junior, reasonId = reason }).Json();
             await blue.UnSubscribeFromJunior();
             Assert.Empty(await offerings.QueryPurchasedSupplementaryOfferings(junior));
-            Assert.Equal(QueueStatus.Done, _api.Db(db => db.JuniorPackageRequests.Find(leaving.Id).Status));
         }
     }
 }

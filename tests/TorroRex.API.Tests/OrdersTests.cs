@@ -179,23 +179,28 @@ namespace TorroRex.API.Tests
         }
 
         [Fact]
-        public async Task A_number_from_another_operator_is_applied_for_requested_and_followed_to_completion()
+        public async Task A_number_from_another_operator_is_applied_for_requested_followed_to_completion_and_activated()
         {
             var (_, app) = await Client();
             Assert.Equal("Huawei.IdMismatch", await app.PostAsJsonAsync(Portability + "validatePortingData", new { msisdn = "566600003", idNumber = "1" }).Refused());
             Assert.Equal("Huawei.NotPortable", await app.PostAsJsonAsync(Portability + "submitPortInApplication", new { msisdn = "500000001", idNumber = "1000000001" }).Refused());
-            var application = await app.PostAsJsonAsync(Portability + "submitPortInApplication", new { msisdn = "0566600003", idNumber = "2000000009" }).Json();
+            var (msisdn, idNumber) = ("5666" + Random.Shared.Next(10000, 99999), await ApiFixture.Person());
+            await ApiFixture.Provide("portable", $"<PortableNumber><Msisdn>{msisdn}</Msisdn><DonorOperator>Third Operator</DonorOperator><IdNumber>{idNumber}</IdNumber></PortableNumber>");
+            var application = await app.PostAsJsonAsync(Portability + "submitPortInApplication", new { msisdn = "0" + msisdn, idNumber }).Json();
             var requested = await app.PostAsJsonAsync(Portability + "requestPortIn", new { applicationId = application.Int("applicationId") }).Json();
             Assert.Equal("OperationNotAllowed", await app.PostAsJsonAsync(Portability + "requestPortIn", new { applicationId = application.Int("applicationId") }).Refused());
             using (var hosts = new HttpClient())
                 (await hosts.PutAsync($"{ApiFixture.Bss}mnp/{requested.Str("mnpOrderId")}?status=Completed", null)).EnsureSuccessStatusCode();
             (await app.PostAsync($"{Portability}checkMNPStatus?orderId={application.Int("applicationId")}", null)).EnsureSuccessStatusCode();
             var status = await app.GetAsync(Portability + "status").Json();
-            Assert.Equal(("566600003", "Completed", "Third Operator"), (status.Str("msisdn"), status.Str("status"), status.Str("donorOperator")));
+            Assert.Equal((msisdn, "Completed", "Third Operator"), (status.Str("msisdn"), status.Str("status"), status.Str("donorOperator")));
 
-            var order = await app.PostAsJsonAsync(Delivery + "createPortInOrder", new { msisdn = "566600003", details = Riyadh }).Json();
+            var order = await _api.Delivered(app, new { msisdn, details = Riyadh }, "createPortInOrder");
             Assert.Equal(("SIM", 46m), (order.Str("boughtItemName"), order.GetProperty("amount").GetDecimal()));
-            Assert.True(_api.Db(db => db.OtoOrders.Single(o => o.OrderId == order.Str("orderId")).Type == Entities.Enums.OrderType.PortIn));
+            var portIns = await _api.HealthFigure("PortIn Orders");
+            await _api.Confirm(app, idNumber);
+            Assert.Equal(msisdn, (await app.PostAsJsonAsync("api/mobile/v1/user/activate-sim", new { iccId = await ApiFixture.Sim() }).Json()).Str("msisdn"));
+            Assert.Equal(portIns + 1, await _api.HealthFigure("PortIn Orders"));
         }
 
         [Fact]

@@ -79,9 +79,6 @@ namespace TorroRex.Data.Migrations
                 .WithColumn("Subject").AsString(200).Nullable()
                 .WithColumn("Message").AsString(int.MaxValue).NotNullable()
                 .WithColumn("AddedDate").AsDateTime().NotNullable();
-            Create.TableWithId("SimCards")
-                .WithColumn("IccId").AsString(30).NotNullable().Unique()
-                .WithColumn("Msisdn").AsString(20).Nullable();
             Create.TableWithId("AdjustEvents")
                 .WithColumn("EventToken").AsString(100).Nullable()
                 .WithColumn("ActivityKind").AsString(50).Nullable()
@@ -96,7 +93,7 @@ namespace TorroRex.Data.Migrations
 
         public override void Down()
         {
-            foreach (var table in new[] { "AdjustEvents", "SimCards", "ContactUsRequests", "ClientDeviceDetails", "ClientAddresses", "SecondaryLines",
+            foreach (var table in new[] { "AdjustEvents", "ContactUsRequests", "ClientDeviceDetails", "ClientAddresses", "SecondaryLines",
                 "SecurityPINs", "EarlyAccessCodes", "PasswordResets", "OTPCodes", "ClientLines" })
                 Delete.Table(table);
             Delete.Column("PasswordHash").Column("NationalId").Column("NationalityId").Column("Language").FromTable("Clients");

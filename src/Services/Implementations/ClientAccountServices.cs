@@ -17,6 +17,7 @@ using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.ClientDeviceDetailsModels;
 using TorroRex.Entities.API.Models.ContactUsModels.Requests;
 using TorroRex.Entities.API.Models.EarlyAccessCodeModels;
+using TorroRex.Entities.API.Models.HuaweiModels;
 using TorroRex.Entities.API.Models.SecondaryLineModels;
 using TorroRex.Entities.API.Models.SecurityPINModels;
 using TorroRex.Entities.API.WebParams;
@@ -309,17 +310,26 @@ namespace TorroRex.Services.Services.Implementations
 
     public class SimCardService : ISimCardService
     {
-        private readonly TorroRexOperationsDB _db;
+        private readonly IInventoryHuaweiService _inventory;
 
-        public SimCardService(TorroRexOperationsDB db)
+        public SimCardService(IInventoryHuaweiService inventory)
         {
-            _db = db;
+            _inventory = inventory;
         }
 
+        /// <summary>The card as the billing system's inventory holds it: unknown NotFound, on the given number Matched, else Mismatch.</summary>
         public async Task<SimCardStatus> IsExistSimCardInfo(SimCardInfoModel simCardInfo)
         {
-            var card = await _db.SimCards.AsNoTracking().FirstOrDefaultAsync(c => c.IccId == simCardInfo.IccId);
-            return card == null ? SimCardStatus.NotFound : card.Msisdn == simCardInfo.Msisdn ? SimCardStatus.Matched : SimCardStatus.Mismatch;
+            QuerySIMStatusDTO card;
+            try
+            {
+                card = await _inventory.QuerySIMStatus(simCardInfo.IccId, 0, null);
+            }
+            catch (KSAException e) when (e.Code == "Huawei.SimNotFound")
+            {
+                return SimCardStatus.NotFound;
+            }
+            return card.Msisdn == simCardInfo.Msisdn.ToSaudiNationalNumber() ? SimCardStatus.Matched : SimCardStatus.Mismatch;
         }
     }
 

@@ -46,10 +46,17 @@ namespace TorroRex.Services.Services.Implementations
 
         private Task<List<ClientLine>> Lines(int clientId) => _db.ClientLines.AsNoTracking().Where(l => l.ClientId == clientId).OrderBy(l => l.Id).ToListAsync();
 
+        /// <summary>The clients the parameters filter, a phone number looked for in the national form the clients are kept in.</summary>
+        private IQueryable<Client> Filtered(ClientParameters parameters)
+        {
+            parameters.PhoneNumber = parameters.PhoneNumber?.ToSaudiNationalNumber();
+            return _db.Clients.AsNoTracking().FilterBy(parameters);
+        }
+
         public async Task<TotalsWithData<ClientGridView>> GetTotalsWithData(ClientParameters parameters)
         {
-            var clients = await _db.Clients.AsNoTracking().FilterBy(parameters).SortBy(parameters).Page(parameters).ToListAsync();
-            return new TotalsWithData<ClientGridView> { Count = await _db.Clients.FilterBy(parameters).CountAsync(), Data = clients.Adapt<List<ClientGridView>>() };
+            var clients = await Filtered(parameters).SortBy(parameters).Page(parameters).ToListAsync();
+            return new TotalsWithData<ClientGridView> { Count = await Filtered(parameters).CountAsync(), Data = clients.Adapt<List<ClientGridView>>() };
         }
 
         public async Task<BaseListResponse<ClientGridView>> GetGridView(ClientParameters parameters)
@@ -58,7 +65,7 @@ namespace TorroRex.Services.Services.Implementations
             return new BaseListResponse<ClientGridView> { Count = totals.Count, Data = totals.Data };
         }
 
-        public async Task<ClientTotals> GetClientTotals(ClientParameters parameters) => new ClientTotals { Count = await _db.Clients.FilterBy(parameters).CountAsync() };
+        public async Task<ClientTotals> GetClientTotals(ClientParameters parameters) => new ClientTotals { Count = await Filtered(parameters).CountAsync() };
 
         public async Task<ClientDetailView> GetDetails(int id)
         {

@@ -52,7 +52,7 @@ namespace TorroRex.Services.Services.Implementations
             (T)new XmlSerializer(typeof(T), root == null ? null : new XmlRootAttribute(root)).Deserialize(new StringReader(xml));
 
         public static Task<QuerySubAllInfoRspMsg> Subscriber(this HttpClient bss, string msisdn) =>
-            bss.Bss<QuerySubAllInfoRspMsg>(HttpMethod.Get, "subscribers/" + Uri.EscapeDataString(msisdn ?? ""));
+            bss.Bss<QuerySubAllInfoRspMsg>(HttpMethod.Get, "subscribers/" + Uri.EscapeDataString(msisdn?.ToSaudiNationalNumber() ?? ""));
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ namespace TorroRex.Services.Services.Implementations
         /// <summary>What the line has to spend: a prepaid balance, or what is left of a postpaid credit limit after unpaid bills.</summary>
         public async Task<Entities.API.Models.DeveloperToolModels.AccountDetailsDTO> QueryClientBalanceDetails(string msisdn)
         {
-            var subscriber = await Subscriber(msisdn?.ToSaudiNationalNumber());
+            var subscriber = await Subscriber(msisdn);
             return new Entities.API.Models.DeveloperToolModels.AccountDetailsDTO
             {
                 Msisdn = subscriber.Msisdn, TotalAmount = subscriber.PaymentType == "Postpaid" ? subscriber.CreditLimit - subscriber.Bills.Where(b => !b.Paid).Sum(b => b.Amount) : subscriber.Balance

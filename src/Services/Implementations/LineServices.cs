@@ -330,13 +330,22 @@ namespace TorroRex.Services.Services.Implementations
         {
         }
 
-        /// <summary>Terminates one of the client's lines in the billing system, with one of the reasons, and records it.</summary>
+        /// <summary>
+        /// Terminates one of the client's lines in the billing system, with one of the reasons, and records it;
+        /// a junior line is queued to leave its parent's package.
+        /// </summary>
         public async Task CancelNumber(int clientId, LineTerminationRequest request, ServiceLanguage language)
         {
             var msisdn = await _db.LineOf(clientId, request.Msisdn);
             var reason = await _db.LineTerminationReasons.FindAsync(request.ReasonId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             await Bss<RetrieveOrderRspMsg>(HttpMethod.Delete, $"subscribers/{Uri.EscapeDataString(msisdn)}?reason={Uri.EscapeDataString(reason.NameEn)}");
             await _db.ClientLines.Where(l => l.ClientId == clientId && l.Msisdn == msisdn).ExecuteUpdateAsync(l => l.SetProperty(x => x.IsActive, false));
+            var junior = await _db.JuniorPackageRequests.Where(r => r.JuniorMsisdn == msisdn && r.Operation == JuniorPackageOperation.Subscribe).OrderByDescending(r => r.Id).FirstOrDefaultAsync();
+            if (junior != null)
+                _db.JuniorPackageRequests.Add(new JuniorPackageRequest
+                {
+                    ParentMsisdn = junior.ParentMsisdn, JuniorMsisdn = msisdn, OfferingId = junior.OfferingId, Operation = JuniorPackageOperation.Unsubscribe, Status = QueueStatus.Pending, CreatedAt = DateTime.UtcNow
+                });
             _db.LineTerminations.Add(new LineTermination { ClientId = clientId, Msisdn = msisdn, ReasonId = reason.Id, Comment = request.Comment, Date = DateTime.UtcNow });
             await _db.SaveChangesAsync();
         }

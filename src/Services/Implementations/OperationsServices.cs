@@ -146,6 +146,8 @@ namespace TorroRex.Services.Services.Implementations
         {
             await ValidateChangePaymentType(request, clientId, language);
             await _offeringHuaweiService.ChangePaymentType(request.PhoneNumber, request.PaymentType, request.OfferingId);
+            var msisdn = request.PhoneNumber.ToSaudiNationalNumber();
+            await _db.ClientLines.Where(l => l.ClientId == clientId && l.Msisdn == msisdn).ExecuteUpdateAsync(l => l.SetProperty(x => x.PaymentType, request.PaymentType));
         }
 
         public async Task ValidateChangePaymentType(ValidateChangePaymentTypeRequest request, int clientId, ServiceLanguage language)
@@ -204,6 +206,13 @@ namespace TorroRex.Services.Services.Implementations
         {
         }
 
+        /// <summary>The commitments the parameters filter, a number looked for in the national form they are kept in.</summary>
+        protected override IQueryable<Commitment> Query(CommitmentParameters parameters)
+        {
+            parameters.Msisdn = parameters.Msisdn?.ToSaudiNationalNumber();
+            return base.Query(parameters);
+        }
+
         Task<BaseListResponse<CommitmentGridView>> ICommitmentService.GetAll(CommitmentParameters parameters) => GetList<CommitmentGridView>(parameters);
 
         public Task<TotalsBase> GetCommitmentTotals(CommitmentParameters parameters) => GetTotals(parameters);
@@ -215,13 +224,24 @@ namespace TorroRex.Services.Services.Implementations
                 throw new KSAException(KSAExceptionCode.Upload.InvalidFileFormat);
             foreach (var row in rows)
             {
-                var commitment = row.Adapt<Commitment>();
-                (commitment.Id, commitment.Msisdn) = (0, row.Msisdn.ToSaudiNationalNumber());
-                commitment.ClientId ??= await _db.Clients.Where(c => c.PhoneNumber == commitment.Msisdn).Select(c => (int?)c.Id).FirstOrDefaultAsync();
+                var commitment = (await OfClient(row)).Adapt<Commitment>();
+                commitment.Id = 0;
                 _db.Commitments.Add(commitment);
             }
             await _db.SaveChangesAsync();
         }
+
+        /// <summary>The request with its number in national form and, where none is given, the client that holds that number.</summary>
+        private async Task<BaseCommitmentRequest> OfClient(BaseCommitmentRequest request)
+        {
+            request.Msisdn = request.Msisdn.ToSaudiNationalNumber();
+            request.ClientId ??= await _db.Clients.Where(c => c.PhoneNumber == request.Msisdn).Select(c => (int?)c.Id).FirstOrDefaultAsync();
+            return request;
+        }
+
+        public override async Task<CommitmentDTO> Create(BaseCommitmentRequest request, int? userId) => await base.Create(await OfClient(request), userId);
+
+        public override async Task<CommitmentDTO> Update(BaseCommitmentRequest request, int? userId) => await base.Update(await OfClient(request), userId);
 
         async Task<CommitmentGridView> ICommitmentService.Get(int id) => (await Find(id)).Adapt<CommitmentGridView>();
 

@@ -116,7 +116,7 @@ namespace TorroRex.Services.Services.Implementations
         protected static List<T> Views<T>(IEnumerable<TPlan> plans, ServiceLanguage language) where T : PlanView => plans.Select(p => View<T>(p, language)).ToList();
 
         /// <summary>The subscriber of a number, when one is given.</summary>
-        protected async Task<QuerySubAllInfoRspMsg> SubscriberOf(string msisdn) => string.IsNullOrWhiteSpace(msisdn) ? null : await _bss.Subscriber(msisdn.ToSaudiNationalNumber());
+        protected async Task<QuerySubAllInfoRspMsg> SubscriberOf(string msisdn) => string.IsNullOrWhiteSpace(msisdn) ? null : await _bss.Subscriber(msisdn);
 
         protected static PaymentType? PaymentTypeOf(QuerySubAllInfoRspMsg subscriber) => subscriber?.PaymentType.StringToEnum<PaymentType>();
 

@@ -465,7 +465,7 @@ namespace TorroRex.Services.Services.Implementations
         /// <summary>A number may refer when it is one of the client's lines and active.</summary>
         public async Task<ReferralEligibiltyRsp> IsEligibleToReferr(string msisdn, int clientId)
         {
-            var eligible = await _db.Owns(clientId, msisdn) && (await _bss.Subscriber(msisdn.ToSaudiNationalNumber())).Status == "Active";
+            var eligible = await _db.Owns(clientId, msisdn) && (await _bss.Subscriber(msisdn)).Status == "Active";
             return new ReferralEligibiltyRsp { IsEligible = eligible, Code = eligible ? await GenerateReferralCode(msisdn) : null };
         }
 

@@ -61,7 +61,7 @@ namespace TorroRex.Services.Services.Implementations
         /// <summary>Another number that is an active subscriber (SharedBenefits.InvalidTransferee otherwise).</summary>
         private async Task<string> Transferee(string own, string msisdn)
         {
-            var transferee = await _bss.Subscriber(msisdn?.ToSaudiNationalNumber());
+            var transferee = await _bss.Subscriber(msisdn);
             if (transferee.Msisdn == own || transferee.Status != "Active")
                 throw new KSAException(KSAExceptionCode.SharedBenefits.InvalidTransferee);
             return transferee.Msisdn;

@@ -106,14 +106,6 @@ namespace TorroRex.Entities.Database.Models
         public DateTime AddedDate { get; set; }
     }
 
-    /// <summary>A SIM card on record, with the number it carries.</summary>
-    public class SimCard : IEntity
-    {
-        public int Id { get; set; }
-        public string IccId { get; set; }
-        public string Msisdn { get; set; }
-    }
-
     /// <summary>A postpaid line's credit limit as the monthly job set it.</summary>
     public class CreditLimitChange : IEntity
     {
