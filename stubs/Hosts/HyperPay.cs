@@ -1,7 +1,7 @@
 // Stand-in for the card payment gateway, under /hyperpay on the stand-in host. Checkouts are kept
 // in memory and answer pending ("000.200.000"); only POST /hyperpay/checkouts/{id}/pay, a test's
 // call standing for the customer paying, makes one paid ("000.000.000"), keeps the card as a
-// registration when the checkout asked for it, and sends the gateway's webhook to the checkout's
+// registration when the checkout asked for it, and sends the gateway's webhook (with the registration's id) to the checkout's
 // notification URL: the JSON notification sealed with AES-256-GCM under the shared key, in hex as
 // {"encryptedBody"}, with the IV and tag in X-Initialization-Vector and X-Authentication-Tag
 // (the paid checkout answers with the webhook it sent).
@@ -66,7 +66,7 @@ namespace TorroRex.Stubs.Hosts
                     try
                     {
                         var (iv, tag) = (RandomNumberGenerator.GetBytes(12), new byte[16]);
-                        var plain = JsonSerializer.SerializeToUtf8Bytes(new { type = "PAYMENT", payload = new { id = c.PaymentId, ndc = c.Id, c.MerchantTransactionId, c.Amount, result = new { code = c.Code } } });
+                        var plain = JsonSerializer.SerializeToUtf8Bytes(new { type = "PAYMENT", payload = new { id = c.PaymentId, ndc = c.Id, c.MerchantTransactionId, c.Amount, registrationId = c.RegistrationId, result = new { code = c.Code } } });
                         var cipher = new byte[plain.Length];
                         using (var aes = new AesGcm(Key, 16))
                             aes.Encrypt(iv, plain, cipher, tag);

@@ -51,11 +51,10 @@ namespace TorroRex.API.Tests
             }
         }
 
-        /// <summary>The game app's session for a game, from the client's session of the game app.</summary>
-        private async Task<HttpClient> GameSession(Client client, int game)
+        /// <summary>The game app's session for a game, asked for by the signed-in client's app.</summary>
+        private async Task<HttpClient> GameSession(HttpClient app, int game)
         {
-            var gameApp = _api.WithSession(new SessionToken { Type = SessionTokenType.Game, ClientId = client.Id, PhoneNumber = client.PhoneNumber });
-            var token = (await gameApp.PostAsJsonAsync(Gaming + "gameToken", new { gameId = game }).Json()).Str("token");
+            var token = (await app.PostAsJsonAsync(Gaming + "gameToken", new { gameId = game }).Json()).Str("token");
             var session = _api.CreateClient();
             session.DefaultRequestHeaders.Add("X-SessionToken", token);
             return session;
@@ -83,7 +82,7 @@ namespace TorroRex.API.Tests
         public async Task A_client_plays_with_its_benefit_and_a_Blue_win_books_free_event_tickets()
         {
             var (game, client, app) = await BlueGame();
-            var session = await GameSession(client, game);
+            var session = await GameSession(app, game);
             Assert.Equal("General.Unauthorized", await app.PostAsJsonAsync(Gaming + "pay", new { }).Refused());
             Assert.Equal(40m, (await session.PostAsJsonAsync(Gaming + "pay", new { }).Json()).GetProperty("remaining").GetDecimal());
             Assert.Equal(game, (await session.GetAsync(Gaming + "player").Json()).GetProperty("transactions").EnumerateArray().Single().Int("gameConfigurationId"));
@@ -92,9 +91,9 @@ namespace TorroRex.API.Tests
             var won = await session.PostAsJsonAsync(Gaming + "winning", new { email = "winner@clients.local", gender = "M" }).Json();
             Assert.Equal("Recieved", won.Str("status"));
             var ticket = _api.Db(db => db.WebookTickets.Single(t => t.ClientId == client.Id));
-            var webook = _api.WithSession(new SessionToken { Type = SessionTokenType.Webook, ClientId = client.Id });
-            Assert.DoesNotContain((await webook.GetAsync($"api/mobile/v1/Webook/AvailableEvent?msisdn={client.PhoneNumber}").Json()).GetProperty("events").EnumerateArray(),
-                e => e.Str("id") == ticket.EventId);
+            foreach (var reader in new[] { app, session })
+                Assert.DoesNotContain((await reader.GetAsync($"api/mobile/v1/Webook/AvailableEvent?msisdn={client.PhoneNumber}").Json()).GetProperty("events").EnumerateArray(),
+                    e => e.Str("id") == ticket.EventId);
 
             await session.DeleteAsync(Gaming + "gameToken").Json();
             Assert.Equal(HttpStatusCode.Unauthorized, (await session.GetAsync(Gaming + "player")).StatusCode);
@@ -103,8 +102,8 @@ namespace TorroRex.API.Tests
         [Fact]
         public async Task A_win_keeps_a_pending_ticket_record_while_event_tickets_are_disabled()
         {
-            var (game, client, _) = await BlueGame();
-            var session = await GameSession(client, game);
+            var (game, client, clientApp) = await BlueGame();
+            var session = await GameSession(clientApp, game);
             await session.PostAsJsonAsync(Gaming + "pay", new { }).Json();
             using var disabled = With("DisabledServices__IsWebookTicketsDisabled", "true");
             var app = disabled.CreateClient();
@@ -170,8 +169,8 @@ namespace TorroRex.API.Tests
             (await tools.PostAsync($"{Tools}DeletRelation/DeletRelation?{relation}&freeUnitType=DATA", null)).EnsureSuccessStatusCode();
             Assert.Equal("Huawei.NotSubscribed", await tools.PostAsync($"{Tools}DeletRelation/DeletRelation?{relation}&freeUnitType=DATA", null).Refused());
 
-            var (game, winner, _) = await BlueGame();
-            var booking = await (await GameSession(winner, game)).PostAsJsonAsync(Tools + "FreeTickets/FreeTickets", new { msisdn = winner.PhoneNumber, name = "Winner" }).Json();
+            var (game, winner, winnerApp) = await BlueGame();
+            var booking = await (await GameSession(winnerApp, game)).PostAsJsonAsync(Tools + "FreeTickets/FreeTickets", new { msisdn = winner.PhoneNumber, name = "Winner" }).Json();
             Assert.Equal(2, booking.GetProperty("tickets").GetArrayLength());
         }
 

@@ -101,8 +101,7 @@ namespace TorroRex.API.Tests
             var (client, app) = await _api.Subscriber("Arabic");
             var recurring = await app.PostAsJsonAsync(Pay + "initializeRecurringPayment", new { msisdn = client.PhoneNumber, amount = 120, dayWindow = "Day15" }).Json();
             var id = recurring.Int("recurringPaymentId");
-            using (var hosts = new HttpClient())
-                await hosts.PostAsync($"{Gateway}checkouts/{recurring.Str("checkoutId")}/pay", null);
+            (await Paid(recurring.Str("checkoutId"))).EnsureSuccessStatusCode();
             Assert.True((await app.PostAsJsonAsync(Pay + "completeInitializeRecurringPayment", new { recurringPaymentId = id }).Json()).GetProperty("isPaid").GetBoolean());
             var summary = (await app.GetAsync(Pay + "getAllRecurringPayments").Json()).EnumerateArray().Single();
             Assert.Equal(("Active", "فعال", 15), (summary.Str("status"), summary.Str("statusName"), summary.GetProperty("nextPaymentDate").GetDateTime().Day));

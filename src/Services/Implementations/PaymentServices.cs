@@ -141,7 +141,11 @@ namespace TorroRex.Services.Services.Implementations
                 throw new KSAException(KSAExceptionCode.Payment.InvalidNotification);
             }
             var payment = await _db.Payments.FirstOrDefaultAsync(p => p.CheckoutId == payload.GetProperty("ndc").GetString()) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
-            await Paid(payment, new GatewayCheckout { PaymentId = payload.GetProperty("id").GetString(), Code = payload.GetProperty("result").GetProperty("code").GetString() });
+            await Paid(payment, new GatewayCheckout
+            {
+                PaymentId = payload.GetProperty("id").GetString(), Code = payload.GetProperty("result").GetProperty("code").GetString(),
+                RegistrationId = payload.TryGetProperty("registrationId", out var registration) ? registration.GetString() : null
+            });
         }
 
         public async Task<BaseListResponse<PaymentDTO>> GetAllByClient(int? clientId) =>

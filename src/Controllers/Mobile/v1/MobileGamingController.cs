@@ -56,6 +56,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpPost("gameToken")]
         [SwaggerResponse(HttpStatusCode.OK, typeof(TokenMobile))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
+        [SessionTokenAuthorize(SessionTokenType.MobileApp)]
         public async Task<IActionResult> GenerateGameSessionToken([FromBody] GenerateGameSessionTokenRequest request)
         {
             var accessToken = await _authService.GenerateGameSessionToken(request, GetCurrentClientId().Value);

@@ -36,6 +36,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpGet("AvailableEvent")]
         [SwaggerResponse(HttpStatusCode.OK, typeof(EventResponseDto))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
+        [SessionTokenAuthorize(SessionTokenType.Webook | SessionTokenType.MobileApp | SessionTokenType.Game)]
         public async Task<IActionResult> AvailableEvent([FromQuery] string msisdn)
         {
             var clientId = GetCurrentClientId();
