@@ -303,7 +303,7 @@ namespace TorroRex.API
                    x => x.SubscribeToJunior(),
                   config.BlueConfig.CronJobInterval);
 
-                RecurringJob.AddOrUpdate<IBlueHuaweiService>("BlueService Process UnSubscribeFromJunior Package BSS Calls",
+                RecurringJob.AddOrUpdate<IBlueHuaweiService>("BlueService Process UnSubscribeFromJunior Package BSS Calls ",
                  x => x.UnSubscribeFromJunior(),
                 config.BlueConfig.CronJobInterval);
 

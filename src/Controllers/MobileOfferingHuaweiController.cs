@@ -102,7 +102,7 @@ namespace TorroRex.API.Controllers
         }
 
         [HttpGet("purchasedSupplementaryOfferings")]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(IEnumerable<PurchasedOfferingDTO>))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(PurchasedOfferingDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSupplementaryOfferings([FromQuery] string phoneNumber)
         {

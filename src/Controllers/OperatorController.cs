@@ -45,7 +45,7 @@ namespace TorroRex.API.Controllers
 
         [HttpPost]
         [SessionTokenAuthorize(SessionTokenType.Admin)]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(OperatorData))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<CountryDTO>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateOperator([FromBody] OperatorRequest request)
         {
@@ -98,7 +98,7 @@ namespace TorroRex.API.Controllers
         /// <param name="id">pass in get id to get single</param>
         /// <returns></returns>
         [HttpGet("{id}")]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(Operator))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(CountryDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Get(int id)
         {

@@ -35,7 +35,7 @@ namespace TorroRex.API.Controllers
         /// </summary>
         [HttpPost]
         [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(PrimaryPlanGridView))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<PrimaryPlanGridView>))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> CreatePlan([FromBody] CreatePrimaryPlanRequest request)
         {

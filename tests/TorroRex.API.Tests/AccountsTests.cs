@@ -98,6 +98,8 @@ namespace TorroRex.API.Tests
 
             var profile = await user.GetFromJsonAsync<JsonElement>("api/Profile");
             Assert.Equal(id, profile.GetProperty("id").GetInt32());
+            var claims = (await (await _api.SignIn()).GetFromJsonAsync<JsonElement>("api/Profile")).GetProperty("claims").EnumerateArray().Select(c => c.GetString()).ToList();
+            Assert.Equal(claims.Distinct(), claims);
 
             var wrongOld = await user.PostAsJsonAsync("api/Profile/changePassword", new { oldPassword = "nope", password = "New@123", confirmPassword = "New@123" });
             Assert.Equal(HttpStatusCode.BadRequest, wrongOld.StatusCode);
@@ -127,6 +129,9 @@ namespace TorroRex.API.Tests
 
             Assert.Equal("1", await Read());
             Assert.Equal(1, (await admin.GetFromJsonAsync<JsonElement>($"api/settings?key={key}")).GetProperty("count").GetInt32());
+            Assert.Equal("General.AlreadyExists", await admin.PostAsJsonAsync("api/settings", new { key, value = "x" }).Refused());
+            var other = (await admin.PostAsJsonAsync("api/settings", new { key = key + "b", value = "x" }).Json()).Int("id");
+            Assert.Equal("General.AlreadyExists", await admin.PutAsJsonAsync("api/settings", new { id = other, key, value = "x" }).Refused());
             await ChangeInDatabase("2");
             Assert.Equal("1", await Read());
             await admin.PostAsJsonAsync("api/settings/clearSelectedKeys", new[] { key });

@@ -51,6 +51,7 @@ namespace TorroRex.API.Tests
             var form = new MultipartFormDataContent { { new StringContent(vacancy.Int("id").ToString()), "careerVacancyId" }, { new StringContent("Sara"), "name" },
                 { new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", "cv.pdf" } };
             await guest.PostAsync("api/mobile/v1/career/submitApplication", form).Json();
+            Assert.DoesNotContain("Sara", await guest.GetStringAsync($"api/mobile/v1/career/all?title={title}"));
 
             var details = await admin.GetAsync($"api/Career/{vacancy.Int("id")}").Json();
             Assert.Equal("cv.pdf", details.GetProperty("applications").EnumerateArray().Single().Str("fileName"));

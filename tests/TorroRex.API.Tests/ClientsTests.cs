@@ -184,7 +184,10 @@ namespace TorroRex.API.Tests
             Assert.Equal(("iPhone", "2.1.0", client.Id), (device.Str("deviceType"), device.Str("currentVersion"), device.Int("clientId")));
             Assert.Equal(token, (await app.GetAsync("api/mobile/v1/client/ClientDeviceDetails/ClientId").Json()).Data().Single().Str("token"));
             Assert.Contains((await app.GetAsync("api/mobile/v1/client/ClientDeviceDetails/all").Json()).Data(), d => d.Str("token") == token);
+            var other = Guid.NewGuid().ToString("N");
+            await app.PostAsJsonAsync("api/mobile/v1/client/ClientDeviceDetails", new { token = other }).Json();
             Assert.True(await app.DeleteFromJsonAsync<bool>($"api/mobile/v1/client/ClientDeviceDetails/{token}"));
+            Assert.Equal(other, (await app.GetAsync("api/mobile/v1/client/ClientDeviceDetails/ClientId").Json()).Data().Single().Str("token"));
         }
 
         [Fact]

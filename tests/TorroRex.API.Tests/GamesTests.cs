@@ -83,7 +83,7 @@ namespace TorroRex.API.Tests
         {
             var (game, client, app) = await BlueGame();
             var session = await GameSession(app, game);
-            Assert.Equal("General.Unauthorized", await app.PostAsJsonAsync(Gaming + "pay", new { }).Refused());
+            Assert.Equal("General.TbiIntgFailedCheckHomeAddressCoverage", await app.PostAsJsonAsync(Gaming + "pay", new { }).Refused());
             Assert.Equal(40m, (await session.PostAsJsonAsync(Gaming + "pay", new { }).Json()).GetProperty("remaining").GetDecimal());
             Assert.Equal(game, (await session.GetAsync(Gaming + "player").Json()).GetProperty("transactions").EnumerateArray().Single().Int("gameConfigurationId"));
             Assert.Equal(_api.Services.GetRequiredService<ConfigurationSettings>().BlueConfig.BenifitId, (await app.GetAsync(Gaming + "GetBlueGameID").Json()).Str("benefitId"));

@@ -148,7 +148,7 @@ namespace TorroRex.Data.Migrations
                 .Row(new { Page = "recognition", Path = "/recognition" })
                 .Row(new { Page = "offers", Path = "/offers" });
 
-            Execute.ParameterizedSql("UPDATE \"Users\" SET \"Claims\" = \"Claims\" || @claims WHERE \"Login\" = @login",
+            Execute.ParameterizedSql("UPDATE \"Users\" SET \"Claims\" = \"Claims\" || ARRAY(SELECT c FROM unnest(@claims) AS c WHERE c <> ALL(\"Claims\")) WHERE \"Login\" = @login",
                 ("claims", new[] { "Connect_WebsiteMetadata_View", "Connect_WebsiteMetadata_Edit" }), ("login", "admin"));
         }
 

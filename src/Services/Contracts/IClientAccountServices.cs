@@ -30,6 +30,8 @@ namespace TorroRex.Services.Services.Contracts
         Task<ClientDeviceDetailsDto> Create(ClientDeviceDetailsRequest request);
         Task<BaseListResponse<ClientDeviceDetailsDto>> GetAll();
         Task<BaseListResponse<ClientDeviceDetailsDto>> GetByClientId(int? clientId);
+        /// <summary>Deletes the client's device with the push token.</summary>
+        Task Delete(string token, int? clientId);
     }
 
     public interface ISecurityPINService

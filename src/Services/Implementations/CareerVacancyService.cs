@@ -25,8 +25,6 @@ namespace TorroRex.Services.Services.Implementations
             _config = config;
         }
 
-        protected override IQueryable<CareerVacancy> Query(CareerVacancyParameters parameters) => base.Query(parameters).Include(v => v.Applications);
-
         protected override async Task<CareerVacancy> Find(int id) =>
             await _db.CareerVacancies.Include(v => v.Applications).FirstOrDefaultAsync(v => v.Id == id)
             ?? throw new KSAException(KSAExceptionCode.General.NotFound);

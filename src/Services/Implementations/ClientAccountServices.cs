@@ -161,6 +161,8 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task<BaseListResponse<ClientDeviceDetailsDto>> GetByClientId(int? clientId) =>
             (await _db.ClientDeviceDetails.AsNoTracking().Where(d => d.ClientId == clientId).OrderBy(d => d.Id).ToListAsync()).Adapt<List<ClientDeviceDetailsDto>>().ToListResponse();
+
+        public Task Delete(string token, int? clientId) => _db.ClientDeviceDetails.Where(d => d.Token == token && d.ClientId == clientId).ExecuteDeleteAsync();
     }
 
     public class SecurityPINService : ISecurityPINService

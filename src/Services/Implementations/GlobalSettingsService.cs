@@ -37,8 +37,22 @@ namespace TorroRex.Services.Services.Implementations
             });
         }
 
+        /// <summary>A key that another setting holds is refused (General.AlreadyExists).</summary>
+        private async Task Unique(CreateGlobalSettingsRequest request, int id)
+        {
+            if (await _db.GlobalSettings.AnyAsync(s => s.Key == request.Key && s.Id != id))
+                throw new KSAException(KSAExceptionCode.General.AlreadyExists);
+        }
+
+        public override async Task<GlobalSettingsDTO> Create(CreateGlobalSettingsRequest request, int? userId)
+        {
+            await Unique(request, 0);
+            return await base.Create(request, userId);
+        }
+
         public override async Task<GlobalSettingsDTO> Update(UpdateGlobalSettingsRequest request, int? userId)
         {
+            await Unique(request, request.Id);
             var key = (await Find(request.Id)).Key;
             var setting = await base.Update(request, userId);
             _cache.Remove(key);

@@ -11,7 +11,7 @@ using TorroRex.API.Attributes;
 using TorroRex.Common.Exceptions;
 using TorroRex.API.Controllers.Base;
 using TorroRex.Entities.API.Base;
-using TorroRex.Entities.API.Models.DeepLinking;
+using TorroRex.Entities.API.Models.SalesAppModels;
 using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Services.Contracts;
@@ -36,7 +36,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
 		[HttpGet("getUrl")]
 		[AllowReadOnly]
 		[AllowAnonymous]
-		[SwaggerResponse(HttpStatusCode.OK, typeof(DeepLinkDTO))]
+		[SwaggerResponse(HttpStatusCode.OK, typeof(PromissoryNoteResponse))]
 		[SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> GetUrl([FromQuery] string page)
 		{

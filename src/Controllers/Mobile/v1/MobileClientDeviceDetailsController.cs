@@ -48,6 +48,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> DeleteClientDeviceDetails(string token)
         {
+            await _ClientDeviceDetailsService.Delete(token, GetCurrentClientId());
             return Ok(true);
         }
 

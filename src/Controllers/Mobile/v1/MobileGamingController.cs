@@ -79,7 +79,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             var gameId = GetCurrentGameId();
 
             if (clientId == null || gameId ==null)
-                throw new KSAException(KSAExceptionCode.General.Unauthorized);
+                throw new KSAException(KSAExceptionCode.General.TbiIntgFailedCheckHomeAddressCoverage);
             var result =  await _benefitGameService.PayForGame(request,gameId.Value ,clientId.Value);
             return Ok(result);
         }

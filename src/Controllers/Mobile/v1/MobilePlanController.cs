@@ -208,7 +208,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [Route("secondary/{id}")]
         [AllowAnonymous]
         [AllowReadOnly]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(SecondaryPlanDTO))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(PrimaryPlanGridView))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSecondaryPlanDetails(int id)
         {

@@ -33,7 +33,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpGet]
         [AllowGuest]
         [AllowReadOnly]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<RoamingTariffDTO>))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(RoamingTariffDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> GetAll([FromQuery] MobileRoamingTariffParameters parameters)
         {

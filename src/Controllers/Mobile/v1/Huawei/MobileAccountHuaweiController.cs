@@ -162,7 +162,7 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         /// This API is used to query the additional offers purchased by the customer.
         /// </remarks>
         [HttpGet("queryPurchasedSupplementaryOfferings")]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(System.Collections.Generic.List<PurchasedOfferingDTO>))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(AccountBalanceAndFreeUnitDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> QueryPurchasedSupplementaryOfferings([FromQuery] string phoneNumber)
         {

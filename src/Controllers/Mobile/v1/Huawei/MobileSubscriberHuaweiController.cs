@@ -117,7 +117,7 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         /// <param name="phoneNumber">filter</param>
         /// <returns></returns>
         [HttpGet("mnpOrder")]
-        [SwaggerResponse(HttpStatusCode.OK, typeof(QueryMNPOrderRspMsg))]
+        [SwaggerResponse(HttpStatusCode.OK, typeof(QuerySubAllInfoRspMsg))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> QueryMNPOrder([FromQuery]string phoneNumber)
         {
