@@ -51,6 +51,11 @@ namespace TorroRex.API.Controllers
                 throw new KSAException(KSAExceptionCode.PhoneNumberInvalid);
             }
 
+            if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), phoneNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
+            }
+
             var result = await _offeringHuaweiService.QueryPurchasedPrimaryOffering(phoneNumber);
             return Ok(result);
         }
@@ -110,6 +115,10 @@ namespace TorroRex.API.Controllers
             {
                 phoneNumber = await _clientService.GetPhoneNumber(GetCurrentClientId());
             }
+            else if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), phoneNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
+            }
 
             var result = await _offeringHuaweiService.QueryPurchasedSupplementaryOfferings(phoneNumber);
             return Ok(result);
@@ -156,6 +165,10 @@ namespace TorroRex.API.Controllers
             if (string.IsNullOrEmpty(cancelOffering.PhoneNumber))
             {
                 cancelOffering.PhoneNumber = await _clientService.GetPhoneNumber(GetCurrentClientId());
+            }
+            else if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), cancelOffering.PhoneNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
             }
             var result = await _offeringHuaweiService.CancelSupplementaryOffering(cancelOffering, "0");
             return Ok(result);

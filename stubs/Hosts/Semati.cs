@@ -39,7 +39,8 @@ namespace TorroRex.Stubs.Hosts
 
     public static class Semati
     {
-        private static readonly byte[] SigningKey = RandomNumberGenerator.GetBytes(32);
+        /// <summary>The key the identity app and the program share for the callback's token (Iam:CallbackKey).</summary>
+        private static readonly byte[] SigningKey = Convert.FromHexString(Environment.GetEnvironmentVariable("IAM_CALLBACK_KEY") ?? "3F8A2C7D1E9B4056A1C3E5F7092B4D6F8A1C3E5D7092B4F6A8C1E3D5F7092B4D");
 
         private static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
 

@@ -94,6 +94,13 @@ namespace TorroRex.API.Tests
             Assert.Equal("S" + client.PhoneNumber, (await app.GetAsync("api/mobile/v1/huawei/subscriber/entityIds").Json()).Str("subscriberId"));
             Assert.Equal("new@line.local", (await app.PostAsJsonAsync("api/mobile/v1/huawei/subscriber/subscriberAllInformation", new { }).Json()).GetProperty("customer").Str("email"));
             Assert.Equal("MNP0001", (await app.GetAsync("api/mobile/v1/huawei/subscriber/mnpOrder?phoneNumber=566600001").Json()).Str("orderId"));
+
+            var (other, _) = await _api.Subscriber();
+            const string NotOwn = "Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo";
+            Assert.Equal(NotOwn, await app.PostAsJsonAsync("api/mobile/v1/huawei/subscriber/changeSubscriberInformation", new { phoneNumber = other.PhoneNumber, email = "x@line.local" }).Refused());
+            Assert.Equal(NotOwn, await app.GetAsync($"api/mobile/v1/huawei/subscriber/querySubInfo?serviceNumber={other.PhoneNumber}").Refused());
+            Assert.Equal(NotOwn, await app.GetAsync($"api/mobile/v1/huawei/subscriber/entityIds?serviceNumber={other.PhoneNumber}").Refused());
+            Assert.Equal(NotOwn, await app.PostAsJsonAsync("api/mobile/v1/huawei/subscriber/subscriberAllInformation", new { phoneNumber = other.PhoneNumber }).Refused());
         }
 
         [Fact]
@@ -159,9 +166,16 @@ namespace TorroRex.API.Tests
             Assert.Equal(10m, await Balance(app));
             Assert.Equal("Huawei.InsufficientBalance", await app.PutAsJsonAsync("api/mobile/v1/huawei/offering/changeSupplementaryOffering", new { offeringId = "ADD_ROAM_GCC" }).Refused());
             Assert.DoesNotContain((await app.GetAsync($"api/mobile/v1/huawei/offering/availableSupplementaryOfferings?phoneNumber={client.PhoneNumber}").Json()).EnumerateArray(), o => o.Str("offeringId") == "ADD_DATA_5GB");
+            var (other, otherApp) = await _api.Subscriber();
+            const string NotOwn = "Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo";
+            Assert.Equal(NotOwn, await otherApp.PostAsJsonAsync("api/mobile/v1/huawei/offering/cancelSupplementaryOffering", new { phoneNumber = client.PhoneNumber, offeringId = "ADD_DATA_5GB" }).Refused());
+            Assert.Equal(NotOwn, await otherApp.GetAsync($"api/mobile/v1/huawei/offering/purchasedSupplementaryOfferings?phoneNumber={client.PhoneNumber}").Refused());
+            Assert.Equal(NotOwn, await otherApp.GetAsync($"api/mobile/v1/huawei/offering/purchasedPrimaryOffering?phoneNumber={client.PhoneNumber}").Refused());
+            Assert.Equal(NotOwn, await otherApp.PutAsJsonAsync("api/mobile/v1/huawei/offering/changeSupplementaryOffering", new { phoneNumber = client.PhoneNumber, offeringId = "ADD_ROAM_GCC" }).Refused());
             (await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/cancelSupplementaryOffering", new { offeringId = "ADD_DATA_5GB" })).EnsureSuccessStatusCode();
 
             app.DefaultRequestHeaders.Add("X-DeviceType", "MobileApp");
+            Assert.Equal(NotOwn, await app.PutAsJsonAsync("api/mobile/v1/huawei/offering/changePrimaryOffering", new { phoneNumber = other.PhoneNumber, offeringId = "PRE_PLUS" }).Refused());
             var orderId = await (await app.PutAsJsonAsync("api/mobile/v1/huawei/offering/changePrimaryOffering", new { offeringId = "PRE_PLUS" })).Content.ReadAsStringAsync();
             var order = await app.GetAsync($"api/mobile/v1/huawei/order/retrieve-order?orderId={orderId}").Json();
             Assert.Equal(("ChangePrimaryOffering", client.PhoneNumber), (order.Str("type"), order.Str("msisdn")));
@@ -179,6 +193,8 @@ namespace TorroRex.API.Tests
             await _api.Confirm(app, await ApiFixture.Person());
             await app.PostAsJsonAsync("api/mobile/v1/user/activate-sim", new { iccId = await ApiFixture.Sim() }).Json();
             Assert.Equal("Huawei.SamePaymentType", await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { paymentType = "Prepaid" }).Refused());
+            var (other, _) = await _api.Subscriber();
+            Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { phoneNumber = other.PhoneNumber, paymentType = "Postpaid" }).Refused());
             await app.PostAsJsonAsync("api/mobile/v1/huawei/offering/validateChangePaymentType", new { paymentType = "Postpaid" }).Json();
 
             await app.PutAsJsonAsync("api/mobile/v1/huawei/offering/changePaymentType", new { paymentType = "Postpaid", offeringId = "POST_200" }).Json();

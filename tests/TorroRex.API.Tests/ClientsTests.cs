@@ -183,7 +183,8 @@ namespace TorroRex.API.Tests
             var device = await app.PostAsJsonAsync("api/mobile/v1/client/ClientDeviceDetails", new { token }).Json();
             Assert.Equal(("iPhone", "2.1.0", client.Id), (device.Str("deviceType"), device.Str("currentVersion"), device.Int("clientId")));
             Assert.Equal(token, (await app.GetAsync("api/mobile/v1/client/ClientDeviceDetails/ClientId").Json()).Data().Single().Str("token"));
-            Assert.Contains((await app.GetAsync("api/mobile/v1/client/ClientDeviceDetails/all").Json()).Data(), d => d.Str("token") == token);
+            Assert.Equal("General.Unauthorized", await app.GetAsync("api/mobile/v1/client/ClientDeviceDetails/all").Refused(401));
+            Assert.Contains((await (await _api.SignIn()).GetAsync("api/mobile/v1/client/ClientDeviceDetails/all").Json()).Data(), d => d.Str("token") == token);
             var other = Guid.NewGuid().ToString("N");
             await app.PostAsJsonAsync("api/mobile/v1/client/ClientDeviceDetails", new { token = other }).Json();
             Assert.True(await app.DeleteFromJsonAsync<bool>($"api/mobile/v1/client/ClientDeviceDetails/{token}"));

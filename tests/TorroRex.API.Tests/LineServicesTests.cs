@@ -181,12 +181,14 @@ namespace TorroRex.API.Tests
             await app.PostAsJsonAsync(User + "TempSuspenAndResumeLine", new { suspend = false }).Json();
             Assert.Equal("Active", await Status());
 
-            var change = new HttpRequestMessage(HttpMethod.Get, User + "changeProfile") { Content = JsonContent.Create(new { msisdn = "966" + client.PhoneNumber, email = "new@line.local" }) };
-            Assert.Equal("0", (await _api.CreateClient().SendAsync(change).Json()).Str("resultCode"));
+            HttpRequestMessage Change(string msisdn) => new HttpRequestMessage(HttpMethod.Get, User + "changeProfile") { Content = JsonContent.Create(new { msisdn, email = "new@line.local" }) };
+            Assert.Equal("0", (await app.SendAsync(Change("966" + client.PhoneNumber)).Json()).Str("resultCode"));
+            var (other, _) = await _api.Subscriber();
+            Assert.Equal("General.Unauthorized", await _api.CreateClient().SendAsync(Change(other.PhoneNumber)).Refused(401));
+            Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await app.SendAsync(Change(other.PhoneNumber)).Refused());
             Assert.Equal("new@line.local", (await app.GetAsync("api/mobile/v1/huawei/customer/customerInformation").Json()).Str("email"));
 
             var reason = (await app.PostAsync(User + "GetCancelLineReasons", null).Json()).EnumerateArray().First().Int("id");
-            var (other, _) = await _api.Subscriber();
             Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await app.PostAsJsonAsync(User + "CancelSim", new { msisdn = other.PhoneNumber, reasonId = reason }).Refused());
             await app.PostAsJsonAsync(User + "CancelSim", new { msisdn = client.PhoneNumber, reasonId = reason }).Json();
             Assert.Equal("Terminated", await Status());

@@ -152,9 +152,12 @@ namespace TorroRex.API.Tests
             var status = await guest.PostAsJsonAsync("api/mobile/v1/user/guestStatus", new { msisdn = client.PhoneNumber, idNumber = "1" + client.PhoneNumber }).Json();
             Assert.Equal(order.Str("orderId"), status.Str("pendingOrderId"));
 
-            (await guest.GetAsync($"api/mobile/v1/user/cancelSimReplacementOrder?msisdn={client.PhoneNumber}")).EnsureSuccessStatusCode();
+            var (_, other) = await Client();
+            Assert.Equal("General.NotFound", await other.GetAsync($"{Delivery}simReplacementOrderDetails?orderId={order.Int("id")}").Refused());
+            Assert.Equal("SimReplacementVerificationFailed", await guest.GetAsync($"api/mobile/v1/user/cancelSimReplacementOrder?msisdn={client.PhoneNumber}").Refused());
+            (await guest.GetAsync($"api/mobile/v1/user/cancelSimReplacementOrder?msisdn={client.PhoneNumber}&idNumber=1{client.PhoneNumber}")).EnsureSuccessStatusCode();
             Assert.Equal("Cancelled", (await app.GetAsync($"{Delivery}simReplacementOrderDetails?orderId={order.Int("id")}").Json()).Str("status"));
-            Assert.Equal("General.NotFound", await guest.GetAsync($"api/mobile/v1/user/cancelSimReplacementOrder?msisdn={client.PhoneNumber}").Refused());
+            Assert.Equal("General.NotFound", await guest.GetAsync($"api/mobile/v1/user/cancelSimReplacementOrder?msisdn={client.PhoneNumber}&idNumber=1{client.PhoneNumber}").Refused());
         }
 
         [Fact]

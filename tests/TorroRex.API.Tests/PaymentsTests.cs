@@ -156,9 +156,13 @@ namespace TorroRex.API.Tests
 
             var email = client.PhoneNumber + "@contracts.local";
             await app.PostAsJsonAsync("api/mobile/v1/econtract/draft", new { orderId = order.Str("orderId"), fullName = "Test Client", idNumber = "1000000001", email }).Json();
-            var generated = await _api.CreateClient().PostAsync($"api/mobile/v1/econtract/contract?orderId={order.Int("id")}", null).Json();
+            var (_, other) = await _api.NewClient();
+            Assert.Equal("General.NotFound", await other.PostAsync($"api/mobile/v1/econtract/contract?orderId={order.Int("id")}", null).Refused());
+            var generated = await app.PostAsync($"api/mobile/v1/econtract/contract?orderId={order.Int("id")}", null).Json();
             Assert.Equal("Generated", generated.Str("status"));
-            var pdf = await _api.CreateClient().GetByteArrayAsync($"api/mobile/v1/econtract/downloadContract?contractId={generated.Str("contractId")}");
+            Assert.Equal("General.NotFound", await other.GetAsync($"api/mobile/v1/econtract/contract?orderId={order.Int("id")}").Refused());
+            Assert.Equal("General.NotFound", await other.GetAsync($"api/mobile/v1/econtract/downloadContract?contractId={generated.Str("contractId")}").Refused());
+            var pdf = await app.GetByteArrayAsync($"api/mobile/v1/econtract/downloadContract?contractId={generated.Str("contractId")}");
             Assert.Equal("%PDF-", System.Text.Encoding.ASCII.GetString(pdf, 0, 5));
             using var hosts = new HttpClient();
             var mail = (await hosts.GetFromJsonAsync<JsonElement[]>("http://127.0.0.1:5100/mail/messages?to=" + email)).Single();
@@ -170,6 +174,9 @@ namespace TorroRex.API.Tests
         {
             var (_, app, order) = await Order();
             var note = await app.PostAsJsonAsync("api/mobile/v1/promissoryNote/create", new { orderId = order.Str("orderId"), idNumber = "1000000001", dueDate = DateTime.UtcNow.AddMonths(3) }).Json();
+            var (_, other) = await _api.NewClient();
+            Assert.Equal("General.NotFound", await other.PostAsJsonAsync("api/mobile/v1/promissoryNote/cancel", new { noteId = note.Str("noteId") }).Refused());
+            Assert.Equal("General.NotFound", await other.PostAsJsonAsync("api/mobile/v1/promissoryNote/checkStatus", new { noteId = note.Str("noteId") }).Refused());
             Assert.Equal("Pending", (await app.PostAsJsonAsync("api/mobile/v1/promissoryNote/checkStatus", new { noteId = note.Str("noteId") }).Json()).Str("status"));
             using (var hosts = new HttpClient())
                 (await hosts.PostAsync(note.Str("signUrl"), null)).EnsureSuccessStatusCode();
@@ -194,7 +201,9 @@ namespace TorroRex.API.Tests
             var id = sent.GetProperty("transactionId").GetInt64();
             using (var hosts = new HttpClient())
                 (await hosts.PostAsync($"http://127.0.0.1:5100/ding/transactions/{_api.Db(db => db.TopUpTransactions.Find(id).ProviderTransactionId)}/complete", null)).EnsureSuccessStatusCode();
-            Assert.Equal("Completed", (await _api.CreateClient().GetAsync($"{Ding}status?transactionId={id}").Json()).Str("status"));
+            Assert.Equal("Completed", (await app.GetAsync($"{Ding}status?transactionId={id}").Json()).Str("status"));
+            Assert.Equal("General.Unauthorized", await _api.CreateClient().GetAsync($"{Ding}status?transactionId={id}").Refused(401));
+            Assert.Equal("General.NotFound", await (await _api.NewClient()).App.GetAsync($"{Ding}status?transactionId={id}").Refused());
         }
 
         [Fact]
@@ -206,12 +215,12 @@ namespace TorroRex.API.Tests
             var product = (await app.PostAsJsonAsync(DTone + "getProducts", new { operatorId }).Json()).GetProperty("products").EnumerateArray().Single().Str("id");
             var created = await app.PostAsJsonAsync(DTone + "createTransaction", new { productId = product, mobileNumber = "201012345678" }).Json();
             var id = created.GetProperty("transactionId").GetInt64();
-            Assert.Equal("Created", (await _api.CreateClient().GetAsync($"{DTone}status?transactionId={id}").Json()).Str("status"));
+            Assert.Equal("Created", (await app.GetAsync($"{DTone}status?transactionId={id}").Json()).Str("status"));
             var (_, other) = await _api.Subscriber();
             Assert.Equal("General.NotFound", await other.GetAsync($"{DTone}confirmTransaction?transactionId={id}").Refused());
             Assert.True((await app.GetAsync($"{DTone}confirmTransaction?transactionId={id}").Json()).GetProperty("confirmed").GetBoolean());
             Assert.Equal("DTone.InvalidStatus", await app.GetAsync($"{DTone}confirmTransaction?transactionId={id}").Refused());
-            Assert.Equal("Submitted", (await _api.CreateClient().GetAsync($"{DTone}status?transactionId={id}").Json()).Str("status"));
+            Assert.Equal("Submitted", (await app.GetAsync($"{DTone}status?transactionId={id}").Json()).Str("status"));
         }
     }
 }

@@ -114,6 +114,8 @@ namespace TorroRex.API.Tests
             await other.PostAsJsonAsync(Codes + "Apply", new { code = codes[0], planId = plan }).Json();
             await other.PostAsJsonAsync(Codes + "Redeem", new { code = codes[0] }).Json();
             Assert.Equal("PromoCode.Used", await other.PostAsJsonAsync(Codes + "Apply", new { code = codes[0], planId = plan }).Refused());
+            await app.PostAsJsonAsync(Codes + "Apply", new { code = codes[1], planId = plan }).Json();
+            Assert.Equal("General.NotFound", await other.PostAsJsonAsync(Codes + "Delete", new { code = codes[1] }).Refused());
             await app.PostAsJsonAsync(Codes + "Delete", new { code = codes[1] }).Json();
             Assert.Equal("PromoCode.Used", await app.PostAsJsonAsync(Codes + "Apply", new { code = codes[1], planId = plan }).Refused());
         }
@@ -139,7 +141,8 @@ namespace TorroRex.API.Tests
         {
             var (code, referralLike) = (Unique("ACQ"), Unique("REF"));
             var sheet = CatalogIITests.Workbook(new[] { "Code", "Prefix", "DiscountAmount" }, new[] { code, "ACQ", "20" }, new[] { referralLike, "REF", "20" });
-            var added = await _api.CreateClient().PostAsync(Offers + "AddPromoCodes", new MultipartFormDataContent { { sheet, "file", "codes.xlsx" } }).Json();
+            Assert.Equal("General.Unauthorized", await _api.CreateClient().PostAsync(Offers + "AddPromoCodes", new MultipartFormDataContent { { sheet, "file", "codes.xlsx" } }).Refused(401));
+            var added = await (await _api.SignIn()).PostAsync(Offers + "AddPromoCodes", new MultipartFormDataContent { { sheet, "file", "codes.xlsx" } }).Json();
             Assert.Equal(new[] { code, referralLike }, added.EnumerateArray().Select(c => c.GetString()));
             Assert.Contains("ACQ", (await _api.CreateClient().GetAsync(Offers + "AvailablePrefixes").Json()).EnumerateArray().Select(p => p.GetString()));
 
@@ -173,12 +176,14 @@ namespace TorroRex.API.Tests
             Assert.Equal((friend.PhoneNumber, 10m), (members.GetProperty("members").EnumerateArray().Single().Str("msisdn"), members.GetProperty("rewards").GetDecimal()));
             Assert.Equal(10m, (await app.GetAsync(Referral + "GetTerms").Json()).GetProperty("discountAmount").GetDecimal());
 
-            var number = "5" + Random.Shared.Next(10000000, 99999999);
+            var number = referrer.PhoneNumber;
             var sheet = CatalogIITests.Workbook(new[] { "Msisdn", "Code" }, new[] { number, "REF" + number }, new[] { number, "BAD1" });
-            var upload = (await app.PostAsync(Referral, new MultipartFormDataContent { { sheet, "file", "referrals.xlsx" } }).Json()).EnumerateArray()
+            Assert.Equal("General.Unauthorized", await app.PostAsync(Referral, new MultipartFormDataContent { { sheet, "file", "referrals.xlsx" } }).Refused(401));
+            var upload = (await (await _api.SignIn()).PostAsync(Referral, new MultipartFormDataContent { { sheet, "file", "referrals.xlsx" } }).Json()).EnumerateArray()
                 .Select(p => p.GetProperty("value").GetString()).ToList();
             Assert.Equal(new[] { "REF" + number, "Refused" }, upload);
             Assert.Equal("REF" + number, await app.GetStringAsync($"{Referral}GetReferalCode?Msisdn={number}"));
+            Assert.Equal("Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo", await friendApp.GetAsync($"{Referral}GetReferalCode?Msisdn={number}").Refused());
         }
     }
 }

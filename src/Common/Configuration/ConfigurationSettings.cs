@@ -174,6 +174,8 @@ namespace TorroRex.Common.Configuration
     public class IamSettings : PartnerSettings
     {
         public string CallbackUrl { get; set; }
+        /// <summary>The key (hex) the identity app signs its callback's token with.</summary>
+        public string CallbackKey { get; set; }
     }
 
     public class OtoSettings : UrlSettings

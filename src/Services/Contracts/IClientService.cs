@@ -47,7 +47,7 @@ namespace TorroRex.Services.Services.Contracts
         Task UpdateCustomerInformation(UpdateCustomerProfileRequest request, int clientId, ServiceLanguage language);
 
         Task<GuestStatusDTO> GetGuestStatus(GuestStatusRequest request, ServiceLanguage language, SessionTokenType deviceType);
-        Task CancelSimReplacementOrder(string msisdn);
+        Task CancelSimReplacementOrder(string msisdn, string idNumber);
         Task<BaseListResponse<OrderListMobileView>> GetOrders(int? clientId, bool onlyPaid);
         Task ChangeNationalityOrNationalId(ChangeSematiNationalityRequest request, int clientId);
 

@@ -20,7 +20,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<TotalsWithData<OtoOrderDTO>> GetTotalsWithData(OtoOrderParameters parameters);
         Task<SimOrderView> CheckOrderDuplication(int clientId, CreateDeliveryOrderModel order);
         Task<GuestStatusDTO> GetGuestStatus(GuestStatusRequest request, ServiceLanguage language, SessionTokenType deviceType);
-        Task CancelSimReplacementOrder(string msisdn);
+        Task CancelSimReplacementOrder(string msisdn, string idNumber);
         Task<BaseListResponse<OrderListMobileView>> GetClientOrders(int? clientId, bool onlyPaid);
     }
 
@@ -34,9 +34,9 @@ namespace TorroRex.Services.Services.Contracts
         Task UpdateOrder(UpdateOrderModel order);
         Task<OrderStatusView> GetOrderStatus(string orderId);
         Task<OrderDetailedMobileView> GetSIMOrderDetails(ServiceLanguage language, string orderId, int? clientId);
-        Task<OrderListMobileView> GetExtraSimOrderDetails(int orderId);
-        Task<OrderListMobileView> GetBlueJuniorOrderDetails(int orderId);
-        Task<OrderListMobileView> GetSimReplacementOrderDetails(int orderId);
+        Task<OrderListMobileView> GetExtraSimOrderDetails(int orderId, int? clientId);
+        Task<OrderListMobileView> GetBlueJuniorOrderDetails(int orderId, int? clientId);
+        Task<OrderListMobileView> GetSimReplacementOrderDetails(int orderId, int? clientId);
         Task<ERechargeOrderDetails> GetERechargeOrderDetails(ServiceLanguage language, string orderId);
         Task<ERechargeOrderDetails> GetRechargeAnyAmountOrderDetails(ServiceLanguage language, string orderId);
         Task<ShopOrderDetails> GetShopOrderDetails(ServiceLanguage language, string associatedOrderId, int clientId);

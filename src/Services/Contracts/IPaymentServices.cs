@@ -41,16 +41,16 @@ namespace TorroRex.Services.Services.Contracts
     public interface IEContractService
     {
         Task<EContractDTO> FormEContract(int clientId, ServiceLanguage language, FormEContractRequest request);
-        Task<EContractDTO> GetContract(int orderId, ServiceLanguage language);
-        Task GeneratePdf(int orderId, ServiceLanguage language);
-        Task<byte[]> DownloadContract(string contractId, ServiceLanguage language);
+        Task<EContractDTO> GetContract(int orderId, int? clientId, ServiceLanguage language);
+        Task GeneratePdf(int orderId, int? clientId, ServiceLanguage language);
+        Task<byte[]> DownloadContract(string contractId, int? clientId, ServiceLanguage language);
     }
 
     public interface IPromissoryNoteService
     {
         Task<PromissoryNoteResponse> CreatePromissoryNote(PromissoryNoteDTO request, int clientId);
-        Task<CheckStatusResponse> CheckPromissoryNoteStatus(PromissoryNoteStatusRequest request);
-        Task<ResultStatusDTO> CancelPromissoryNote(PromissoryNoteStatusRequest request);
+        Task<CheckStatusResponse> CheckPromissoryNoteStatus(PromissoryNoteStatusRequest request, int clientId);
+        Task<ResultStatusDTO> CancelPromissoryNote(PromissoryNoteStatusRequest request, int clientId);
     }
 
     public interface IDingInternationalTransferService
@@ -59,7 +59,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<Ding.ProductResponseDto> GetAllProducts(string accountNumber, string countryIsos, string providerCodes, string benefits, ServiceLanguage language);
         Task<Ding.RegionDto> GetRegions(string countryCode);
         Task<Ding.LookupResponseDTO> Lookup(string accountNumber);
-        Task<Ding.DingTransactionStatus> CheckTransactionStatus(long transactionId);
+        Task<Ding.DingTransactionStatus> CheckTransactionStatus(long transactionId, int clientId);
         Task<Ding.VouchersResponseDto> GetVouchersList(string countryCode, string selectedProvider, ServiceLanguage language);
     }
 
@@ -69,6 +69,6 @@ namespace TorroRex.Services.Services.Contracts
         Task<DTone.ProductResponseDto> GetAllProducts(DTone.ProductsRequest request);
         Task<DTone.TransactionResponseDto> CreateTransaction(DTone.CreateTransactionRequest request, int clientId, ServiceLanguage language);
         Task<DTone.ConfirmationTransactionDTO> ConfirmTansaction(long transactionId, int clientId);
-        Task<DTone.TransactionStatus> CheckTransactionStatus(long transactionId);
+        Task<DTone.TransactionStatus> CheckTransactionStatus(long transactionId, int clientId);
     }
 }

@@ -40,7 +40,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<object> ApplyCode(ApplyPromoCodeRequest request, int clientId, ServiceLanguage language);
         Task<ApplyPromoCodeResultDTO> CancelCode(string code, string phoneNumber, int clientId, ServiceLanguage language);
         Task RedeemPromo(string code, string phoneNumber, int clientId);
-        Task DeletePromo(string code, string phoneNumber);
+        Task DeletePromo(string code, string phoneNumber, int clientId);
         Task<decimal> DiscountedPrice(string code, int planId, decimal price, bool addon);
     }
 
@@ -66,7 +66,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<ReferralCodeDTO> ApplyReferralCode(ReferralCodeReq request, int clientId, ServiceLanguage language);
         Task<ReferralCodeDTO> CancelReferralCode(ReferralCodeReq request, int clientId, ServiceLanguage language);
         Task<MembersDetailsResponse> MembersDetails(int clientId, ServiceLanguage language);
-        Task<string> GenerateReferralCode(string msisdn);
+        Task<string> GenerateReferralCode(string msisdn, int clientId);
     }
 
     public interface IReferralCodeTermsService

@@ -11,6 +11,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TorroRex.Common.Configuration;
 using TorroRex.Common.Exceptions;
 using TorroRex.Common.Extensions;
+using TorroRex.Common.Helpers;
 using TorroRex.Entities.API.Models.Absher;
 using TorroRex.Entities.API.Models.Base;
 using TorroRex.Entities.API.Models.OnboardingModels;
@@ -139,7 +140,7 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task HandleIamToken(CallbackRespose response)
         {
-            var claims = new JwtSecurityTokenHandler().ReadJwtToken(response.Response).Payload;
+            var claims = new JwtSecurityTokenHandler().ReadSignedToken(response.Response, _config.Iam.CallbackKey).Payload;
             var transId = claims.TryGetValue("transId", out var id) ? id?.ToString() : null;
             var activation = await _db.ClientActivations.FirstOrDefaultAsync(a => a.TransId == transId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             activation.Status = claims.TryGetValue("status", out var status) && "COMPLETED".Equals(status?.ToString()) ? ClientActivationStatus.Completed : ClientActivationStatus.Rejected;

@@ -182,7 +182,7 @@ namespace TorroRex.Services.Services.Implementations
         public Task<GuestStatusDTO> GetGuestStatus(GuestStatusRequest request, ServiceLanguage language, SessionTokenType deviceType) =>
             _services.GetOtoOrderService().GetGuestStatus(request, language, deviceType);
 
-        public Task CancelSimReplacementOrder(string msisdn) => _services.GetOtoOrderService().CancelSimReplacementOrder(msisdn);
+        public Task CancelSimReplacementOrder(string msisdn, string idNumber) => _services.GetOtoOrderService().CancelSimReplacementOrder(msisdn, idNumber);
 
         public Task<BaseListResponse<OrderListMobileView>> GetOrders(int? clientId, bool onlyPaid) => _services.GetOtoOrderService().GetClientOrders(clientId, onlyPaid);
 

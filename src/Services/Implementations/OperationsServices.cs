@@ -128,17 +128,17 @@ namespace TorroRex.Services.Services.Implementations
         }
 
         public async Task<string> ChangePrimaryOffering(ChangeOfferingRequest request, int clientId, ServiceLanguage language, SessionTokenType deviceType) =>
-            (await _offeringHuaweiService.ChangePrimaryOffering(request.PhoneNumber, request.OfferingId)).OrderId;
+            (await _offeringHuaweiService.ChangePrimaryOffering(await _db.LineOf(clientId, request.PhoneNumber), request.OfferingId)).OrderId;
 
         public async Task<ChangePrimaryOfferingResponse.SubscriptionInNewPlanResponse> NewPlanSubscription(ChangeOfferingRequest request, int clientId, ServiceLanguage language)
         {
-            var order = await _offeringHuaweiService.ChangePrimaryOffering(request.PhoneNumber, request.OfferingId);
+            var order = await _offeringHuaweiService.ChangePrimaryOffering(await _db.LineOf(clientId, request.PhoneNumber), request.OfferingId);
             return new ChangePrimaryOfferingResponse.SubscriptionInNewPlanResponse { OrderId = order.OrderId, OfferingId = request.OfferingId, Status = order.Status };
         }
 
         public async Task<ChangeSupplementaryOfferingResponseDTO> ChangeSupplementaryOffering(ChangeOfferingRequest request, int clientId, ServiceLanguage serviceLanguage)
         {
-            var order = await _offeringHuaweiService.AddSupplementaryOffering(request.PhoneNumber, request.OfferingId);
+            var order = await _offeringHuaweiService.AddSupplementaryOffering(await _db.LineOf(clientId, request.PhoneNumber), request.OfferingId);
             return new ChangeSupplementaryOfferingResponseDTO { OrderId = order.OrderId, OfferingId = request.OfferingId, Status = order.Status };
         }
 
@@ -152,8 +152,7 @@ namespace TorroRex.Services.Services.Implementations
 
         public async Task ValidateChangePaymentType(ValidateChangePaymentTypeRequest request, int clientId, ServiceLanguage language)
         {
-            if (string.IsNullOrEmpty(request.PhoneNumber))
-                request.PhoneNumber = (await _db.Clients.FindAsync(clientId))?.PhoneNumber;
+            request.PhoneNumber = await _db.LineOf(clientId, request.PhoneNumber);
             var subscriber = await _offeringHuaweiService.QuerySubscriber(request.PhoneNumber);
             if (subscriber.PaymentType == request.PaymentType.ToString())
                 throw new KSAException("Huawei.SamePaymentType");

@@ -90,10 +90,13 @@ namespace TorroRex.Services.Services.Implementations
             return new GuestStatusDTO { Msisdn = msisdn, IsVerified = true, PendingOrderId = await OpenReplacements(msisdn).Select(o => o.OrderId).FirstOrDefaultAsync() };
         }
 
-        /// <summary>Cancels the number's open SIM replacement order, with the delivery partner too.</summary>
-        public async Task CancelSimReplacementOrder(string msisdn)
+        /// <summary>Cancels the number's open SIM replacement order, with the delivery partner too, once the number is verified by the id it is registered to.</summary>
+        public async Task CancelSimReplacementOrder(string msisdn, string idNumber)
         {
-            var order = await OpenReplacements(msisdn?.ToSaudiNationalNumber()).OrderByDescending(o => o.Id).FirstOrDefaultAsync()
+            if (string.IsNullOrWhiteSpace(msisdn))
+                throw new KSAException(KSAExceptionCode.SimReplacementVerificationFailed);
+            msisdn = (await GetGuestStatus(new GuestStatusRequest { Msisdn = msisdn, IdNumber = idNumber }, ServiceLanguage.English, SessionTokenType.MobileApp)).Msisdn;
+            var order = await OpenReplacements(msisdn).OrderByDescending(o => o.Id).FirstOrDefaultAsync()
                 ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             if (order.PartnerOrderId != null)
                 await _oto.Call<PartnerOrder>("Oto", HttpMethod.Post, $"orders/{Uri.EscapeDataString(order.PartnerOrderId)}/cancel");
@@ -175,14 +178,14 @@ namespace TorroRex.Services.Services.Implementations
         public async Task<OrderDetailedMobileView> GetSIMOrderDetails(ServiceLanguage language, string orderId, int? clientId) =>
             View<OrderDetailedMobileView>(await Find(o => o.ClientId == clientId && o.BoughtItemName == OrderKinds.Sim && (orderId == null || o.OrderId == orderId)), language);
 
-        public async Task<OrderListMobileView> GetExtraSimOrderDetails(int orderId) =>
-            (await Find(o => o.Id == orderId && o.BoughtItemName == OrderKinds.ExtraSim)).Adapt<OrderListMobileView>();
+        public async Task<OrderListMobileView> GetExtraSimOrderDetails(int orderId, int? clientId) =>
+            (await Find(o => o.Id == orderId && o.BoughtItemName == OrderKinds.ExtraSim && o.ClientId == clientId)).Adapt<OrderListMobileView>();
 
-        public async Task<OrderListMobileView> GetBlueJuniorOrderDetails(int orderId) =>
-            (await Find(o => o.Id == orderId && o.BoughtItemName == OrderKinds.BlueJunior)).Adapt<OrderListMobileView>();
+        public async Task<OrderListMobileView> GetBlueJuniorOrderDetails(int orderId, int? clientId) =>
+            (await Find(o => o.Id == orderId && o.BoughtItemName == OrderKinds.BlueJunior && o.ClientId == clientId)).Adapt<OrderListMobileView>();
 
-        public async Task<OrderListMobileView> GetSimReplacementOrderDetails(int orderId) =>
-            (await Find(o => o.Id == orderId && o.BoughtItemName == OrderKinds.SimReplacement)).Adapt<OrderListMobileView>();
+        public async Task<OrderListMobileView> GetSimReplacementOrderDetails(int orderId, int? clientId) =>
+            (await Find(o => o.Id == orderId && o.BoughtItemName == OrderKinds.SimReplacement && o.ClientId == clientId)).Adapt<OrderListMobileView>();
 
         public async Task<ERechargeOrderDetails> GetERechargeOrderDetails(ServiceLanguage language, string orderId) =>
             View<ERechargeOrderDetails>(await Find(o => o.OrderId == orderId && o.BoughtItemName == OrderKinds.ERecharge), language);

@@ -363,31 +363,31 @@ namespace TorroRex.Services.Services.Implementations
             (contract.FullName, contract.IdNumber, contract.Address, contract.Email) = (request.FullName, request.IdNumber, request.Address, request.Email);
             (contract.Language, contract.Status, contract.Pdf, contract.GeneratedAt) = (language, ContractStatus.Draft, null, null);
             await _db.SaveChangesAsync();
-            return await GetContract(order.Id, language);
+            return await GetContract(order.Id, clientId, language);
         }
 
-        private async Task<EContract> Contract(int orderId) =>
-            await _db.EContracts.Include(c => c.Order).FirstOrDefaultAsync(c => c.OrderId == orderId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+        private async Task<EContract> Contract(int orderId, int? clientId) =>
+            await _db.EContracts.Include(c => c.Order).FirstOrDefaultAsync(c => c.OrderId == orderId && c.ClientId == clientId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
 
-        public async Task<EContractDTO> GetContract(int orderId, ServiceLanguage language)
+        public async Task<EContractDTO> GetContract(int orderId, int? clientId, ServiceLanguage language)
         {
-            var contract = await Contract(orderId);
+            var contract = await Contract(orderId, clientId);
             var dto = contract.Adapt<EContractDTO>();
             dto.OrderId = contract.Order.OrderId;
             return dto;
         }
 
-        public async Task GeneratePdf(int orderId, ServiceLanguage language)
+        public async Task GeneratePdf(int orderId, int? clientId, ServiceLanguage language)
         {
-            var contract = await Contract(orderId);
+            var contract = await Contract(orderId, clientId);
             (contract.Pdf, contract.Status, contract.GeneratedAt) = (ContractPdf.Write(contract), ContractStatus.Generated, DateTime.UtcNow);
             await _db.SaveChangesAsync();
             if (!string.IsNullOrEmpty(contract.Email))
                 await _mail.SendAsync(new EContractPdfEmailData { To = contract.Email, ContractId = contract.ContractId, Pdf = contract.Pdf, Language = contract.Language });
         }
 
-        public async Task<byte[]> DownloadContract(string contractId, ServiceLanguage language) =>
-            (await _db.EContracts.AsNoTracking().FirstOrDefaultAsync(c => c.ContractId == contractId && c.Pdf != null))?.Pdf ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+        public async Task<byte[]> DownloadContract(string contractId, int? clientId, ServiceLanguage language) =>
+            (await _db.EContracts.AsNoTracking().FirstOrDefaultAsync(c => c.ContractId == contractId && c.ClientId == clientId && c.Pdf != null))?.Pdf ?? throw new KSAException(KSAExceptionCode.General.NotFound);
     }
 
     /// <summary>A contract's PDF, written with PDFsharp in the DejaVu font of this machine.</summary>
@@ -466,9 +466,9 @@ namespace TorroRex.Services.Services.Implementations
             return new PromissoryNoteResponse { NoteId = note["id"].GetString(), Status = note["status"].GetString(), SignUrl = note["signUrl"].GetString() };
         }
 
-        private async Task<T> Update<T>(PromissoryNoteStatusRequest request, HttpMethod method, string action) where T : CheckStatusResponse, new()
+        private async Task<T> Update<T>(PromissoryNoteStatusRequest request, int clientId, HttpMethod method, string action) where T : CheckStatusResponse, new()
         {
-            var note = await _db.PromissoryNotes.FirstOrDefaultAsync(n => n.ExternalId == request.NoteId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+            var note = await _db.PromissoryNotes.FirstOrDefaultAsync(n => n.ExternalId == request.NoteId && n.ClientId == clientId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
             note.Status = (await Notes(method, Uri.EscapeDataString(note.ExternalId) + action))["status"].GetString();
             if (note.Status == "Signed")
                 (await _db.OtoOrders.FindAsync(note.OrderId)).IsPaid = true;
@@ -476,9 +476,9 @@ namespace TorroRex.Services.Services.Implementations
             return new T { NoteId = note.ExternalId, Status = note.Status };
         }
 
-        public Task<CheckStatusResponse> CheckPromissoryNoteStatus(PromissoryNoteStatusRequest request) => Update<CheckStatusResponse>(request, HttpMethod.Get, "");
+        public Task<CheckStatusResponse> CheckPromissoryNoteStatus(PromissoryNoteStatusRequest request, int clientId) => Update<CheckStatusResponse>(request, clientId, HttpMethod.Get, "");
 
-        public Task<ResultStatusDTO> CancelPromissoryNote(PromissoryNoteStatusRequest request) => Update<ResultStatusDTO>(request, HttpMethod.Post, "/cancel");
+        public Task<ResultStatusDTO> CancelPromissoryNote(PromissoryNoteStatusRequest request, int clientId) => Update<ResultStatusDTO>(request, clientId, HttpMethod.Post, "/cancel");
     }
 
     /// <summary>International top-up through a provider's catalogue and transactions (the "Ding" or "DTone" client); a refusal becomes the provider's name and code.</summary>
@@ -524,10 +524,10 @@ namespace TorroRex.Services.Services.Implementations
         protected async Task<TopUpTransaction> Transaction(long id, int? clientId = null) =>
             await _db.TopUpTransactions.FirstOrDefaultAsync(t => t.Id == id && t.Provider == _name && (clientId == null || t.ClientId == clientId)) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
 
-        /// <summary>A transaction's status, as the provider has it now.</summary>
-        protected async Task<TopUpTransaction> Status(long id)
+        /// <summary>A transaction's status, as the provider has it now; the client's own only.</summary>
+        protected async Task<TopUpTransaction> Status(long id, int clientId)
         {
-            var topUp = await Transaction(id);
+            var topUp = await Transaction(id, clientId);
             topUp.Status = (await Provider<Dictionary<string, JsonElement>>(HttpMethod.Get, $"transactions/{topUp.ProviderTransactionId}"))["status"].GetString();
             await _db.SaveChangesAsync();
             return topUp;
@@ -580,9 +580,9 @@ namespace TorroRex.Services.Services.Implementations
             };
         }
 
-        public async Task<Ding.DingTransactionStatus> CheckTransactionStatus(long transactionId)
+        public async Task<Ding.DingTransactionStatus> CheckTransactionStatus(long transactionId, int clientId)
         {
-            var topUp = await Status(transactionId);
+            var topUp = await Status(transactionId, clientId);
             return new Ding.DingTransactionStatus { TransactionId = topUp.Id, Status = topUp.Status };
         }
 
@@ -627,9 +627,9 @@ namespace TorroRex.Services.Services.Implementations
             return new DTone.ConfirmationTransactionDTO { TransactionId = topUp.Id, Status = topUp.Status, Confirmed = topUp.Confirmed };
         }
 
-        public async Task<DTone.TransactionStatus> CheckTransactionStatus(long transactionId)
+        public async Task<DTone.TransactionStatus> CheckTransactionStatus(long transactionId, int clientId)
         {
-            var topUp = await Status(transactionId);
+            var topUp = await Status(transactionId, clientId);
             return new DTone.TransactionStatus { TransactionId = topUp.Id, Status = topUp.Status };
         }
     }

@@ -266,11 +266,11 @@ namespace TorroRex.Services.Services.Implementations
             await _db.SaveChangesAsync();
         }
 
-        /// <summary>A batch's code is withdrawn unless redeemed; a pool code's applied uses by the number are removed.</summary>
-        public async Task DeletePromo(string code, string phoneNumber)
+        /// <summary>The client's batch code is withdrawn unless redeemed; a pool code's applied uses by the client and the number are removed.</summary>
+        public async Task DeletePromo(string code, string phoneNumber, int clientId)
         {
             code = code.Trim().ToUpperInvariant();
-            var uses = await _db.GeneratedPromoCodes.Where(c => c.Code == code && c.Status != PromoCodeStatus.Redeemed && (c.BatchId != null || c.PhoneNumber == phoneNumber)).ToListAsync();
+            var uses = await _db.GeneratedPromoCodes.Where(c => c.Code == code && c.ClientId == clientId && c.Status != PromoCodeStatus.Redeemed && (c.BatchId != null || c.PhoneNumber == phoneNumber)).ToListAsync();
             if (uses.Count == 0)
                 throw new KSAException(KSAExceptionCode.General.NotFound);
             foreach (var use in uses)
@@ -450,9 +450,9 @@ namespace TorroRex.Services.Services.Implementations
             _bss = clients.CreateClient("Huawei");
         }
 
-        public async Task<string> GenerateReferralCode(string msisdn)
+        public async Task<string> GenerateReferralCode(string msisdn, int clientId)
         {
-            msisdn = msisdn.ToSaudiNationalNumber();
+            msisdn = await _db.LineOf(clientId, msisdn);
             var code = await _db.ClientReferralCodes.FirstOrDefaultAsync(c => c.Msisdn == msisdn);
             if (code == null)
             {
@@ -466,7 +466,7 @@ namespace TorroRex.Services.Services.Implementations
         public async Task<ReferralEligibiltyRsp> IsEligibleToReferr(string msisdn, int clientId)
         {
             var eligible = await _db.Owns(clientId, msisdn) && (await _bss.Subscriber(msisdn)).Status == "Active";
-            return new ReferralEligibiltyRsp { IsEligible = eligible, Code = eligible ? await GenerateReferralCode(msisdn) : null };
+            return new ReferralEligibiltyRsp { IsEligible = eligible, Code = eligible ? await GenerateReferralCode(msisdn, clientId) : null };
         }
 
         private Task<ReferralCodeTerms> Terms() => _db.ReferralCodeTerms.AsNoTracking().OrderBy(t => t.Id).FirstAsync();

@@ -92,12 +92,14 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [HttpGet]
         [Route("status")]
         [AllowReadOnly]
-        [AllowAnonymous]
         [SwaggerResponse(HttpStatusCode.OK, typeof(DingTransactionStatus))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CheckTransactionStatus([FromQuery] long transactionId)
         {
-            var response = await _internationalTransferService.CheckTransactionStatus(transactionId);
+            var clientId = GetCurrentClientId();
+            if (!clientId.HasValue)
+                throw new KSAException(KSAExceptionCode.OperationNotAllowed);
+            var response = await _internationalTransferService.CheckTransactionStatus(transactionId, clientId.Value);
             return Ok(response);
         }
 

@@ -126,9 +126,9 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [AllowAnonymous]
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
-        public async Task CancelSimReplacement([FromQuery] string msisdn)
+        public async Task CancelSimReplacement([FromQuery] string msisdn, [FromQuery] string idNumber)
         {
-            await _clientService.CancelSimReplacementOrder(msisdn);
+            await _clientService.CancelSimReplacementOrder(msisdn, idNumber);
         }
 
         /// <summary>
@@ -346,11 +346,12 @@ namespace TorroRex.API.Controllers.Mobile.v1
         }
         
         
-        [AllowAnonymous]
         [HttpGet("changeProfile")]
 
         public async Task<ChangeCustProfileRspMsg> ChangeProfile(CustomerInfo customerInfo)
         {
+            if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), customerInfo.Msisdn))
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
             var result = await _changeCustomerProfileService.ChangeCustomerInfo(customerInfo);
             return result;
         }

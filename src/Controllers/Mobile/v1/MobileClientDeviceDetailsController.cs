@@ -53,6 +53,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         }
 
         [HttpGet("all")]
+        [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.ClientsView)]
         [AllowGuest]
         [AllowReadOnly]
         [SwaggerResponse(HttpStatusCode.OK, typeof(BaseListResponse<ClientDeviceDetailsDto>))]

@@ -272,7 +272,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetExtraSimOrderDetails([FromQuery] int orderId)
         {
-            var order = await this._deliveryService.GetExtraSimOrderDetails(orderId);
+            var order = await this._deliveryService.GetExtraSimOrderDetails(orderId, this.GetCurrentClientId());
 
             return this.Ok(order);
         }
@@ -284,7 +284,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetBlueJuniorOrderDetails([FromQuery] int orderId)
         {
-            var order = await this._deliveryService.GetBlueJuniorOrderDetails(orderId);
+            var order = await this._deliveryService.GetBlueJuniorOrderDetails(orderId, this.GetCurrentClientId());
 
             return this.Ok(order);
         }
@@ -297,7 +297,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSimReplacementOrderDetails([FromQuery] int orderId)
         {
-            var order = await this._deliveryService.GetSimReplacementOrderDetails(orderId);
+            var order = await this._deliveryService.GetSimReplacementOrderDetails(orderId, this.GetCurrentClientId());
 
             return this.Ok(order);
         }

@@ -58,12 +58,11 @@ namespace TorroRex.API.Controllers.Mobile.v1
         /// <response code="400">if the REQUEST is not Success.</response>
         [HttpGet("contract")]
         [AllowReadOnly]
-        [AllowAnonymous]
         [SwaggerResponse(HttpStatusCode.OK, typeof(EContractDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetContract([FromQuery,BindRequired] int orderId)
         {
-            var response = await _eContractService.GetContract(orderId, GetClientLanguage());
+            var response = await _eContractService.GetContract(orderId, GetCurrentClientId(), GetClientLanguage());
             return Ok(response);
         }
 
@@ -73,22 +72,20 @@ namespace TorroRex.API.Controllers.Mobile.v1
         /// <response code="200">if the REQUEST is Success.</response>
         /// <response code="400">if the REQUEST is not Success.</response>
         [HttpPost("contract")]
-        [AllowAnonymous]
         [SwaggerResponse(HttpStatusCode.OK, typeof(EContractDTO))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GenerateContract([FromQuery, BindRequired] int orderId)
         {
-            await _eContractService.GeneratePdf(orderId, GetClientLanguage());
-            var response = await _eContractService.GetContract(orderId, GetClientLanguage());
+            await _eContractService.GeneratePdf(orderId, GetCurrentClientId(), GetClientLanguage());
+            var response = await _eContractService.GetContract(orderId, GetCurrentClientId(), GetClientLanguage());
             return Ok(response);
         }
 
 
         [HttpGet("downloadContract")]
-        [AllowAnonymous]
         public async Task<IActionResult> DownloadContract([FromQuery, BindRequired] string contractId)
         {
-            var contract = await _eContractService.DownloadContract(contractId,GetClientLanguage());
+            var contract = await _eContractService.DownloadContract(contractId, GetCurrentClientId(), GetClientLanguage());
             var data = contract;
             var stream = new MemoryStream(data);
             var fileType = "APPLICATION/octet-stream";

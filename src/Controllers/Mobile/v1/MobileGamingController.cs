@@ -169,6 +169,9 @@ namespace TorroRex.API.Controllers.Mobile.v1
             }
             else if (_config.DisabledServices.IsWebookTicketsDisabled && blueGame.Any())
             {
+                if (clientData == null)
+                    throw new KSAException(KSAExceptionCode.Client.CompleteBasicProfileDataFirst);
+
                 await _blueTicketsRepository.Add(new BlueIDsTickets
                 {
                     ClientId = clientId.Value,

@@ -81,12 +81,15 @@ namespace TorroRex.API.Controllers.Mobile.v1
 
         [HttpGet("status")]
         [AllowReadOnly]
-        [AllowAnonymous]
         [SwaggerResponse(HttpStatusCode.OK, typeof(TransactionStatus))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CheckTransactionStatus([FromQuery] long transactionId)
         {
-            var response = await _internationalTransferService.CheckTransactionStatus(transactionId);
+            var currentClientId = GetCurrentClientId();
+            if (!currentClientId.HasValue)
+                throw new KSAException(KSAExceptionCode.General.Unauthorized);
+
+            var response = await _internationalTransferService.CheckTransactionStatus(transactionId, currentClientId.Value);
             return Ok(response);
         }
     }

@@ -97,7 +97,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             if (string.IsNullOrEmpty(request.Code))
                 throw new KSAException(KSAExceptionCode.General.InvalidRequest);
 
-            await _promoCodeService.DeletePromo(request.Code, request.PhoneNumber);
+            await _promoCodeService.DeletePromo(request.Code, request.PhoneNumber, clientId.Value);
             return Ok();
         }
     }

@@ -13,6 +13,7 @@ using TorroRex.Entities.API.Models.HuaweiModels;
 using TorroRex.Entities.API.Models.PromoOffersModels;
 using TorroRex.Entities.API.Models.ReferralCode.DTO;
 using TorroRex.Entities.API.Models.ReferralCode.RequestModels;
+using TorroRex.Entities.Enums;
 using TorroRex.Services.Base;
 using TorroRex.Services.Exporting.Contracts;
 using TorroRex.Services.Services.Contracts;
@@ -97,7 +98,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         }
         [HttpPost("AddPromoCodes")]
 
-        [AllowAnonymous]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         public async Task<List<string>> AddPromoCodes(IFormFile file)
         {
             var response= await _AcquisitionPromoCodeService.AddPromoCodes(file);

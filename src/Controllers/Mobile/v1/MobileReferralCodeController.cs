@@ -123,7 +123,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
                 return Unauthorized();
             }            
 
-            var x = await _referralLogService.GenerateReferralCode(Msisdn);
+            var x = await _referralLogService.GenerateReferralCode(Msisdn, ClientId.Value);
 
             return Ok(x);
         }
@@ -151,6 +151,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         }
 
         [HttpPost]
+        [SessionTokenAuthorize(SessionTokenType.Admin)]
         public async Task<List<KeyValuePair<string, string>>> Upload(IFormFile file)
         {
             var result = await _codeService.Upload(file);

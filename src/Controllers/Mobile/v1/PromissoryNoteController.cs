@@ -64,7 +64,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             if (clientId == null)
                 throw new KSAException(KSAExceptionCode.General.UnauthorizedAccess);
 
-            var promissoryNote = await _promissoryNoteService.CheckPromissoryNoteStatus(promissoryNoteStatus);
+            var promissoryNote = await _promissoryNoteService.CheckPromissoryNoteStatus(promissoryNoteStatus, clientId.Value);
             return Ok(promissoryNote);
         }
 
@@ -81,7 +81,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             if (clientId == null)
                 throw new KSAException(KSAExceptionCode.General.UnauthorizedAccess);
 
-            var promissoryNote = await _promissoryNoteService.CancelPromissoryNote(promissoryNoteStatus);
+            var promissoryNote = await _promissoryNoteService.CancelPromissoryNote(promissoryNoteStatus, clientId.Value);
             return Ok(promissoryNote);
         }
     }

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Caching.Memory;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
+using TorroRex.Common.Exceptions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.HuaweiModels;
 using TorroRex.Entities.Database.Models.SubscriberServices;
@@ -40,6 +41,10 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             {
                 request.PhoneNumber = await _clientService.GetPhoneNumber(GetCurrentClientId());
             }
+            else if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), request.PhoneNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
+            }
             var response = await _subscriberHuaweiService.ChangeSubscriberInformation(request);
             return Ok(response);
         }
@@ -58,6 +63,10 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             {
                     serviceNumber =  await _clientService.GetPhoneNumber(GetCurrentClientId());
             }
+            else if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), serviceNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
+            }
             var response = await _subscriberHuaweiService.QueryEntityIds(serviceNumber);
             return Ok(response);
         }
@@ -74,6 +83,10 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             if (string.IsNullOrEmpty(serviceNumber))
             {
                 serviceNumber = await _clientService.GetPhoneNumber(GetCurrentClientId());
+            }
+            else if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), serviceNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
             }
             var response = await _subscriberHuaweiService.QuerySubInfo(serviceNumber);
             return Ok(response);
@@ -99,6 +112,10 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             if (string.IsNullOrEmpty(request.PhoneNumber))
             {
                 request.PhoneNumber = await _clientService.GetPhoneNumber(GetCurrentClientId());
+            }
+            else if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), request.PhoneNumber))
+            {
+                throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
             }
             var response = await _subscriberHuaweiService.QuerySubscriberAllInfo(request);
             return Ok(response);

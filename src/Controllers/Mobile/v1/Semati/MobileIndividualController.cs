@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
 using TorroRex.API.Extensions;
+using TorroRex.Common.Helpers;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.SematiJWTToken;
 using TorroRex.Entities.API.Models.SematiModels;
@@ -64,7 +65,7 @@ namespace TorroRex.API.Controllers.Mobile.v1.Semati
                 _logger.LogInformation("Nafath v2.0 Callback is triggered");
                 _logger.LogInformation("Nafath v2.0 response recieved");
                 var handler = new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler();
-                var tokenS = handler.ReadJwtToken(response.Response);
+                var tokenS = handler.ReadSignedToken(response.Response, _configurationSettings.Iam.CallbackKey);
                 var jti = tokenS.Payload;
                  _logger.LogInformation("JWT token after decode : "+Newtonsoft.Json.JsonConvert.SerializeObject(jti));
 
