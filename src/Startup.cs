@@ -146,7 +146,9 @@ namespace TorroRex.API
             // A second provider is built so the migration runner, logger, config and
             // IHealthService can be resolved before the container is final; services resolved here
             // are separate instances from the app's.
-            var serviceProvider = services.BuildServiceProvider().CreateScope().ServiceProvider;
+            using var migrationServices = services.BuildServiceProvider();
+            using var migrationScope = migrationServices.CreateScope();
+            var serviceProvider = migrationScope.ServiceProvider;
 #pragma warning restore ASP0000
 
             // Migrations run inside ConfigureServices, before the app serves any request or starts
@@ -262,7 +264,7 @@ namespace TorroRex.API
 
                 RecurringJob.AddOrUpdate<IBillFilesSettingsService>("delete Bill Files",
                     x => x.DeleteAllBillFiles(config.BillDirectory.Path),
-                 Cron.Daily(config.BillDirectory.Hour, config.BillDirectory.Minute + 10));
+                 Cron.Daily((config.BillDirectory.Hour + (config.BillDirectory.Minute + 10) / 60) % 24, (config.BillDirectory.Minute + 10) % 60));
 
                 // The 28th, 29th and 30th are tried so the run still happens in months with fewer
                 // days; in February only the 28th exists, and in 30-day months the job runs three
@@ -344,13 +346,13 @@ namespace TorroRex.API
             logger.LogInformation("Migration runner server: {yesorno}", isAppServer);
             try
             {
-                // Both branches call MigrateUp, so every instance migrates at startup whatever the
-                // environment or host address.
+                // In production only the app server migrates; every other environment migrates at
+                // startup.
                 if (config.General.IsProduction() & isAppServer)
                 {
                     migrator.MigrateUp();
                 }
-                else
+                else if (!config.General.IsProduction())
                 {
                     migrator.MigrateUp();
                 }

@@ -455,10 +455,10 @@ namespace TorroRex.API.Controllers
             if (!clientId.HasValue)
                 throw new KSAException(KSAExceptionCode.General.UnAuthorized);
 
-            // gameId is not checked before .Value, so a request without a current game id throws
-            // InvalidOperationException here rather than returning a KSA error; only the client id
-            // is validated above.
+            // The game id is checked like the client id.
             int? gameId = GetCurrentGameId();
+            if (!gameId.HasValue)
+                throw new KSAException(KSAExceptionCode.General.UnAuthorized);
             var response = await _wbkService.FreeTickets(request, clientId.Value, gameId.Value);
             return Ok(response);
         }

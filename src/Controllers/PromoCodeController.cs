@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using NSwag.Annotations;
 using TorroRex.API.Attributes;
 using TorroRex.API.Controllers.Base;
+using TorroRex.API.Extensions;
 using TorroRex.Entities.API.Base;
 using TorroRex.Entities.API.Models.PromoCode;
 using TorroRex.Entities.Enums;
@@ -45,10 +46,9 @@ namespace TorroRex.API.Controllers
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateBatch([FromBody] CreateBatchRequest request)
         {
-            // The client id is read but not passed on; the service records "System" as the
-            // creator.
+            // The admin who creates the batch is recorded as its creator.
             var clientId = GetCurrentClientId();
-            var result = await _promoCodeService.CreateBatch(request, "System");
+            var result = await _promoCodeService.CreateBatch(request, HttpContext.GetUserName());
             return Ok(result);
         }
 

@@ -139,9 +139,8 @@ namespace TorroRex.API.Controllers
         [SessionTokenAuthorize(Type = SessionTokenType.Admin, Claims = new[] { AdminClaimType.ChangeAndAddStores })]
         public async Task<IActionResult> EditDetails([FromBody] UpdateStoreRequest request)
         {
-            // Value is read without a check; a session with no user id throws here instead of
-            // returning the AdminNotFound error used elsewhere.
-            var response = await _storeService.EditStoreDetails(request, GetCurrentUserId().Value);
+            // A session with no user id is refused with the AdminNotFound error used elsewhere.
+            var response = await _storeService.EditStoreDetails(request, GetCurrentUserId() ?? throw new KSAException(KSAExceptionCode.General.AdminNotFound));
             return Ok(response);
         }
 
@@ -156,9 +155,9 @@ namespace TorroRex.API.Controllers
         [SessionTokenAuthorize(Type = SessionTokenType.Admin, Claims = new[] { AdminClaimType.ChangeAndAddStores })]
         public async Task<IActionResult> AddStore([FromBody] AddStoreRequest request)
         {
-            // Same unchecked user id as EditDetails; the id is recorded as the creator of the
+            // The same user id check as EditDetails; the id is recorded as the creator of the
             // store.
-            var response = await _storeService.AddStore(request, GetCurrentUserId().Value);
+            var response = await _storeService.AddStore(request, GetCurrentUserId() ?? throw new KSAException(KSAExceptionCode.General.AdminNotFound));
             return Ok(response);
         }
 
@@ -189,10 +188,9 @@ namespace TorroRex.API.Controllers
         [SessionTokenAuthorize(Type = SessionTokenType.Admin, Claims = new[] { AdminClaimType.ChangeAndAddStores })]
         public async Task<IActionResult> ImportStore(IFormFile file, string sheetName = "Import file")
         {
-            // The check is on the name only and is case-sensitive, so "stores.XLSX" is refused and
-            // a renamed non-spreadsheet is accepted. A request with no file leaves file null and
-            // throws here.
-            if (!file.FileName.EndsWith(".xlsx"))
+            // The check is on the name only, in any case, so a renamed non-spreadsheet is accepted
+            // here. A request with no file is refused like a wrong extension.
+            if (file == null || !file.FileName.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase))
             {
                 throw new KSAException(KSAExceptionCode.Upload.XlxsFileExtentionError);
             }
