@@ -521,8 +521,8 @@ namespace TorroRex.Services.Services.Implementations
             return topUp;
         }
 
-        protected async Task<TopUpTransaction> Transaction(long id, int? clientId = null) =>
-            await _db.TopUpTransactions.FirstOrDefaultAsync(t => t.Id == id && t.Provider == _name && (clientId == null || t.ClientId == clientId)) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
+        protected async Task<TopUpTransaction> Transaction(long id, int clientId) =>
+            await _db.TopUpTransactions.FirstOrDefaultAsync(t => t.Id == id && t.Provider == _name && t.ClientId == clientId) ?? throw new KSAException(KSAExceptionCode.General.NotFound);
 
         /// <summary>A transaction's status, as the provider has it now; the client's own only.</summary>
         protected async Task<TopUpTransaction> Status(long id, int clientId)
