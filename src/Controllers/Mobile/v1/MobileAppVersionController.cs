@@ -32,8 +32,8 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> UpdateRequired()
         {
-            var UpdateRequired = await _appVersionService.IsUpdateRequired(GetClientOperatingSystem(), GetClientVersion(), GetAndroidType());
-            return Ok(UpdateRequired);
+            var updateRequired = await _appVersionService.IsUpdateRequired(GetClientOperatingSystem(), GetClientVersion(), GetAndroidType());
+            return Ok(updateRequired);
         }
     }
 }

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using zt = TorroRex.Common.Constants;
+using TorroRex.Common.Constants;
 
 namespace TorroRex.API.Controllers.Mobile.v1
 {
@@ -57,7 +57,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             var allValues = Enum.GetValues(enumType).Cast<Enum>();
 
             // Hide unsupported person types when Absher visitors are disabled.
-            if (enumType == typeof(AbsherPersonType) && zt.General.DisableAbsherVisitors)
+            if (enumType == typeof(AbsherPersonType) && General.DisableAbsherVisitors)
             {
                 allValues = allValues.Where(e =>
                     e.Equals(AbsherPersonType.ResidentOrNationalId) ||

@@ -1,4 +1,4 @@
-using zt = TorroRex.Common.Constants;
+using TorroRex.Common.Constants;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -84,7 +84,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             {
                 throw new KSAException(KSAExceptionCode.General.BadRequest);
             }
-            if (request.Code.StartsWith(zt.General.ReferralCodePrefix))
+            if (request.Code.StartsWith(General.ReferralCodePrefix))
             {
                 var response= await _referralService.ApplyReferralCode(request, clientId.Value, GetClientLanguage());
                 return response;
@@ -119,7 +119,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             {
                 return BadRequest();
             }
-            if (request.Code.StartsWith(zt.General.ReferralCodePrefix))
+            if (request.Code.StartsWith(General.ReferralCodePrefix))
             {
 
                 var returnValue = await _referralService.CancelReferralCode(request, clientId.Value, GetClientLanguage());

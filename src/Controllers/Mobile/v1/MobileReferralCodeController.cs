@@ -48,14 +48,14 @@ namespace TorroRex.API.Controllers.Mobile.v1
 
             if (ModelState.IsValid)
             {
-                var ClientId = GetCurrentClientId();
+                var clientId = GetCurrentClientId();
 
-                if (!ClientId.HasValue)
+                if (!clientId.HasValue)
                 {
                     return Unauthorized();
                 }
 
-                var msg = await _referralLogService.IsEligibleToReferr(Msisdn, ClientId.Value);
+                var msg = await _referralLogService.IsEligibleToReferr(Msisdn, clientId.Value);
 
                 return Ok(msg);
             }
@@ -74,16 +74,16 @@ namespace TorroRex.API.Controllers.Mobile.v1
         public async Task<IActionResult> ApplyReferralCode([FromBody] ReferralCodeReq request)
         {
 
-            var ClientId = GetCurrentClientId();
+            var clientId = GetCurrentClientId();
 
-            if (!ClientId.HasValue)
+            if (!clientId.HasValue)
             {
                 return Unauthorized();
             }
 
-            var x = await _referralLogService.ApplyReferralCode(request, ClientId.Value, GetClientLanguage());
+            var response = await _referralLogService.ApplyReferralCode(request, clientId.Value, GetClientLanguage());
 
-            return Ok(x);
+            return Ok(response);
         }
 
         /// <summary>
@@ -95,16 +95,16 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> GetMembersDetails()
         {
-            var ClientId = GetCurrentClientId();
+            var clientId = GetCurrentClientId();
 
-            if (!ClientId.HasValue)
+            if (!clientId.HasValue)
             {
                 return Unauthorized();
             }
 
-            var x = await _referralLogService.MembersDetails(ClientId.Value, GetClientLanguage());
+            var response = await _referralLogService.MembersDetails(clientId.Value, GetClientLanguage());
 
-            return Ok(x);
+            return Ok(response);
         }
 
         /// <summary>
@@ -116,16 +116,16 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> GenerateReferalCode([FromQuery] string Msisdn)
         {
-            var ClientId = GetCurrentClientId();
+            var clientId = GetCurrentClientId();
 
-            if (!ClientId.HasValue)
+            if (!clientId.HasValue)
             {
                 return Unauthorized();
             }            
 
-            var x = await _referralLogService.GenerateReferralCode(Msisdn, ClientId.Value);
+            var response = await _referralLogService.GenerateReferralCode(Msisdn, clientId.Value);
 
-            return Ok(x);
+            return Ok(response);
         }
 
 
@@ -138,16 +138,16 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(Entities.API.Base.ErrorResponseModelDTO))]
         public async Task<IActionResult> GetTerms()
         {
-            var ClientId = GetCurrentClientId();
+            var clientId = GetCurrentClientId();
 
-            if (!ClientId.HasValue)
+            if (!clientId.HasValue)
             {
                 return Unauthorized();
             }
 
-            var x = await _termsService.GetTerms(GetClientLanguage());
+            var response = await _termsService.GetTerms(GetClientLanguage());
 
-            return Ok(x);
+            return Ok(response);
         }
 
         [HttpPost]

@@ -43,8 +43,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateTroubleTicket([FromBody] CreateEtisalTroubleTicketRequest request)
         {
-            var b = await _troubleTicketsHuaweiService.CreateTroubleTicket(request, GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.CreateTroubleTicket(request, GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
+            return Ok(response);
         }
 
 
@@ -54,8 +54,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> QueryTroubleTicketList([FromQuery] MobileTroubleTicketsParameters parameters)
         {
-            var b = await _troubleTicketsHuaweiService.QueryTroubleTicketList(parameters, GetClientLanguage(), GetCurrentClientId());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.QueryTroubleTicketList(parameters, GetClientLanguage(), GetCurrentClientId());
+            return Ok(response);
         }
 
         [HttpGet("{id}")]
@@ -63,8 +63,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> QueryTroubleTicketDetails(long id)
         {
-            var b = await _troubleTicketsHuaweiService.QueryTroubleTicketDetails(id, GetClientLanguage(), GetCurrentClientId());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.QueryTroubleTicketDetails(id, GetClientLanguage(), GetCurrentClientId());
+            return Ok(response);
         }
 
         [HttpGet("createDeleteMyLineTroubleTicket")]
@@ -72,8 +72,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateDeleteMyLineTroubleTicket()
         {
-            var b = await _troubleTicketsHuaweiService.CreateDeleteMyLineTroubleTicket(GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.CreateDeleteMyLineTroubleTicket(GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
+            return Ok(response);
         }
 
         [HttpPost("createRefundTroubleTicket")]
@@ -81,8 +81,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreateRefundTroubleTicket([FromBody] CreateRefundTroubleTicket request)
         {
-            var b = await _troubleTicketsHuaweiService.CreateRefundTroubleTicket(request,GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.CreateRefundTroubleTicket(request,GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
+            return Ok(response);
         }
 
         [HttpPost("create330330TroubleTicket")]
@@ -90,8 +90,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Create330330ReportsTicket([FromBody] CreateTroubleTicketRequest request)
         {
-            var b = await _troubleTicketsHuaweiService.Create330330ReportsTicket(request, GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.Create330330ReportsTicket(request, GetClientLanguage(), GetCurrentClientId(), GetClientDeviceType());
+            return Ok(response);
         }
 
         [HttpGet("requestTypes")]
@@ -100,8 +100,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetRequestTypes([FromQuery] MobileTroubleTicketPathsParameters parameters)
         {
-            var b = await _troubleTicketsHuaweiService.GetRequestTypes(parameters, GetClientLanguage());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.GetRequestTypes(parameters, GetClientLanguage());
+            return Ok(response);
         }
 
         [HttpGet("lineTypes")]
@@ -110,8 +110,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetLineTypes([FromQuery] MobileTroubleTicketPathsParameters parameters)
         {
-            var b = await _troubleTicketsHuaweiService.GetLineTypes(parameters, GetClientLanguage());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.GetLineTypes(parameters, GetClientLanguage());
+            return Ok(response);
         }
 
 
@@ -121,8 +121,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetMainRequests([FromQuery, Microsoft.AspNetCore.Mvc.ModelBinding.BindRequired] string requestType, [FromQuery] MobileTroubleTicketPathsParameters parameters)
         {
-            var b = await _troubleTicketsHuaweiService.GetMainRequests(requestType, parameters, GetClientLanguage());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.GetMainRequests(requestType, parameters, GetClientLanguage());
+            return Ok(response);
         }
 
 
@@ -133,8 +133,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Get330330ReportsRequests([FromQuery] string key)
         {
-            var b = await _troubleTicketsHuaweiService.Get330330ReportRequests(key, GetClientLanguage());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.Get330330ReportRequests(key, GetClientLanguage());
+            return Ok(response);
         }
 
 
@@ -145,8 +145,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public IActionResult Get330330Reports()
         {
-            var b = _troubleTicketsHuaweiService.Get330330ReportTypes(GetClientLanguage());
-            return Ok(b);
+            var response = _troubleTicketsHuaweiService.Get330330ReportTypes(GetClientLanguage());
+            return Ok(response);
         }
 
         [HttpGet("subRequest1List")]
@@ -155,8 +155,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSubRequest1List([FromQuery] MobileTroubleTicketPathsParameters parameters)
         {
-            var b = await _troubleTicketsHuaweiService.GetSubRequest1List(parameters, GetClientLanguage(), GetCurrentClientId());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.GetSubRequest1List(parameters, GetClientLanguage(), GetCurrentClientId());
+            return Ok(response);
         }
 
         [HttpGet("subRequest2List")]
@@ -165,8 +165,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetSubRequest2List([FromQuery] MobileTroubleTicketPathsParameters parameters)
         {
-            var b = await _troubleTicketsHuaweiService.GetSubRequest2List(parameters, GetClientLanguage(), GetCurrentClientId());
-            return Ok(b);
+            var response = await _troubleTicketsHuaweiService.GetSubRequest2List(parameters, GetClientLanguage(), GetCurrentClientId());
+            return Ok(response);
         }
 
     }

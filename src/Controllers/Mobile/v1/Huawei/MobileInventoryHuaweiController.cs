@@ -53,9 +53,9 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             [FromQuery, Microsoft.AspNetCore.Mvc.ModelBinding.BindRequired] string iccid,
             string puk = null)
         {
-           var b = await _inventoryHuaweiService.QuerySIMStatus
+           var response = await _inventoryHuaweiService.QuerySIMStatus
                 (iccid,  GetCurrentClientId() ?? 0, puk);
-            return Ok(b);
+            return Ok(response);
         }
 
         /// <summary>
@@ -75,9 +75,9 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
                 throw new KSAException(KSAExceptionCode.General.ERR10401);
             }
 
-            var b = await _inventoryHuaweiService.QueryAvailableNumbers
+            var response = await _inventoryHuaweiService.QueryAvailableNumbers
                   (simType, pattern, numberLevel, count, clientId.Value);
-            return Ok(b);
+            return Ok(response);
         }
         /// <summary>
         /// Query Available Free Numbers of the provided pattern, and count
@@ -94,9 +94,9 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             {
                 throw new KSAException(KSAExceptionCode.General.ERR10401);
             }
-            var b = await _inventoryHuaweiService.QueryAvailableNumbers
+            var response = await _inventoryHuaweiService.QueryAvailableNumbers
                   (BrireroSimType.Unknown, pattern, NumberTiers.Free, count, clientId.Value);
-            return Ok(b);
+            return Ok(response);
         }
 
 
@@ -109,8 +109,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> GetAvailableNumberTiers(int planId = 0)
         {
-            var b = await _inventoryHuaweiService.AvailableNumberTiers(planId, GetClientLanguage(),GetCurrentClientId());
-            return Ok(b);
+            var response = await _inventoryHuaweiService.AvailableNumberTiers(planId, GetClientLanguage(),GetCurrentClientId());
+            return Ok(response);
         }
 
         /// <summary>
@@ -128,9 +128,9 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             {
                 throw new KSAException(KSAExceptionCode.General.ERR10401);
             }
-            var b = await _inventoryHuaweiService.QueryOperateMsisdn
+            var response = await _inventoryHuaweiService.QueryOperateMsisdn
                 (operationType, msisdn, clientId.Value,BrireroSimType.Unknown);
-            return Ok(b);
+            return Ok(response);
         }
         #endregion
 

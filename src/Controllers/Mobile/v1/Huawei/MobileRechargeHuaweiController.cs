@@ -61,8 +61,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             rechargeModel.PhoneNumber = string.IsNullOrEmpty(rechargeModel.PhoneNumber) 
                 ? await _clientService.GetPhoneNumber(GetCurrentClientId()) 
                 : rechargeModel.PhoneNumber.ToSaudiNationalNumber();
-            var b = await _rechargeService.QueryRechargeByCash(rechargeModel);
-            return Ok(b);
+            var response = await _rechargeService.QueryRechargeByCash(rechargeModel);
+            return Ok(response);
         }
 
 
@@ -79,8 +79,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             rechargeModel.PhoneNumber = string.IsNullOrEmpty(rechargeModel.PhoneNumber) 
                 ? await _clientService.GetPhoneNumber(GetCurrentClientId()) 
                 : rechargeModel.PhoneNumber.ToSaudiNationalNumber();
-            var b = await _rechargeService.QueryRechargeByVoucher(rechargeModel,GetCurrentClientId().GetValueOrDefault());
-            return Ok(b);
+            var response = await _rechargeService.QueryRechargeByVoucher(rechargeModel,GetCurrentClientId().GetValueOrDefault());
+            return Ok(response);
         }
 
         /// <summary>
@@ -94,8 +94,8 @@ namespace TorroRex.API.Controllers.Mobile.v1.Huawei
             rechargeLog.PhoneNumber = string.IsNullOrEmpty(rechargeLog.PhoneNumber)
                 ? await _clientService.GetPhoneNumber(GetCurrentClientId())
                 : rechargeLog.PhoneNumber.ToSaudiNationalNumber();
-            var b = await _rechargeService.QueryRechargeLog(rechargeLog);
-            return Ok(b);
+            var response = await _rechargeService.QueryRechargeLog(rechargeLog);
+            return Ok(response);
         }
         #endregion
 

@@ -65,20 +65,20 @@ namespace TorroRex.API.Controllers.Mobile.v1.Semati
                 _logger.LogInformation("Nafath v2.0 Callback is triggered");
                 _logger.LogInformation("Nafath v2.0 response recieved");
                 var handler = new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler();
-                var tokenS = handler.ReadSignedToken(response.Response, _configurationSettings.Iam.CallbackKey);
-                var jti = tokenS.Payload;
-                 _logger.LogInformation("JWT token after decode : "+Newtonsoft.Json.JsonConvert.SerializeObject(jti));
+                var token = handler.ReadSignedToken(response.Response, _configurationSettings.Iam.CallbackKey);
+                var payload = token.Payload;
+                 _logger.LogInformation("JWT token after decode : "+Newtonsoft.Json.JsonConvert.SerializeObject(payload));
 
             // Convert JObject to JwtToken and Save
 
-                JsonSerializer JWTdeserializedJson = new JsonSerializer();
-                JwtToken JWTEntity = JWTdeserializedJson.Deserialize<JwtToken>(
-                new JsonTextReader(new StringReader(JsonConvert.SerializeObject(jti))));
+                JsonSerializer serializer = new JsonSerializer();
+                JwtToken jwtToken = serializer.Deserialize<JwtToken>(
+                new JsonTextReader(new StringReader(JsonConvert.SerializeObject(payload))));
 
                 await _sematiTokenRepository.Add(
                 new SematiToken {
                 Token = response.Response,
-                TransactionId = JWTEntity.transId
+                TransactionId = jwtToken.transId
                 }
                 );
             }
