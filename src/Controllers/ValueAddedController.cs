@@ -34,9 +34,9 @@ namespace TorroRex.API.Controllers
         #region Constructor
         public ValueAddedController(IServiceProvider services, IMemoryCache cache) : base(services, cache)
         {
-            // The value-added service is obtained through GetVoiceMailService; it must return an
+            // The value-added service is obtained through GetValueAddedService; it must return an
             // IValueAddedService for this assignment to compile.
-            _valueAddedService = services.GetVoiceMailService();
+            _valueAddedService = services.GetValueAddedService();
         }
         #endregion
 

@@ -148,7 +148,7 @@ namespace TorroRex.Services.Base
         public static ICommitmentService GetCommitmentService(this IServiceProvider services) => services.GetService<ICommitmentService>();
 
         /// <summary>The value-added services (the callers name it so).</summary>
-        public static IValueAddedService GetVoiceMailService(this IServiceProvider services) => services.GetService<IValueAddedService>();
+        public static IValueAddedService GetValueAddedService(this IServiceProvider services) => services.GetService<IValueAddedService>();
 
         public static IInterestRepository GetInterestRepository(this IServiceProvider services) => services.GetService<IInterestRepository>();
 

@@ -21,7 +21,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         private readonly IValueAddedService _valueAddedService;
         public MobileValueAddedController(IServiceProvider services, IMemoryCache cache) : base(services, cache)
         {
-            _valueAddedService = services.GetVoiceMailService();
+            _valueAddedService = services.GetValueAddedService();
         }
 
         /// <summary>
