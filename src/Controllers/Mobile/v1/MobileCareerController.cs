@@ -48,7 +48,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SwaggerResponse(HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         [AllowGuest]
-        public new async Task<IActionResult> SubmitApplication([FromForm] SubmitApplicationRequest request)
+        public async Task<IActionResult> SubmitApplication([FromForm] SubmitApplicationRequest request)
         {
             // The request is bound from form data, not JSON, so an application can carry file
             // uploads; the client id is not passed, so the service cannot link the application to

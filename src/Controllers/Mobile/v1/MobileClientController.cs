@@ -26,7 +26,7 @@ using TorroRex.Entities.API.Models.LineTermination;
 
 namespace TorroRex.API.Controllers.Mobile.v1
 {
-    [Route("api/mobile/v1/" + "user")]
+    [Route("api/mobile/v1/user")]
     [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileClientController : BaseAppController
     {
@@ -233,7 +233,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         {
             var clientId = GetCurrentClientId() ?? throw new KSAException(KSAExceptionCode.ClientNotSignedIn);
 
-            SimActivationResponseDTO activationResult = await _onboardingService.ActivateSim(request, (int)clientId, IndividualServiceExceptionFlag.Mobile, serviceType: OrderType.Aggregator, GetClientLanguage());
+            SimActivationResponseDTO activationResult = await _onboardingService.ActivateSim(request, clientId, IndividualServiceExceptionFlag.Mobile, serviceType: OrderType.Aggregator, GetClientLanguage());
 
             if (activationResult.ActivationSuccessfull)
                 return Ok(activationResult);
@@ -251,7 +251,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         {
             var clientId = GetCurrentClientId() ?? throw new KSAException(KSAExceptionCode.ClientNotSignedIn);
 
-            ExtraSimActivationResponseDTO activationResult = await _onboardingService.ActivateExtraSim(request, (int)clientId, IndividualServiceExceptionFlag.Mobile, GetClientLanguage());
+            ExtraSimActivationResponseDTO activationResult = await _onboardingService.ActivateExtraSim(request, clientId, IndividualServiceExceptionFlag.Mobile, GetClientLanguage());
 
             if (activationResult.ActivationSuccessfull)
                 return Ok(activationResult);
@@ -269,7 +269,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         {
             var clientId = GetCurrentClientId() ?? throw new KSAException(KSAExceptionCode.ClientNotSignedIn);
 
-            SimActivationResponseDTO activationResult = await _onboardingService.ActivateBlueJuniorSim(request, (int)clientId, IndividualServiceExceptionFlag.Mobile, GetClientLanguage());
+            SimActivationResponseDTO activationResult = await _onboardingService.ActivateBlueJuniorSim(request, clientId, IndividualServiceExceptionFlag.Mobile, GetClientLanguage());
 
             if (activationResult.ActivationSuccessfull)
                 return Ok(activationResult);
@@ -316,8 +316,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         public async Task<LineSuspensionStatusDto> GetLineSuspensionStatus([FromQuery]string msisdn)
         {
            _ = GetCurrentClientId() ?? throw new KSAException(KSAExceptionCode.ClientNotSignedIn);
-            var result = await _tempSuspensionService.GetStatus(msisdn);
-            return result;
+            return await _tempSuspensionService.GetStatus(msisdn);
 
         }
         
@@ -352,8 +351,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         {
             if (!await _clientService.ValidateMsisdnWithClientId(GetCurrentClientId(), customerInfo.Msisdn))
                 throw new KSAException(KSAExceptionCode.Client.ClientDoesNotOwnMsisdnUnableToGetPlanInfo);
-            var result = await _changeCustomerProfileService.ChangeCustomerInfo(customerInfo);
-            return result;
+            return await _changeCustomerProfileService.ChangeCustomerInfo(customerInfo);
         }
         
         /// <summary>

@@ -86,8 +86,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         public async Task<IActionResult> DownloadContract([FromQuery, BindRequired] string contractId)
         {
             var contract = await _eContractService.DownloadContract(contractId, GetCurrentClientId(), GetClientLanguage());
-            var data = contract;
-            var stream = new MemoryStream(data);
+            var stream = new MemoryStream(contract);
             var fileType = "APPLICATION/octet-stream";
             var fileName = contractId + ".pdf";
             return File(stream, fileType, fileName);

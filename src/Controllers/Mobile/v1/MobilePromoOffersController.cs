@@ -86,14 +86,12 @@ namespace TorroRex.API.Controllers.Mobile.v1
             }
             if (request.Code.StartsWith(General.ReferralCodePrefix))
             {
-                var response= await _referralService.ApplyReferralCode(request, clientId.Value, GetClientLanguage());
-                return response;
+                return await _referralService.ApplyReferralCode(request, clientId.Value, GetClientLanguage());
 
             }
             else
             {
-                var response=await _AcquisitionPromoCodeService.ApplyPromoCode(request, clientId.Value, GetClientLanguage());
-                return response;
+                return await _AcquisitionPromoCodeService.ApplyPromoCode(request, clientId.Value, GetClientLanguage());
             }
         }
         [HttpPost("AddPromoCodes")]
@@ -101,8 +99,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SessionTokenAuthorize(SessionTokenType.Admin)]
         public async Task<List<string>> AddPromoCodes(IFormFile file)
         {
-            var response= await _AcquisitionPromoCodeService.AddPromoCodes(file);
-            return response;
+            return await _AcquisitionPromoCodeService.AddPromoCodes(file);
         }
         [HttpPost("CancelCode")]
         [SwaggerResponse(HttpStatusCode.OK, typeof(Microsoft.AspNetCore.Mvc.OkResult))]

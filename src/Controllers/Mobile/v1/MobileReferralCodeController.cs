@@ -154,8 +154,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
         [SessionTokenAuthorize(SessionTokenType.Admin)]
         public async Task<List<KeyValuePair<string, string>>> Upload(IFormFile file)
         {
-            var result = await _codeService.Upload(file);
-            return result;
+            return await _codeService.Upload(file);
         }
 
     }
