@@ -22,7 +22,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
 {
 	[Route("api/mobile/v1/adjust")]
 	[SessionTokenAuthorize(SessionTokenType.Admin)]
-	public partial class MobileAdjustController : BaseAppController
+	public class MobileAdjustController : BaseAppController
 	{
 		/// <summary>
 		/// The class needs a CMS session. The callback opts out with AllowAnonymous so outside
@@ -40,7 +40,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
 		[SwaggerResponse(HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
 		public async Task<IActionResult> Events([FromBody] AdjustEventsParameters adjustEventsFilter)
 		{
-			// _adjustService is declared in another part of this partial class.
+			// _adjustService is declared in BaseAppController.
 			var response = await _adjustService.GetAllEvents(adjustEventsFilter);
 			return Ok(response);
 		}

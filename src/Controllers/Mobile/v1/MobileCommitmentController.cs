@@ -24,11 +24,11 @@ namespace TorroRex.API.Controllers.Mobile.v1
     public class MobileCommitmentController : BaseAppController
     {
         private readonly ICommitmentService _CommitmentService;
-        private readonly IClientService _clientSerivce;
+        private readonly IClientService _clientService;
         public MobileCommitmentController(IServiceProvider services, IMemoryCache cache) : base(services, cache)
         {
             _CommitmentService = ServiceExtensions.GetCommitmentService(services);
-            _clientSerivce = ServiceExtensions.GetClientService(services);
+            _clientService = ServiceExtensions.GetClientService(services);
         }
 
         [HttpGet("Details")]
@@ -41,7 +41,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             if (!clientId.HasValue)
                 throw new KSAException(KSAExceptionCode.General.Unauthorized);
             if (string.IsNullOrEmpty(msisdn))
-                msisdn = await _clientSerivce.GetPhoneNumber(clientId);
+                msisdn = await _clientService.GetPhoneNumber(clientId);
             var response = await _CommitmentService.GetCommitmentByMsisdnAndClientId(msisdn, clientId, GetClientLanguage(), null);
             return Ok(response);
         }

@@ -110,11 +110,6 @@ namespace TorroRex.API.Controllers.Mobile.v1
             {
                 throw new KSAException(KSAExceptionCode.General_InformationException_WebPortalServicesDisable);
             }
-            if (!_configurationSettings.General.EnableWebPortalServices &&
-                clientDeviceType == SessionTokenType.PublicWebPages)
-            {
-                throw new KSAException(KSAExceptionCode.General_InformationException_WebPortalServicesDisable);
-            }
 
             if(!currentClientId.HasValue)
             {

@@ -22,10 +22,10 @@ namespace TorroRex.API.Controllers.Mobile.v1
     [SessionTokenAuthorize(SessionTokenType.MobileApp)]
     public class MobileEsimInformationController : BaseAppController
     {
-        private readonly IEsimInformationService _esimInformationservice;
+        private readonly IEsimInformationService _esimInformationService;
         public MobileEsimInformationController(IServiceProvider services, IMemoryCache cache) : base(services, cache)
         {
-            _esimInformationservice = services.GetEsimInformationService();
+            _esimInformationService = services.GetEsimInformationService();
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             if (clientId == null)
                 throw new KSAException(KSAExceptionCode.General.TbiIntgFailedCheckHomeAddressCoverage);
             
-            EsimInformationResponse result = await _esimInformationservice.GetEsimInformation(msisdn, clientId.Value);
+            EsimInformationResponse result = await _esimInformationService.GetEsimInformation(msisdn, clientId.Value);
             return Ok(result);
         }
 
@@ -63,7 +63,7 @@ namespace TorroRex.API.Controllers.Mobile.v1
             var clientId = GetCurrentClientId();
             if (clientId == null)
                 throw new KSAException(KSAExceptionCode.General.TbiIntgFailedCheckHomeAddressCoverage);
-            List<SimDTO> result = await _esimInformationservice.GetAllEsimNumbers(msisdn, clientId);
+            List<SimDTO> result = await _esimInformationService.GetAllEsimNumbers(msisdn, clientId);
             return Ok(result);
         }
     }
