@@ -45,7 +45,7 @@ namespace TorroRex.API.Controllers
         private readonly IBillingHuaweiService _billingHuaweiService;
         private readonly IAccountHuaweiService _accountHuaweiService;
         private readonly IHyperPayService _hyperPayService;
-        private readonly IAlhilaService _alhilalService;
+        private readonly IAlhilalService _alhilalService;
         private readonly IBlueHuaweiService _blueService;
         private readonly IWBKService _wbkService;
 
@@ -67,7 +67,7 @@ namespace TorroRex.API.Controllers
             _billingHuaweiService = services.GetBillingHuaweiService();
             _accountHuaweiService = services.GetAccountHuaweiService();
             _hyperPayService = services.GetHyperPayService();
-            _alhilalService = services.GetAlhilaferService();
+            _alhilalService = services.GetAlhilalService();
             _blueService = services.GetBlueHuaweiService();
             _wbkService = services.GetWBKService();
         }

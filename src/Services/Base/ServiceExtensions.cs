@@ -236,7 +236,7 @@ namespace TorroRex.Services.Base
 
         public static IVideoAPIService GetVideoAPIService(this IServiceProvider services) => services.GetService<IVideoAPIService>();
 
-        public static IAlhilaService GetAlhilaferService(this IServiceProvider services) => services.GetService<IAlhilaService>();
+        public static IAlhilalService GetAlhilalService(this IServiceProvider services) => services.GetService<IAlhilalService>();
 
         public static IBlueHuaweiService GetBlueHuaweiService(this IServiceProvider services) => services.GetService<IBlueHuaweiService>();
 

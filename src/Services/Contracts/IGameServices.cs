@@ -31,7 +31,7 @@ namespace TorroRex.Services.Services.Contracts
         Task<VimeoVideosResponse> GetVideos();
     }
 
-    public interface IAlhilaService
+    public interface IAlhilalService
     {
         Task<CreateCustomerResponse> Create(CreateCustomerRequest request);
         Task<CreateCustomerResponse> Activate(CreateCustomerRequest request);

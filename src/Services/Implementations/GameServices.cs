@@ -120,11 +120,11 @@ namespace TorroRex.Services.Services.Implementations
     }
 
     /// <summary>Members of the partner club (the "Alhilal" client, JSON), by phone number.</summary>
-    public class AlhilaService : IAlhilaService
+    public class AlhilalService : IAlhilalService
     {
         private readonly HttpClient _club;
 
-        public AlhilaService(IHttpClientFactory clients)
+        public AlhilalService(IHttpClientFactory clients)
         {
             _club = clients.CreateClient("Alhilal");
         }
