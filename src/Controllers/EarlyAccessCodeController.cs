@@ -117,7 +117,7 @@ namespace TorroRex.API.Controllers
 
 
         /// <summary>
-        /// Imports list of stores from an excel sheet.
+        /// Imports early access codes from an excel sheet.
         /// </summary>
         /// <param name="file">Excel file content</param>
         /// <returns></returns>
@@ -125,7 +125,7 @@ namespace TorroRex.API.Controllers
         [SwaggerResponse(System.Net.HttpStatusCode.OK, typeof(OkResult))]
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.UpdateEarlyAccessCode)]
-        public async Task<IActionResult> ImportStore(IFormFile file)
+        public async Task<IActionResult> ImportCodes(IFormFile file)
         {
             // The check is on the file name only and is case-sensitive, so "codes.XLSX" is
             // rejected and the content itself is not inspected here.
@@ -138,7 +138,7 @@ namespace TorroRex.API.Controllers
             }
 
             // Reached only for names ending in ".xlsx"; the file stream is passed through unread.
-            await _codeService.ImportStores(file);
+            await _codeService.ImportCodes(file);
             return Ok();
         }
 

@@ -85,8 +85,8 @@ namespace TorroRex.API.Controllers
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> Get(int id)
         {
-            var obj = await _heroPackageService.Get(id);
-            return Ok(obj);
+            var heroPackage = await _heroPackageService.Get(id);
+            return Ok(heroPackage);
         }
 
         /// <summary>

@@ -54,8 +54,8 @@ namespace TorroRex.API.Controllers
         {
             // This returns the repository result as-is, so the paging and filtering set in
             // parameters decide the size of the response.
-            var clients = await _interestRepository.GetGridView(parameters);
-            return Ok(clients);
+            var interests = await _interestRepository.GetGridView(parameters);
+            return Ok(interests);
         }
 
         /// <summary>

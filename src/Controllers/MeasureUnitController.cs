@@ -97,8 +97,8 @@ namespace TorroRex.API.Controllers
         {
             // Paging and filtering from the parameters are applied by the service, which returns a
             // BaseListResponse.
-            var measureUnit = await _measureUnitService.GetAll(parameters);
-            return Ok(measureUnit);
+            var measureUnits = await _measureUnitService.GetAll(parameters);
+            return Ok(measureUnits);
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace TorroRex.API.Controllers
             var tag = await _tagService.Get(id);
             // The service entity is shaped into TagDetailsView here, so the response matches the
             // declared OK type.
-            return Ok(TagDetailsView.FormTag(tag));
+            return Ok(TagDetailsView.FromTag(tag));
         }
         #endregion
 

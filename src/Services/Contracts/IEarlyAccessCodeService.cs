@@ -16,7 +16,7 @@ namespace TorroRex.Services.Services.Contracts
         /// <summary>Lets a phone number in until the expiry date; a number already let in is refused.</summary>
         Task<EarlyAccessCodeDTO> Add(CreateAccessCodeModel model);
         /// <summary>Lets in each phone number of the first sheet of an xlsx workbook (columns PhoneNumber and ExpiryDate).</summary>
-        Task ImportStores(IFormFile file);
+        Task ImportCodes(IFormFile file);
         /// <summary>Sends a passcode by SMS to a number that was let in; other numbers get nothing.</summary>
         Task RequestAccessCode(MobileEarlyAccessCodeModel model, ServiceLanguage language);
         /// <summary>Checks the passcode and gives a guest session, enabled while the number's access has not expired.</summary>

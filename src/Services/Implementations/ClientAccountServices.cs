@@ -52,7 +52,7 @@ namespace TorroRex.Services.Services.Implementations
             return code.Adapt<EarlyAccessCodeDTO>();
         }
 
-        public async Task ImportStores(IFormFile file)
+        public async Task ImportCodes(IFormFile file)
         {
             foreach (var row in ExcelReader.Read<EarlyAccessCode>(file))
             {

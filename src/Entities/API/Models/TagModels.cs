@@ -26,7 +26,7 @@ namespace TorroRex.Entities.API.Models.TagModels
         public int? UpdatedBy { get; set; }
         public DateTime? UpdatedDate { get; set; }
 
-        public static TagDetailsView FormTag(Tag tag) => tag.Adapt<TagDetailsView>();
+        public static TagDetailsView FromTag(Tag tag) => tag.Adapt<TagDetailsView>();
     }
 
     /// <summary>A tag's new position.</summary>
