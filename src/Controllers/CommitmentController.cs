@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers
 {
     /// <summary>
-    /// Every action here needs a RedUser session token through this class-level attribute,
+    /// Every action here needs an admin session token through this class-level attribute,
     /// including the reads that carry no attribute of their own.
     /// </summary>
     [Route("api/[controller]")]

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers
 {
     /// <summary>
-    /// RedUser session authorization applies to all actions by default; only GetAll opts out with
+    /// Admin session authorization applies to all actions by default; only GetAll opts out with
     /// AllowAnonymous.
     /// </summary>
     [Route("api/[controller]")]

@@ -16,8 +16,8 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers
 {
     /// <summary>
-    /// The class-level attribute requires the Plans claim on every action. Write actions add a
-    /// second attribute for the Create claim.
+    /// The class-level attribute requires the CanViewPlanList claim on every action. Write actions
+    /// add a second attribute for the CanManagePlans claim.
     /// </summary>
     [Route("api/[controller]")]
     [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanViewPlanList)]
@@ -29,7 +29,7 @@ namespace TorroRex.API.Controllers
             _planCategoryService = services.GetPlanCategoryService();
         }
         /// <summary>
-        /// Carries the Create claim attribute on top of the class-level Plans attribute, as Update
+        /// Carries the CanManagePlans attribute on top of the class-level CanViewPlanList one, as Update
         /// and Delete do. Keep these aligned when adding new write actions.
         /// </summary>
         [HttpPost]
@@ -83,7 +83,7 @@ namespace TorroRex.API.Controllers
             return Ok(response);
         }
         /// <summary>
-        /// Without the Create claim attribute, any caller holding only the Plans claim could delete
+        /// Without the CanManagePlans attribute, any caller holding only CanViewPlanList could delete
         /// categories.
         /// </summary>
         [HttpDelete("{id}")]

@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers
 {
     /// <summary>
-    /// Mirrors PlanCategoryController: Plans claim for all actions, and a separate Create claim
+    /// Mirrors PlanCategoryController: CanViewPlanList for all actions, and a separate CanManagePlans
     /// attribute on the write actions.
     /// </summary>
     [Route("api/[controller]")]
@@ -29,7 +29,7 @@ namespace TorroRex.API.Controllers
             _planTagService = services.GetPlanTagService();
         }
         /// <summary>
-        /// Write action that needs both the class-level Plans attribute and this Create claim
+        /// Write action that needs both the class-level CanViewPlanList attribute and this CanManagePlans
         /// attribute.
         /// </summary>
         [HttpPost]
@@ -82,8 +82,8 @@ namespace TorroRex.API.Controllers
             return Ok(response);
         }
         /// <summary>
-        /// Gated by the Create claim attribute like the other writes, not only by the class-level
-        /// Plans claim.
+        /// Gated by the CanManagePlans attribute like the other writes, not only by the class-level
+        /// CanViewPlanList claim.
         /// </summary>
         [HttpDelete("{id}")]
         [SessionTokenAuthorize(SessionTokenType.Admin, AdminClaimType.CanManagePlans)]

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers
 {
     /// <summary>
-    /// Plans claim for every action. Create, update and delete also carry the Create claim
+    /// CanViewPlanList for every action. Create, update and delete also carry the CanManagePlans
     /// attribute.
     /// </summary>
     [Route("api/[controller]")]
@@ -100,7 +100,7 @@ namespace TorroRex.API.Controllers
             return Ok(response);
         }
         /// <summary>
-        /// Requires the Create claim attribute in addition to Plans. The service call returns
+        /// Requires the CanManagePlans attribute in addition to CanViewPlanList. The service call returns
         /// nothing, so the response is an empty OK.
         /// </summary>
         [HttpDelete("{id}")]

@@ -47,7 +47,6 @@ namespace TorroRex.API.Controllers
         public async Task<IActionResult> CreateBatch([FromBody] CreateBatchRequest request)
         {
             // The admin who creates the batch is recorded as its creator.
-            var clientId = GetCurrentClientId();
             var result = await _promoCodeService.CreateBatch(request, HttpContext.GetUserName());
             return Ok(result);
         }
@@ -209,7 +208,7 @@ namespace TorroRex.API.Controllers
         [SwaggerResponse(System.Net.HttpStatusCode.BadRequest, typeof(ErrorResponseModelDTO))]
         public async Task<IActionResult> CreatePool([FromBody] CreatePoolRequest request)
         {
-            // As with batches, the creator is always recorded as "System".
+            // The creator is always recorded as "System".
             var result = await _promoCodeService.CreatePool(request, "System");
             return Ok(result);
         }

@@ -131,8 +131,7 @@ namespace TorroRex.API.Controllers
                 throw new KSAException(KSAExceptionCode.InvalidUiid);
 
 
-            var res = _valueAddedService.GetTypes();
-            return res;
+            return _valueAddedService.GetTypes();
         }
 
         #region DELETE Services
