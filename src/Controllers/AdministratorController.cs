@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 namespace TorroRex.API.Controllers
 {
     /// <summary>
-    /// Every action needs a Web session with Users_ListAccess. Add and edit carry a second
+    /// Every action needs an admin session with Users_ListAccess. Add and edit carry a second
     /// attribute requiring Users_AddNewAccess.
     /// </summary>
     [Route("api/[controller]")]
