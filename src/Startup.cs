@@ -112,8 +112,7 @@ namespace TorroRex.API
                 // client's language, instead of the default problem details.
                 options.InvalidModelStateResponseFactory = actionContext =>
                 {
-                    var problemDetails = actionContext.ModelState;
-                    return new BadRequestObjectResult(new ErrorResponseModelDTO(problemDetails, actionContext.HttpContext.Request.GetClientLanguage()));
+                    return new BadRequestObjectResult(new ErrorResponseModelDTO(actionContext.ModelState, actionContext.HttpContext.Request.GetClientLanguage()));
                 };
             });
 
@@ -331,7 +330,7 @@ namespace TorroRex.API
             var migrator = serviceProvider.GetRequiredService<IMigrationRunner>();
             var logger = serviceProvider.GetRequiredService<ILogger<Startup>>();
             var config = serviceProvider.GetRequiredService<ConfigurationSettings>();
-            var _healthservice =serviceProvider.GetRequiredService<IHealthService>();
+            var healthService = serviceProvider.GetRequiredService<IHealthService>();
 
             // The name check runs only in Development, so a badly named migration still gets
             // applied in other environments.
@@ -363,7 +362,7 @@ namespace TorroRex.API
                 // aborts instead of serving against a schema that is not up to date.
                 logger.LogError(ex, "[ HealthCheck ] | Important | " + ex.Message);
 
-                _healthservice.SendHealthReportMail(new ServiceHealthCheckResult("DataBase", "UnHealth", ex.Message, null ));
+                healthService.SendHealthReportMail(new ServiceHealthCheckResult("DataBase", "UnHealth", ex.Message, null ));
                 throw new Exception(ex.Message, ex);
             }
         }

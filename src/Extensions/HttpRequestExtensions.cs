@@ -105,7 +105,6 @@ namespace TorroRex.API.Extensions
             // model binding.
             context.Request.EnableBuffering();
 
-            var parameters = string.Empty;
             using StreamReader reader = new StreamReader(context.Request.Body, encoding: null,
                 detectEncodingFromByteOrderMarks: true, bufferSize: -1, leaveOpen: true);
 
@@ -113,10 +112,7 @@ namespace TorroRex.API.Extensions
             // ReadToEndAsync would return an empty string.
             ResetRequestBodyPosition(context);
 
-            var body = await reader.ReadToEndAsync();
-
-            parameters = body;
-            parameters = RemoveSensitiveParameters(parameters);
+            var parameters = RemoveSensitiveParameters(await reader.ReadToEndAsync());
 
             // Rewinds again so later readers start from the beginning of the body.
             ResetRequestBodyPosition(context);
@@ -271,19 +267,18 @@ namespace TorroRex.API.Extensions
                 // Parsed first to tell the shapes apart: an object is a JSON body and an array is
                 // the serialized query.
                 var parsedParams = JToken.Parse(parameters);
-                if (parsedParams is JObject jsonObject)
+                if (parsedParams is JObject body)
                 {
-                    var body = JsonConvert.DeserializeObject<JObject>(parameters);
 
                     // The properties are copied to a list so values can be replaced while
                     // iterating.
                     foreach (var item in body.Children().ToList())
                     {
 
-                        if (item is not JProperty javaScriptPropItem)
+                        if (item is not JProperty property)
                             continue;
 
-                        var paramKey = javaScriptPropItem.Name;
+                        var paramKey = property.Name;
                         // Only top-level properties are checked; nested objects are kept as they
                         // are.
                         if (SensitiveParameterKeys.Contains(paramKey))
