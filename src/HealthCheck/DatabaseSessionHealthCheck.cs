@@ -49,15 +49,15 @@ namespace TorroRex.API.HealthCheck
                             connection.Open();
                         }
 
-                        var DatabaseSession =
+                        var sessions =
                             await connection.QueryAsync<DatabaseSession>(@"
                             select  client_hostname as HostName  , count(*) Count ,state as Status  FROM  pg_stat_activity where state like '%idle%'
                             group by client_hostname , state
                         ", commandTimeout: 20);
-                        if (DatabaseSession == null)
+                        if (sessions == null)
                             return HealthCheckResult.Unhealthy();
 
-                        isUnhealthy = DatabaseSession.Any(x => x.Count > _config.PrometheusConfig.OrdersChackNumbers);
+                        isUnhealthy = sessions.Any(x => x.Count > _config.PrometheusConfig.OrdersChackNumbers);
 
 
                     }

@@ -41,32 +41,32 @@ namespace TorroRex.API.HealthCheck
                 DriveInfo driveC = new DriveInfo("C");
                 DriveInfo driveD = new DriveInfo("D");
 
-                double drivevC_Percentage = 0.0;
-                double drivevD_Percentage = 0.0;
+                double driveCFreePercentage = 0.0;
+                double driveDFreePercentage = 0.0;
 
-                var drivevC = string.Empty;
-                var drivevD = string.Empty;
+                var driveCMessage = string.Empty;
+                var driveDMessage = string.Empty;
                 if (driveC.IsReady)
                 {
-                    drivevC_Percentage = (((float)driveC.AvailableFreeSpace / (float)driveC.TotalSize) * 100);
-                    drivevD_Percentage = (((float)driveD.AvailableFreeSpace / (float)driveD.TotalSize) * 100);
+                    driveCFreePercentage = (((float)driveC.AvailableFreeSpace / (float)driveC.TotalSize) * 100);
+                    driveDFreePercentage = (((float)driveD.AvailableFreeSpace / (float)driveD.TotalSize) * 100);
 
-                    drivevC = string.Format("Drive {0} Percentage free space: {1:0.00}%. ", driveC.Name, drivevC_Percentage);
-                    drivevD = string.Format("Drive {0} Percentage free space: {1:0.00}%. ", driveD.Name, drivevD_Percentage);
+                    driveCMessage = string.Format("Drive {0} Percentage free space: {1:0.00}%. ", driveC.Name, driveCFreePercentage);
+                    driveDMessage = string.Format("Drive {0} Percentage free space: {1:0.00}%. ", driveD.Name, driveDFreePercentage);
                 }
                 else
                 {
                     _logger.LogTrace("Checking Drive Disk Space 'C' , 'D' Drives can't access");
                 }
                 var data = new Dictionary<string, object>();
-                data.Add("data", "C: " + drivevC_Percentage.ToString() + " | D : " + drivevD_Percentage.ToString());
-                if ((100 - drivevC_Percentage) > _config.PrometheusConfig.DiskSpaceCriticalPercentage || (100 - drivevD_Percentage) > _config.PrometheusConfig.DiskSpaceCriticalPercentage)
+                data.Add("data", "C: " + driveCFreePercentage.ToString() + " | D : " + driveDFreePercentage.ToString());
+                if ((100 - driveCFreePercentage) > _config.PrometheusConfig.DiskSpaceCriticalPercentage || (100 - driveDFreePercentage) > _config.PrometheusConfig.DiskSpaceCriticalPercentage)
                 {
-                    return HealthCheckResult.Unhealthy(drivevC + drivevD, data:data);
+                    return HealthCheckResult.Unhealthy(driveCMessage + driveDMessage, data:data);
                 }
                 else
                 {
-                    return HealthCheckResult.Healthy(drivevC+ drivevD, data: data);
+                    return HealthCheckResult.Healthy(driveCMessage+ driveDMessage, data: data);
                 }
             }
             catch (Exception ex)

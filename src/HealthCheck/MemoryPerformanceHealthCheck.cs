@@ -33,18 +33,15 @@ namespace TorroRex.API.HealthCheck
             try
             {
                 PerformanceCounter memory = new PerformanceCounter("Memory", "Available MBytes");
-                var memory_available_at_begining = memory.NextValue() / 1024;
-                var memory_Percentage = memory.NextValue();
-                var ram_used = memory_available_at_begining / 64 * 100;
-                var data = new Dictionary<string, object>();
-                data.Add("data", memory_Percentage);
-                if (memory_Percentage > _config.PrometheusConfig.MemoryCriticalPercentage)
+                memory.NextValue();
+                var availableMBytes = memory.NextValue();
+                if (availableMBytes > _config.PrometheusConfig.MemoryCriticalPercentage)
                 {
-                    return HealthCheckResult.Healthy("Memory " + "Available MBytes " + memory_Percentage);
+                    return HealthCheckResult.Healthy("Memory " + "Available MBytes " + availableMBytes);
                 }
                 else
                 {
-                    return HealthCheckResult.Unhealthy("Memory " + "Available MBytes " + memory_Percentage);
+                    return HealthCheckResult.Unhealthy("Memory " + "Available MBytes " + availableMBytes);
                 }
 
             }

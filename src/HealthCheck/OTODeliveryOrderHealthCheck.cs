@@ -48,14 +48,14 @@ namespace TorroRex.API.HealthCheck
                 
                 var data = new Dictionary<string, object>();
                 data.Add("data", orders.Count.ToString());
-                var y = orders.Data.Count(o => o.AddedDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
-                if (y > _config.PrometheusConfig.OrdersChackNumbers)
+                var recentOrders = orders.Data.Count(o => o.AddedDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
+                if (recentOrders > _config.PrometheusConfig.OrdersChackNumbers)
                 {
-                    return HealthCheckResult.Healthy("OTO Order Numbers: " + y, data);
+                    return HealthCheckResult.Healthy("OTO Order Numbers: " + recentOrders, data);
                 }
                 else
                 {
-                    return HealthCheckResult.Unhealthy("OTO Order Numbers: " + y, data: data);
+                    return HealthCheckResult.Unhealthy("OTO Order Numbers: " + recentOrders, data: data);
                 }
 
             }

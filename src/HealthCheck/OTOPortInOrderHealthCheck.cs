@@ -42,10 +42,10 @@ namespace TorroRex.API.HealthCheck
                 {
                     {"data",totals.Count.ToString()}
                 };
-                var last2PurOrders = totals.Data.Count(o => o.AddedDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
-                return (last2PurOrders > _config.PrometheusConfig.OrdersChackNumbers) ?
-                    HealthCheckResult.Healthy($"OTO Port In Order Numbers: {last2PurOrders}", resultData) :
-                    HealthCheckResult.Unhealthy($"OTO Port In Order Numbers: {last2PurOrders}", null, resultData);
+                var recentOrders = totals.Data.Count(o => o.AddedDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
+                return (recentOrders > _config.PrometheusConfig.OrdersChackNumbers) ?
+                    HealthCheckResult.Healthy($"OTO Port In Order Numbers: {recentOrders}", resultData) :
+                    HealthCheckResult.Unhealthy($"OTO Port In Order Numbers: {recentOrders}", null, resultData);
             }
             catch (Exception ex)
             {

@@ -41,10 +41,10 @@ namespace TorroRex.API.HealthCheck
                 {
                     {"data",totals.Count.ToString()}
                 };
-                var last2PurOrders = totals.Data.Count(o => o.RegistrationDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
-                return (last2PurOrders > _config.PrometheusConfig.OrdersChackNumbers) ?
-                    HealthCheckResult.Healthy($"OTO Order Numbers: {last2PurOrders}", resultData) :
-                    HealthCheckResult.Unhealthy($"OTO Order Numbers: {last2PurOrders}", null, resultData);
+                var recentRegistrations = totals.Data.Count(o => o.RegistrationDate >= DateTime.UtcNow.AddHours(-_config.PrometheusConfig.OrdersChackHours));
+                return (recentRegistrations > _config.PrometheusConfig.OrdersChackNumbers) ?
+                    HealthCheckResult.Healthy($"OTO Order Numbers: {recentRegistrations}", resultData) :
+                    HealthCheckResult.Unhealthy($"OTO Order Numbers: {recentRegistrations}", null, resultData);
             }
             catch (Exception ex)
             {
